@@ -1,0 +1,44 @@
+namespace FeaturesDemoComponents
+{
+    /// <summary>
+    /// Feature names as string constants; the values are the displayed names, so Verdex and VERDEX
+    /// are separate keys.
+    /// </summary>
+    public struct WellKnownFeatures
+    {
+        public const string About = "About";
+        public const string Abuse = "Abuse";
+        public const string BatchFileTransfer = "Batch File Transfer";
+        public const string Camera = "Camera";
+        public const string DocumentCapture = "Document Imaging";
+        public const string ImageCapture = "Image Capture";
+        public const string SignatureCapture = "Signature Capture";
+        public const string BarcodeScanning = "Barcode Scanning";
+        public const string PrintSample = "Print Sample";
+        public const string Gallery = "Gallery";
+        public const string GPS = "GPS";
+        public const string Compass = "Compass";
+        public const string Bluetooth = "BT Printer Discovery";
+        public const string Verdex = "Verdex";
+        public const string LocationServices = "Location Services";
+        public const string FeaturesDemo = "Features Demo";
+        public const string VERDEX = "VERDEX";
+        public const string InkCapture = "Ink Capture";
+        public const string MagStripe = "Magstripe Reader";
+        public const string Sensor = "Sensor";
+
+        /// <summary>
+        /// Names of the sensor subfeatures.
+        /// </summary>
+        public struct Sensors
+        {
+            public const string AntiTheft = "Anti-Theft";
+            public const string Inactivity = "Inactivity";
+            public const string Pedometer = "Pedometer";
+            public const string QuickScan = "Quick Scan";
+            public const string ScanGesture = "Scan Gesture";
+            public const string ScreenBlanking = "Screen Blanking";
+        }
+    }
+
+}

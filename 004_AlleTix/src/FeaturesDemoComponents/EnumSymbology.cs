@@ -1,0 +1,130 @@
+using Intermec.Components.UI;
+namespace FeaturesDemoComponents
+{
+    /// <summary>
+    /// Member order fixes the numeric values; NULL is zero and inserting or moving a member shifts
+    /// every value after it.
+    /// </summary>
+    public enum BarcodeIdentifierType
+    {
+        NULL,
+        EAN13,
+        EAN8,
+        UPCA,
+        UPCE,
+        EAN13_ADD2,
+        EAN8_ADD2,
+        UPCA_ADD2,
+        UPCE_ADD2,
+        EAN13_ADD5,
+        EAN8_ADD5,
+        UPCA_ADD5,
+        UPCE_ADD5,
+        CODE_39,
+        RESERVED1,
+        INTERLEAVED_2OF5,
+        STANDARD_2OF5,
+        MATRIX_2OF5,
+        RESERVED2,
+        CODABAR,
+        AMES,
+        MSI,
+        PLESSEY,
+        CODE_128,
+        CODE_16K,
+        CODE_93,
+        CODE_11,
+        TELEPEN,
+        CODE_49,
+        CODE_39CPI,
+        CDBCK_A,
+        CDBCK_F,
+        CDBCK_256,
+        PDF417,
+        EAN128,
+        ISBT128,
+        MICRO_PDF,
+        RSS_14,
+        RSS_LI,
+        RSS_EX,
+        DATAMATRIX,
+        QR,
+        MAXICODE,
+        RSS_14_CCA,
+        RSS_LI_CCA,
+        RSS_EX_CCA,
+        UCCEAN128_CCA,
+        EAN13_CCA,
+        EAN8_CCA,
+        UPCA_CCA,
+        UPCE_CCA,
+        RSS_14_CCB,
+        RSS_LI_CCB,
+        RSS_EX_CCB,
+        UCCEAN128_CCB,
+        EAN13_CCB,
+        EAN8_CCB,
+        UPCA_CCB,
+        UPCE_CCB,
+        UCCEAN128_CCC,
+        ISBN,
+        POSTNET,
+        PLANET,
+        BPO,
+        CANADAPOST,
+        AUSTRALIANPOST,
+        JAPANPOST,
+        DUTCHPOST,
+        CHINAPOST,
+        KOREANPOST,
+        TLC39,
+        TRIOPTIC,
+        ISMN,
+        ISSN,
+        AZTEC
+    }
+
+    public enum GoodReadAction
+    {
+        None,
+        Beep,
+        TwoBeeps,
+        Vibrate
+    }
+
+    /// <summary>
+    /// Numbering starts at 1, so zero is not a named member.
+    /// </summary>
+    public enum Symbology
+    {
+        Code39 = 1,
+        Code93,
+        Code49,
+        Interleaved2Of5,
+        Codabar,
+        UPC,
+        Code128,
+        Code16K,
+        Plessey,
+        Code11,
+        MSI,
+        PDF417,
+        Standard2Of5,
+        Telepen,
+        Matrix2Of5,
+        Codablock,
+        AnkerCode,
+        Maxicode,
+        Other,
+        SystemEX,
+        NonBarcode,
+        Duplicate,
+        Datamatrix,
+        QRCode,
+        RSS,
+        Aztec,
+        UCC,
+        Postal,
+        Unknown
+    }
+}

@@ -1,0 +1,60 @@
+namespace FeaturesDemoComponents
+{
+	/// <summary>
+	/// Feedback after a successful read; None is the default value.
+	/// </summary>
+	public enum GoodReadAction
+	{
+		None,
+		Beep,
+		TwoBeeps,
+		Vibrate
+	}
+	
+	/// <summary>
+	/// List of wellknown feature names
+	/// </summary>
+	public struct WellKnownFeatures
+	{
+		/// <summary>
+		/// The string values, not the member names, are the feature names; for example,
+		/// DocumentCapture is "Document Imaging".
+		/// </summary>
+		public const string About						= "About";
+		public const string Abuse						= "Abuse";
+		public const string BatchFileTransfer			= "Batch File Transfer";
+		public const string Camera						= "Camera";
+		public const string DocumentCapture				= "Document Imaging";
+		public const string ImageCapture				= "Image Capture";
+		public const string SignatureCapture			= "Signature Capture";
+		public const string BarcodeScanning				= "Barcode Scanning";
+		public const string PrintSample					= "Print Sample";
+		public const string Gallery						= "Gallery";
+		public const string GPS							= "GPS";
+		public const string Compass						= "Compass";
+		public const string Bluetooth					= "BT Printer Discovery";
+		/// <summary>
+		/// Verdex and VERDEX differ only in case and are separate entries.
+		/// </summary>
+		public const string Verdex						= "Verdex";
+		public const string LocationServices			= "Location Services";
+		public const string FeaturesDemo				= "Features Demo";
+		public const string VERDEX						= "VERDEX";
+		public const string InkCapture					= "Ink Capture";
+		public const string MagStripe					= "Magstripe Reader";
+		public const string Sensor						= "Sensor";
+		
+		/// <summary>
+		/// Names of the sensor sub-features.
+		/// </summary>
+		public struct Sensors
+		{
+			public const string AntiTheft		= "Anti-Theft";
+			public const string Inactivity		= "Inactivity";
+			public const string Pedometer		= "Pedometer";
+			public const string QuickScan		= "Quick Scan";
+			public const string ScanGesture		= "Scan Gesture";
+			public const string ScreenBlanking	= "Screen Blanking";
+		}
+	}
+}

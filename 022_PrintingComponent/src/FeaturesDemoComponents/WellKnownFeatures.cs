@@ -1,0 +1,45 @@
+namespace FeaturesDemoComponents
+{
+    /// <summary>
+    /// Feature names as display strings; match on these values, not on the field names.
+    /// </summary>
+    public struct WellKnownFeatures
+    {
+        public const string About = "About";
+        public const string Abuse = "Abuse";
+        public const string BatchFileTransfer = "Batch File Transfer";
+        public const string Camera = "Camera";
+        public const string DocumentCapture = "Document Imaging";
+        public const string ImageCapture = "Image Capture";
+        public const string SignatureCapture = "Signature Capture";
+        public const string BarcodeScanning = "Barcode Scanning";
+        /// <summary>
+        /// Same text as the component name the mock printer's settings use.
+        /// </summary>
+        public const string PrintSample = "Print Sample";
+        public const string Gallery = "Gallery";
+        public const string GPS = "GPS";
+        public const string Compass = "Compass";
+        public const string Bluetooth = "BT Printer Discovery";
+        public const string Verdex = "Verdex";
+        public const string LocationServices = "Location Services";
+        public const string FeaturesDemo = "Features Demo";
+        /// <summary>
+        /// Differs from Verdex only in case, so a comparison that ignores case finds both.
+        /// </summary>
+        public const string VERDEX = "VERDEX";
+        public const string InkCapture = "Ink Capture";
+        public const string MagStripe = "Magstripe Reader";
+        public const string Sensor = "Sensor";
+
+        public struct Sensors
+        {
+            public const string AntiTheft = "Anti-Theft";
+            public const string Inactivity = "Inactivity";
+            public const string Pedometer = "Pedometer";
+            public const string QuickScan = "Quick Scan";
+            public const string ScanGesture = "Scan Gesture";
+            public const string ScreenBlanking = "Screen Blanking";
+        };
+    };
+}

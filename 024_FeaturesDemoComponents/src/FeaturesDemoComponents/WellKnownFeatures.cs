@@ -1,0 +1,49 @@
+namespace FeaturesDemoComponents
+{
+    /// <summary>
+    /// The strings are display names and lookup keys, so changing one changes what matches it; the
+    /// struct holds only constants and is never meant to be instantiated.
+    /// </summary>
+    public struct WellKnownFeatures
+    {
+        public struct Sensors
+        {
+            public const string AntiTheft = "Anti-Theft";
+            public const string Inactivity = "Inactivity";
+            public const string Pedometer = "Pedometer";
+            public const string QuickScan = "Quick Scan";
+            public const string ScanGesture = "Scan Gesture";
+            public const string ScreenBlanking = "Screen Blanking";
+        }
+
+        public const string About = "About";
+        public const string Abuse = "Abuse";
+        public const string BatchFileTransfer = "Batch File Transfer";
+        public const string Camera = "Camera";
+        public const string DocumentCapture = "Document Imaging";
+        public const string ImageCapture = "Image Capture";
+        public const string SignatureCapture = "Signature Capture";
+        public const string BarcodeScanning = "Barcode Scanning";
+        public const string PrintSample = "Print Sample";
+        public const string Gallery = "Gallery";
+        public const string GPS = "GPS";
+        public const string Compass = "Compass";
+        /// <summary>
+        /// The constant name and its text differ; callers match on the text, not the name.
+        /// </summary>
+        public const string Bluetooth = "BT Printer Discovery";
+        /// <summary>
+        /// Verdex and VERDEX are separate keys differing only in case, so any comparison that
+        /// ignores case treats them as the same.
+        /// </summary>
+        public const string Verdex = "Verdex";
+        public const string LocationServices = "Location Services";
+        public const string FeaturesDemo = "Features Demo";
+        public const string VERDEX = "VERDEX";
+        public const string InkCapture = "Ink Capture";
+        public const string MagStripe = "Magstripe Reader";
+        public const string Sensor = "Sensor";
+    }
+
+
+}

@@ -1,0 +1,46 @@
+using Intermec.Components;
+
+namespace SensorComponent
+{
+    /// <summary>
+    /// <para>This is the Controller for the Accelerometer Component. This Controller exposes what the
+    /// Accelerometer Component does, which includes the following:</para>
+    /// - Screen Blanking
+    /// <para>Note: This component requires an Accelerometer to be present on the device it runs on.  If it is not present, this component
+    /// will do nothing.</para>
+    /// </summary>
+    public class ScreenBlankingController : SubController
+    {
+#region Properties
+
+        /// <summary>
+        /// Gets the unique name for this Controller;.
+        /// </summary>
+        /// <remarks>
+        /// Do not override this property unless you are implementing a abstract class that will be inherited by several sub-components.
+        /// </remarks>
+        public override string Name
+        {
+            get
+            {
+                // This name is prepended to every Start call by SubController, so changing it
+                // changes the first parameter the subcomponent receives.
+                return "Screen Blanking";
+            }
+        }
+
+        /// <summary>
+        /// Gets whether the Controller is available on this device.
+        /// </summary>
+        public override bool Supported
+        {
+            get
+            {
+                // Support depends only on IDL_Model, not on the ISL_Model accelerometer check.
+                return IDL_Model.Available;
+            }
+        }
+
+        #endregion
+    }
+}
