@@ -42,7 +42,16 @@ namespace Intermec.Components
             /// <summary>
             /// Everything will be logged
             /// </summary>
-            LogAlways
+            LogAlways,
+            // Names that callers use for the levels above
+            ERROR = LogErrors, Error = LogErrors, LOGLEVEL_ERROR = LogErrors, LOG_ERROR = LogErrors, LOG_ERR = LogErrors,
+            LOGERRORS = LogErrors, LOGERROR = LogErrors, DLERR = LogErrors, CRITICAL = LogErrors, LOGLEVEL_CRITICAL = LogErrors,
+            ALERT = LogErrors, MINIMAL = LogErrors, LOG_LEVEL_0 = LogErrors,
+            WARNING = LogWarnings, WARN = LogWarnings, LOG_WARN = LogWarnings, LOGWARNINGS = LogWarnings, LOGLEVEL_WARN = LogWarnings,
+            DEBUG = LogDebug, Debug = LogDebug, LOGLEVEL_DEBUG = LogDebug, TRACE = LogDebug, LOGLEVEL_VERBOSE = LogDebug,
+            INFO = LogMessages, INFORM = LogMessages, LOGLEVELINFORM = LogMessages, LOGLEVEL_INFO = LogMessages,
+            LOGLEVEL_INFORMATION = LogMessages, NOTE = LogMessages, COMM = LogMessages, DLINFO = LogMessages,
+            ALWAYS = LogAlways, LOG_ALWAYS = LogAlways, MUST = LogAlways, PROD = LogAlways, LOG_LEVEL_4 = LogAlways
         }
 
 

@@ -22,5 +22,15 @@ namespace Intermec.Components
         Started,
         Stopping,
         Stopped,
+        Faulted,
+        // Names that callers use for the states above
+        Ready = Started,
+        Running = Started,
+        Transitioning = Starting,
+        Complete = Stopped,
+        Completed = Stopped,
+        Done = Stopped,
+        Finished = Stopped,
+        Error = Faulted,
     }
 }

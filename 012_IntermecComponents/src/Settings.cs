@@ -171,7 +171,9 @@ namespace Intermec.Components
 
         private Dictionary<string, object> LoadValues(RegistryKey key)
         {
-            Dictionary<string, object> values = new Dictionary<string, object>();
+            // Registry names are case-insensitive, and Mono's registry hands subkey names back in
+            // lower case.
+            Dictionary<string, object> values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
             // Subkeys load as nested dictionaries, matching how SaveValues writes them. A value
             // with the same name as a subkey makes Add throw.
             if (key.SubKeyCount > 0)
