@@ -168,10 +168,11 @@ namespace FeaturesDemoComponents
                             }
 
                             // A position holding only latitude and longitude, so that the
-                            // formatted text covers just those two.
+                            // formatted text covers just those two. The format is named in full
+                            // because a part may hold a GpsStringFormat of its own (009).
                             GpsPosition temp = new GpsPosition(position.Latitude, position.Longitude);
 
-                            info += temp.ToString(GpsStringFormat.DecimalMinutes) + ",";
+                            info += temp.ToString(Microsoft.WindowsMobile.Samples.Location.GpsStringFormat.DecimalMinutes) + ",";
                             // The altitude is followed by the literal unit M.
                             info += position.SatelliteCount.ToString() + "," + position.SeaLevelAltitude.ToString() + ",M," +
                                 position.SatellitesInViewCount.ToString() + "," + position.HorizontalDilutionOfPrecision.ToString();
