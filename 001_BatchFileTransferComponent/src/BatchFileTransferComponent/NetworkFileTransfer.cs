@@ -142,7 +142,7 @@ namespace BatchFileTransferComponent
 		/// </summary>
 		public bool Connected
 		{
-			get { return Intermec.Components.Shared.NetworkTools.Ping(this.HostIP); }
+			get { return FeaturesDemoComponents.NetworkTools.Ping(this.HostIP); }
 		}
 
 		/// <summary>

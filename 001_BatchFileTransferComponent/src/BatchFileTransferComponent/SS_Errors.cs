@@ -6,7 +6,7 @@ namespace BatchFileTransferComponent
   public enum SS_Errors : uint        
   {    
     // - The error code "0" means that there is no problem.
-    Sucess = 0,
+    OK = 0,
     // - The error code "ERROR_CONNECT_TIMEOUT" means that the network time expired before the endpoint could respond. 
     //   This may indicate that the endpoint is not listening on the service port. Or the network cannot properly 
     //   route packets to the endpoint.
