@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using Intermec.DataCollection;
 
 namespace FeaturesDemoComponents
 {
@@ -277,6 +278,249 @@ namespace FeaturesDemoComponents
                 // The flag is written as "1" or "0" into the Enable Server field. The status of
                 // the Set call is not checked.
                 Set(XML_EnableLocationServices, value ? 1 : 0);
+            }
+        }
+
+        #endregion
+
+        #region Document Capture
+
+        // XML requests for discovery of PDA device capabilities
+        private const string imagerDocumentCaptureEnabledXML = "<Subsystem Name=\"Data Collection\"><Group Name=\"Scanners\" Instance=\"0\"><Group Name=\"Imager Settings\"><Group Name=\"Document Imaging\"><Field Name=\"Enable Document Imaging\">{0}</Field> </Group></Group></Group></Subsystem>";
+        private const string cameraDocumentCaptureEnabledXML = "<Subsystem Name=\"Data Collection\"><Group Name=\"Scanners\" Instance=\"18\"><Group Name=\"Imager Settings\"><Group Name=\"Document Imaging\"><Field Name=\"Enable Document Imaging\">{0}</Field> </Group></Group></Group></Subsystem>";
+        private const string imagerDocumentCapturePathXML = "<Subsystem Name=\"Data Collection\"><Group Name=\"Scanners\" Instance=\"0\"><Group Name=\"Imager Settings\"><Group Name=\"File Properties\"><Field Name=\"Image File Location\">{0}</Field> </Group></Group></Group></Subsystem>";
+        private const string cameraDocumentCapturePathXML = "<Subsystem Name=\"Data Collection\"><Group Name=\"Scanners\" Instance=\"18\"><Group Name=\"Imager Settings\"><Group Name=\"File Properties\"><Field Name=\"Image File Location\">{0}</Field> </Group></Group></Group></Subsystem>";
+        private const string CN50ImagerDocumentCapturePathXML = "<Subsystem Name=\"Data Collection\"><Group Name=\"Scanners\" Instance=\"0\"><Group Name=\"Imager Settings\"><Group Name=\"Document Imaging\"><Field Name=\"Image File Location\">{0}</Field> </Group></Group></Group></Subsystem>";
+        private const string XML_ScanTrigger = "<Subsystem Name=\"Device Settings\"><Group Name=\"Keypad\"><Group Name=\"Scan Button Remapping\"><Field Name=\"0\">{0}</Field></Group></Group></Subsystem>";
+        private const string galleryPathXML = "<Subsystem Name=\"Mobile Components\"><Group Name=\"Gallery\"><Field Name=\"Gallery Path\">{0}</Field> </Group></Subsystem>";
+        private const string defaultGalleryPath = @"\My Documents\DemoGallery";
+
+        /// <summary>
+        /// Returns the current value of the Imager_DocumentCaptureEnable setting
+        /// </summary>
+        public static DocumentCapture.EnableDocumentCaptureValue Imager_DocumentCaptureEnable
+        {
+            get 
+            { 
+                // Passing an empty string into the placeholder makes the request a query for the
+                // current value.
+                string value = Get(imagerDocumentCaptureEnabledXML, string.Empty);
+                // "N" from the service means the setting is not available on this device, so the
+                // default is returned instead of parsing.
+                if (!string.IsNullOrEmpty(value) && value.CompareTo(NotAvailable) != 0)
+                {
+                    // A non-numeric reply makes int.Parse throw out of this getter.
+                    return (DocumentCapture.EnableDocumentCaptureValue)int.Parse(value);
+                }
+                return DocumentCapture.EnableDocumentCaptureValue.DoNotDecode;     
+            }
+            set 
+            { 
+                Set(imagerDocumentCaptureEnabledXML, (int)value); 
+            }
+        }
+
+        /// <summary>
+        /// Returns the current value of the Camera_DocumentCaptureEnable setting
+        /// </summary>
+        public static DocumentCapture.EnableDocumentCaptureValue Camera_DocumentCaptureEnable
+        {
+            get
+            {
+                string value = Get(cameraDocumentCaptureEnabledXML, string.Empty);
+                if (!string.IsNullOrEmpty(value) && value.CompareTo(NotAvailable) != 0)
+                {
+                    return (DocumentCapture.EnableDocumentCaptureValue)int.Parse(value);
+                }
+                return DocumentCapture.EnableDocumentCaptureValue.DoNotDecode;
+            }
+            set
+            {
+                Set(cameraDocumentCaptureEnabledXML, (int)value);
+            }
+        }
+
+        public static string DocumentCapture_SavePath
+        {
+            get
+            {
+                // Instance 18 is tried first, then instance 0 under File Properties. The Document
+                // Imaging template is used without an existence check.
+                if (SmartSystemsAPIWrapper.Exists(SmartSystemsAPIWrapper.cameraDocumentCapturePathXML))
+                    return SmartSystemsAPIWrapper.Get(SmartSystemsAPIWrapper.cameraDocumentCapturePathXML, string.Empty);
+                else if (SmartSystemsAPIWrapper.Exists(SmartSystemsAPIWrapper.imagerDocumentCapturePathXML))
+                    return SmartSystemsAPIWrapper.Get(SmartSystemsAPIWrapper.imagerDocumentCapturePathXML, string.Empty);
+                else
+                    return SmartSystemsAPIWrapper.Get(SmartSystemsAPIWrapper.CN50ImagerDocumentCapturePathXML, string.Empty);
+            }
+            set
+            {
+                if (SmartSystemsAPIWrapper.Exists(SmartSystemsAPIWrapper.cameraDocumentCapturePathXML))
+                    SmartSystemsAPIWrapper.Set(SmartSystemsAPIWrapper.cameraDocumentCapturePathXML, value);
+                else if (SmartSystemsAPIWrapper.Exists(SmartSystemsAPIWrapper.imagerDocumentCapturePathXML))
+                    SmartSystemsAPIWrapper.Set(SmartSystemsAPIWrapper.imagerDocumentCapturePathXML, value);
+                else
+                    SmartSystemsAPIWrapper.Set(SmartSystemsAPIWrapper.CN50ImagerDocumentCapturePathXML, value);
+            }
+        }
+
+        public static DocumentCapture.ButtonActionType ScanButtonAction
+        {
+            get
+            {
+                string str = SmartSystemsAPIWrapper.Get(SmartSystemsAPIWrapper.XML_ScanTrigger, string.Empty);
+                // Null, empty or NotAvailable gives Scan. Any other text must parse as an integer
+                // or FormatException is thrown, and the number is cast to the enum without a range
+                // check.
+                return !string.IsNullOrEmpty(str) && !str.CompareTo(NotAvailable).Equals(0) ? (DocumentCapture.ButtonActionType)int.Parse(str) : DocumentCapture.ButtonActionType.Scan;
+            }
+            set
+            {
+                SmartSystemsAPIWrapper.Set(SmartSystemsAPIWrapper.XML_ScanTrigger, (int)value);
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the gallery path.
+        /// </summary>
+        /// <value>The gallery path.</value>
+        public static string GalleryPath
+        {
+            get
+            {
+                // When the gallery field is absent, the fixed default is returned. The setter
+                // writes regardless.
+                if (SmartSystemsAPIWrapper.Exists(galleryPathXML))
+                    return SmartSystemsAPIWrapper.Get(SmartSystemsAPIWrapper.galleryPathXML, string.Empty);
+                return defaultGalleryPath;
+            }
+            set { SmartSystemsAPIWrapper.Set(SmartSystemsAPIWrapper.galleryPathXML, value); }
+        }
+
+        #endregion
+
+        #region Good Read
+
+        private const string XML_GoodRead = "<Subsystem Name=\"Device Settings\"><Group Name=\"Good Read Settings\"><Group Name=\"Internal Scanner\"><Field Name=\"Beep or Vibrate\">{0}</Field></Group></Group></Subsystem>";
+
+        /// <summary>
+        /// Action performed upon a good read
+        /// </summary>
+        public static GoodReadAction OnGoodRead
+        {
+            get
+            {                
+                // Unlike the other getters there is no empty or "N" check, so a missing setting
+                // makes int.Parse throw.
+                GoodReadAction value = (GoodReadAction)int.Parse(Get(XML_GoodRead, string.Empty));                
+                return value;
+            }
+            set
+            {
+                Set(XML_GoodRead, (int)value);
+            }
+        }        
+
+        #endregion
+
+        #region Magnetic Stripe Reader
+
+        const String XML_MagStripeReader =
+              "<Subsystem Name=\"Data Collection\">" +
+                  "<Group Name=\"Magnetic Stripe Reader\">" +
+                     "<Field Name=\"Enable Magnetic Stripe Reader\">{0}</Field>" +
+                  "</Group>" +
+              "</Subsystem>";
+
+        /// <summary>
+        /// The device has an attached magnetic stripe reader
+        /// </summary>
+        static public bool MagStripeReader_Supported
+        {
+            get
+            {
+                string value = Get(XML_MagStripeReader, string.Empty);
+                return !string.IsNullOrEmpty(value) && value.CompareTo(NotAvailable) != 0;
+            }
+        }
+
+        static public bool MagStripeReader_Enabled
+        {
+            get
+            {
+                return Get(XML_MagStripeReader, string.Empty) == "1";
+            }
+            set
+            {
+                Set(XML_MagStripeReader, value ? 1 : 0);
+            }
+        }
+
+        #endregion
+
+        #region Imager
+
+        const String XML_IlluminationLevel =
+              "<Subsystem Name=\"Data Collection\">" +
+                  "<Group Name=\"Scanners\" Instance=\"0\">" +
+                     "<Group Name=\"Imager Settings\">" +
+                        "<Field Name=\"Illumination Level\">{0}</Field>" +
+                     "</Group>" +
+                  "</Group>" +
+              "</Subsystem>";
+
+        /// <summary>
+        /// Illumination level of the imager; 0 is off and also what an unavailable setting reads
+        /// </summary>
+        static public int IlluminationLevel
+        {
+            get
+            {
+                string value = Get(XML_IlluminationLevel, string.Empty);
+                if (!string.IsNullOrEmpty(value) && value.CompareTo(NotAvailable) != 0)
+                {
+                    return int.Parse(value);
+                }
+                return 0;
+            }
+            set
+            {
+                Set(XML_IlluminationLevel, value);
+            }
+        }
+
+        #endregion
+
+        #region WWAN
+
+        const String XML_WWAN_Radio =
+              "<Subsystem Name=\"Communications\">" +
+                  "<Group Name=\"WWAN Radio\">" +
+                     "<Field Name=\"Enable Radio\">{0}</Field>" +
+                  "</Group>" +
+              "</Subsystem>";
+
+        /// <summary>
+        /// The device has a WWAN radio
+        /// </summary>
+        static public bool WWAN_Available
+        {
+            get
+            {
+                string value = Get(XML_WWAN_Radio, string.Empty);
+                return !string.IsNullOrEmpty(value) && value.CompareTo(NotAvailable) != 0;
+            }
+        }
+
+        static public bool WWAN_Enabled
+        {
+            get
+            {
+                return Get(XML_WWAN_Radio, string.Empty) == "1";
+            }
+            set
+            {
+                Set(XML_WWAN_Radio, value ? 1 : 0);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using Intermec.Components;
+using TypeInfo = Intermec.Components.TypeInfo;
 
 namespace FeaturesDemoComponents.Shared_Classes
 {
