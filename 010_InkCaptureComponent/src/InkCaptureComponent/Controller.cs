@@ -228,12 +228,17 @@ namespace InkCaptureComponent
        /// </summary>
        public void Dispose()
        {
-           // Only the capture view is disposed here; the background and save views are not
-           // released by this method.
+           // The capture and save views are disposed here; the save view also releases the
+           // message boxes it owns, whose finalizers would otherwise lay out a finalized form.
            if (captureView != null)
            {
                captureView.Dispose();
                captureView = null;
+           }
+           if (saveView != null)
+           {
+               saveView.Dispose();
+               saveView = null;
            }
        }
 
