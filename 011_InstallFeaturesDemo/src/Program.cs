@@ -35,10 +35,11 @@ namespace InstallFeaturesDemo
             {
                 Process process = new Process();
                 // The desktop installer is checked first, so a system with MSIexec at this path
-                // always gets the .msi, whatever its processor.
-                if (File.Exists(MSI_Exec))
+                // (or on the PATH) always gets the .msi, whatever its processor.
+                string msiExec = FindMSIexec();
+                if (msiExec != null)
                 {
-                    process.StartInfo.FileName = MSI_Exec;
+                    process.StartInfo.FileName = msiExec;
                     process.StartInfo.Arguments = string.Format(MSI_Parameters, args[0]);
                 }
                 else if (File.Exists(wceLoad))
@@ -142,6 +143,23 @@ namespace InstallFeaturesDemo
         }
 
         /// <summary>
+        /// MSIexec at its place in the system folder, else the first one on the PATH; null when
+        /// there is none.
+        /// </summary>
+        private static string FindMSIexec()
+        {
+            if (File.Exists(MSI_Exec))
+                return MSI_Exec;
+            foreach (string dir in (Environment.GetEnvironmentVariable("PATH") ?? string.Empty).Split(Path.PathSeparator))
+            {
+                string path = Path.Combine(dir, MSI_Exec.Substring(MSI_Exec.LastIndexOf('\\') + 1));
+                if (File.Exists(path))
+                    return path;
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Every call opens Install.txt beside the executable in append mode and closes it again,
         /// so the log survives a crash part way through.
         /// </summary>
@@ -151,8 +169,8 @@ namespace InstallFeaturesDemo
             // find the local directory for the exe, remember that the type of exe is dictated
             // by the cab service, so we can't take the "standard" approach
             string execPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-            // need to strip out the 'file:\' from the log path
-            execPath = execPath.Replace(@"file:\", string.Empty);
+            // need to strip out the 'file:\' (or Mono's 'file:') from the log path
+            execPath = execPath.Replace(@"file:\", string.Empty).Replace("file:", string.Empty);
             try
             {
                 streamOut = new StreamWriter(Path.Combine(execPath, "Install.txt"), true);

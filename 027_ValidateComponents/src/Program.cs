@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Reflection; 
 using System.Runtime.InteropServices;
 using Intermec.Components;
+using TypeInfo = Intermec.Components.TypeInfo;
 
 
 
@@ -39,7 +40,7 @@ namespace ValidateComponents
          {
              ParseArgs(args);  
 
-             currentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+             currentDirectory = ReflectionHelper.GetCurrentDirectory();
              fullPathFilename = Path.Combine(currentDirectory, fileName);
              string filename = Path.GetFileName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 

@@ -249,14 +249,14 @@ namespace Intermec
             // Returns path location 
             string filepath;
 
-	        filepath=Assembly.GetExecutingAssembly().GetName().CodeBase;
+	        filepath=new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
 	        filepath = filepath.Replace("/","\\");
 	        filepath = filepath.Replace("file:\\\\\\","");
 	        filepath = filepath.Replace("file:\\\\","");
 	        filepath = filepath.Replace("file:\\","");
 
 	        // Drops the assembly file name to leave its folder, e.g. "C:\Tools\setup.dll" gives
-	        // "C:\Tools". UNC code bases lose their leading backslashes in the replaces above.
+	        // "C:\Tools".
 	        int lastEntry = filepath.LastIndexOf("\\");
 	        if ( lastEntry > -1 )
 		        filepath = filepath.Substring(0, lastEntry);

@@ -71,8 +71,8 @@ namespace XmlFixUp
 			fullpath = Path.GetDirectoryName( 
 				System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase );		
 		
-			// Get rid of any file:\\ info
-			fullpath = fullpath.Replace("file:\\","");
+			// Get rid of any file:\\ (or Mono's file:) info
+			fullpath = fullpath.Replace("file:\\","").Replace("file:","");
 
 			// Strip off \ if any trailing
 			fullpath = fullpath.TrimEnd(new char[]{'\\'});
