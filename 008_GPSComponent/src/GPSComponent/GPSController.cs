@@ -119,6 +119,7 @@ namespace GPSComponent
             {
                 SettingsView = new GpsSettingsForm();
             }
+            SettingsView.CurrentPosition = View.CurrentPosition;
             SettingsView.ShowDialog();
         }
 

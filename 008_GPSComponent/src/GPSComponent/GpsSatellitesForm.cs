@@ -254,9 +254,9 @@ namespace GPSComponent
         private void GpsSatellitesForm_OnTimer(Object state)
         {
             //Request an update of the satellite view, however avoid unnecessary 
-            //calls when form is disposed.
+            //calls when form is disposed or has no window yet (the first tick comes at once).
 
-            if (!IsDisposed)
+            if (!IsDisposed && IsHandleCreated)
             {
                 // This blocks the timer thread until the UI update is done.
                 this.Invoke(new System.Action(UpdateForm));
