@@ -106,3 +106,12 @@ int CloseHandle(void *handle)
     free(handle);
     return handle != NULL;
 }
+
+/*
+ * GetWindowLong (GPS GpsSatellitesForm, GWL_STYLE): the windows here are Mono's own and keep no
+ * native style word, so no style bits (no scroll bars shown) are reported for any index.
+ */
+int GetWindowLong(void *hWnd, int index)
+{
+    return 0;
+}
