@@ -57,6 +57,11 @@ namespace Intermec.Device {
             /// </summary>
             AccelerometerEnabled = 0x00000004,
             /// <summary>
+            /// The names other callers use: the accelerometer, and the compass with the orientation
+            /// </summary>
+            Accelerometer = AccelerometerEnabled,
+            OrientationAndCompass = CompassEnabled | OrientationEnabled,
+            /// <summary>
             /// Enable everything
             /// </summary>
             AllEnabled = 0xFFFFFFFF,
