@@ -21,7 +21,30 @@ namespace Intermec.Components.Printing
         IPL = 2,
         Fingerprint = 3,
         XSim = 4,
-        CSim = 5
+        CSim = 5,
+        DirectProtocol = 6,
+        ESCPOS = 7,
+        PDL = 8,
+        NL = 9,
+        XSIMESC = 10,
+        XSIMIPL = 11,
+        PL_FP2 = 12,
+        // The same languages under the names the components use
+        NoLanguage = Unknown,
+        NotSet = Unknown,
+        PL_UNKNOWN = Unknown,
+        ESCP = EscP,
+        ESC = EscP,
+        PL_ESCP = EscP,
+        ESCPPlus = EscP,
+        PL_IPL = IPL,
+        PL_IP = IPL,
+        FP = Fingerprint,
+        PL_FP = Fingerprint,
+        Line_Print = Fingerprint,
+        XSIM = XSim,
+        PrintPad = XSim,
+        Easy80 = XSim
     }
     /// <summary>
     /// An enumerated list of printer models that are common to Printbar.
@@ -46,7 +69,40 @@ namespace Intermec.Components.Printing
         PB51 = 15,
         PR2 = 16,
         PR3 = 17,
-        PM4i = 18
+        PM4i = 18,
+        PM41 = 19,
+        PM43 = 20,
+        PM43e = 21,
+        PW40 = 22,
+        PX4 = 23,
+        XP4i = 24,
+        XP4ie = 25,
+        Pro4 = 26,
+        Pro5S = 27,
+        PR4 = 28,
+        PC43 = 29,
+        PM43c = 30,
+        PM_PR3HC_RH = 31,
+        PM_PR4HC_LH = 32,
+        EasyCoder_PB22_PB32 = 33,
+        EasyCoder_PR2_PR3 = 34,
+        XSimulator = 35,
+        XSimulatorMSR = 36,
+        // The same printers under the names the components use
+        PM_UNKNOWN = Unknown,
+        PM_PB31 = PB31,
+        PM_PR3 = PR3,
+        PM_PR4 = PR4,
+        EasyCoder_PB51 = PB51,
+        EasyCoder_PM43 = PM43,
+        EasyCoder_PM43c = PM43c,
+        EasyCoder_PC43 = PC43
+    }
+    /// <summary>
+    /// The state a printer reports.
+    /// </summary>
+    public enum PrinterStatus
+    {
     }
     /// <summary>
     /// A high-level Windows Mobile printing object that abstracts away the details of dealing with the

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Intermec.Components.UI.Controls;
 
 namespace Intermec.Components.UI
 {

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 
 using System.Windows.Forms;
+using Intermec.Components.UI.Controls;
 
 namespace Intermec.Components.UI
 {

@@ -115,3 +115,119 @@ int GetWindowLong(void *hWnd, int index)
 {
     return 0;
 }
+
+/*
+ * Calls of the controls library (Intermec.Components.UI).
+ * PlaySound plays a wave (RIFF WAVE, from a file or from memory) on this machine's output, which
+ * is silent: an asynchronous play returns at once, a synchronous one lasts as long as the sound.
+ * A file name without a folder is looked up in \Windows, where the device keeps its sounds. It
+ * fails, as on the device, for a sound that is missing or is not a wave.
+ */
+#include <dlfcn.h>
+#include <stdio.h>
+#include <string.h>
+#include <unistd.h>
+
+#define SND_ASYNC 0x0001
+#define SND_MEMORY 0x0004
+
+/* Length in milliseconds of the wave's data, or -1 when it is not a wave. */
+static long WaveDuration(const unsigned char *wave, long size)
+{
+    long at = 12, byteRate = 0, chunk;
+    if (size < 12 || memcmp(wave, "RIFF", 4) || memcmp(wave + 8, "WAVE", 4))
+        return -1;
+    while (at + 8 <= size)
+    {
+        chunk = wave[at + 4] | wave[at + 5] << 8 | wave[at + 6] << 16 | (long)wave[at + 7] << 24;
+        if (!memcmp(wave + at, "fmt ", 4) && at + 20 <= size)
+            byteRate = wave[at + 16] | wave[at + 17] << 8 | wave[at + 18] << 16 | (long)wave[at + 19] << 24;
+        else if (!memcmp(wave + at, "data", 4) && byteRate > 0)
+            return chunk * 1000 / byteRate;
+        at += 8 + chunk + (chunk & 1);
+    }
+    return -1;
+}
+
+int PlaySound(const char *sound, void *module, int flags)
+{
+    char path[4096];
+    unsigned char *wave = (unsigned char *)sound;
+    long size, duration;
+    FILE *file;
+    char *c;
+    if (sound == NULL)
+        return 0;
+    if (flags & SND_MEMORY)
+    {
+        size = 8 + (wave[4] | wave[5] << 8 | wave[6] << 16 | (long)wave[7] << 24);
+        duration = WaveDuration(wave, size);
+    }
+    else
+    {
+        snprintf(path, sizeof(path), "%s%s", strpbrk(sound, "\\/") ? "" : "/Windows/", sound);
+        for (c = path; *c; c++)
+            if (*c == '\\')
+                *c = '/';
+        if ((file = fopen(path, "rb")) == NULL)
+            return 0;
+        fseek(file, 0, SEEK_END);
+        size = ftell(file);
+        rewind(file);
+        wave = malloc(size > 0 ? size : 1);
+        size = fread(wave, 1, size, file);
+        fclose(file);
+        duration = WaveDuration(wave, size);
+        free(wave);
+    }
+    if (duration < 0)
+        return 0;
+    if (!(flags & SND_ASYNC))
+        usleep(duration * 1000);
+    return 1;
+}
+
+/* The output's volume: low word left channel, high word right; it starts at full. */
+static unsigned int volume = 0xFFFFFFFF;
+
+int waveOutSetVolume(void *device, unsigned int newVolume)
+{
+    volume = newVolume;
+    return 0;
+}
+
+int waveOutGetVolume(void *device, unsigned int *currentVolume)
+{
+    *currentVolume = volume;
+    return 0;
+}
+
+/* The window that holds the mouse capture, as set through SetCapture. */
+static void *capture;
+
+void *GetCapture(void)
+{
+    return capture;
+}
+
+void *SetCapture(void *hWnd)
+{
+    void *previous = capture;
+    capture = hWnd;
+    return previous;
+}
+
+/*
+ * DeleteObject: the GDI objects reaching it here are the bitmaps of Bitmap.GetHbitmap, which under
+ * Mono is a libgdiplus image; it is disposed there.
+ */
+int DeleteObject(void *object)
+{
+    static int (*disposeImage)(void *);
+    if (disposeImage == NULL)
+    {
+        void *gdiplus = dlopen("libgdiplus.so.0", RTLD_LAZY);
+        disposeImage = gdiplus != NULL ? dlsym(gdiplus, "GdipDisposeImage") : NULL;
+    }
+    return object != NULL && disposeImage != NULL && disposeImage(object) == 0;
+}
