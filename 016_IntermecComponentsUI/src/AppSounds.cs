@@ -68,7 +68,9 @@ namespace Intermec.Components.UI
             /// </summary>
             MEDIUM = unchecked((int)0x99999999),
             HIGH = unchecked((int)0xCCCCCCCC),
-            VERY_HIGH = unchecked((int)0xFFFFFFFF)
+            VERY_HIGH = unchecked((int)0xFFFFFFFF),
+            // The name the camera component uses
+            off = OFF
         }
         #endregion
 
