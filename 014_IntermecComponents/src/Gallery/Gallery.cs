@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
 using Intermec.Components.Shared;
+using Intermec.Components.UI;
 
 namespace Intermec.Components.Gallery
 {
@@ -14,6 +15,7 @@ namespace Intermec.Components.Gallery
     {
         #region Private Members
 
+        private const string componentName = "Gallery";
         private bool disposed;
         private IGalleryForm galleryForm;
         private int index;
@@ -30,6 +32,53 @@ namespace Intermec.Components.Gallery
 #pragma warning disable 0067 // Hide unused events warning
         public event EventHandler Disposed;
 #pragma warning restore 0067
+
+        /// <summary>
+        /// Shows the gallery until the user leaves it.
+        /// </summary>
+        /// <param name="parameters">The folders to browse (the folders of the resource "FileTypes"
+        /// when none is given) and the picture files to show, in any order.</param>
+        /// <returns>null</returns>
+        public object Start(params object[] parameters)
+        {
+            List<string> folders = new List<string>();
+            if (parameters != null)
+            {
+                foreach (object parameter in parameters)
+                {
+                    string path = parameter as string;
+                    if (string.IsNullOrEmpty(path)) continue;
+
+                    if (Directory.Exists(path))
+                        folders.Add(path);
+                    else
+                        Add(path);
+                }
+            }
+
+            if (folders.Count > 0)
+            {
+                ImagePaths = folders.ToArray();
+            }
+
+            ShowDialog();
+            return null;
+        }
+
+        public string ResourceRoot
+        {
+            get { return Name; }
+        }
+
+        public string Name
+        {
+            get { return componentName; }
+        }
+
+        public bool Supported
+        {
+            get { return true; }
+        }
 
         #endregion
 
@@ -61,6 +110,8 @@ namespace Intermec.Components.Gallery
         /// <param name="modal"></param>
         public Gallery(bool modal)
         {
+            ResourceHelper.ComponentName = componentName;
+
             galleryForm = new GalleryForm();
             // Starts hidden; callers turn it on through ShowSendToServerButton.
             galleryForm.ShowSendToServerButton = false;
@@ -157,17 +208,15 @@ namespace Intermec.Components.Gallery
                 foreach (string type in fileTypes)
                 {
                     //Only add directories that also have the file type.  Previously resulted in selecting the wrong thumbnail.
-                    if (galleryForm.ShowThumbnails && Directory.Exists(type))
-                    {
-                        galleryForm.Add(new ImageInfo(type, Size.Empty));
-                    }
-                    else
+                    if (Directory.Exists(type))
                     {
                         foreach (string file in Directory.GetFiles(type))
                         {
                             // GetFiles returns full paths, so this check only matters if an entry
                             // is exactly "." or "..".
                             if (file == "." || file == "..") continue;
+                            // Only pictures: the .gps file beside a picture is read by its ImageInfo.
+                            if (!SupportedImageFormats.IsSupported(file)) continue;
 
                             FileInfo fileInfo = new FileInfo(file);
 
@@ -176,8 +225,8 @@ namespace Intermec.Components.Gallery
                             opInfo.Name = fileInfo.Name;
                             opInfo.Path = fileInfo.DirectoryName;
                             opInfo.Size = Size.Empty;
-                            // Files found by the scan go only into this list, not into the form.
                             images.Add(opInfo);
+                            galleryForm.Add(opInfo);
                         }
                     }
                 }
@@ -303,6 +352,8 @@ namespace Intermec.Components.Gallery
         private void form_MoveForward(object sender, EventArgs e)
         {
             this.galleryForm.ShowWaitIndicator = true;
+            // The step starts from the image the form shows (a thumbnail may have been picked).
+            if (this.galleryForm.CurrentIndex >= 0) this.index = this.galleryForm.CurrentIndex;
 
             // index stays within 0..Count-1. At the last image nothing changes, and only the
             // button states are updated.
@@ -324,6 +375,7 @@ namespace Intermec.Components.Gallery
         private void form_MoveBackward(object sender, EventArgs e)
         {
             this.galleryForm.ShowWaitIndicator = true;
+            if (this.galleryForm.CurrentIndex >= 0) this.index = this.galleryForm.CurrentIndex;
             // Enabled first and then recomputed below from the final index.
             this.galleryForm.CanMoveForward = true;
 
@@ -350,6 +402,7 @@ namespace Intermec.Components.Gallery
                 {
                     try { File.Delete(info.FullName); }
                     catch { }
+                    this.galleryForm.Remove(info);
                 }
 
                 this.images.Clear();
@@ -358,6 +411,7 @@ namespace Intermec.Components.Gallery
             {
                 // The entry is taken out of both lists before the file is deleted, so a failed
                 // File.Delete does not leave it showing. That exception is not caught here.
+                if (this.galleryForm.CurrentIndex >= 0) this.index = this.galleryForm.CurrentIndex;
                 this.images.Remove((ImageInfo)sender);
                 this.galleryForm.Remove((ImageInfo)sender);
 
@@ -373,12 +427,14 @@ namespace Intermec.Components.Gallery
 
                 if (this.index >= images.Count)  //Will happen if last index is deleted
                 {
-                    // If the list is now empty this gives -1, and setting CurrentIndex to -1
-                    // throws.
+                    // If the list is now empty this gives -1: the form then shows no image.
                     this.index = this.images.Count - 1;
                 }
 
-                this.galleryForm.CurrentIndex = this.index;
+                if (this.index >= 0)
+                    this.galleryForm.CurrentIndex = this.index;
+                else
+                    this.galleryForm.CurrentImageInfo = null;
 
                 this.galleryForm.ShowWaitIndicator = false;
             }

@@ -114,7 +114,7 @@ namespace Intermec.Components.Gallery
             // imageViewer
             //
             this.imageViewer.Controls.Add(this.labelImageName);
-            this.imageViewer.Dock = System.Windows.Forms.DockStyle.Top;
+            this.imageViewer.Dock = System.Windows.Forms.DockStyle.Fill;
             this.imageViewer.Location = new System.Drawing.Point(0, 0);
             this.imageViewer.Name = "imageViewer";
             this.imageViewer.Size = new System.Drawing.Size(240, 268);
@@ -124,7 +124,7 @@ namespace Intermec.Components.Gallery
             // selectThumbnail
             //
             this.selectThumbnail.Columns = 1;
-            this.selectThumbnail.Dock = System.Windows.Forms.DockStyle.Top;
+            this.selectThumbnail.Dock = System.Windows.Forms.DockStyle.Fill;
             this.selectThumbnail.Location = new System.Drawing.Point(0, 0);
             this.selectThumbnail.MaintainAspectRatio = true;
             this.selectThumbnail.Name = "selectThumbnail";

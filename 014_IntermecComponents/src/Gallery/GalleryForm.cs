@@ -257,6 +257,21 @@ namespace Intermec.Components.Gallery
             }
         }
 
+
+        /// <summary>
+        /// The arrow keys go to GalleryForm_KeyDown, as on the device, instead of moving the focus
+        /// between the controls.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (keyData == Keys.Left || keyData == Keys.Right || keyData == Keys.Up || keyData == Keys.Down)
+            {
+                return false;
+            }
+
+            return base.ProcessDialogKey(keyData);
+        }
+
         #endregion
 
 

@@ -14,11 +14,24 @@ namespace Intermec.Components.Gallery
         public string FullName
         {
             get { return fullName; }
+            set { fullName = value; }
         }
+        string name;
         public string Name
         {
-            // Only the last part of the path, e.g. "\Photos\a.jpg" gives "a.jpg".
-            get { return System.IO.Path.GetFileName(fullName); }
+            // Only the last part of the path, e.g. "\Photos\a.jpg" gives "a.jpg", unless a name
+            // was set.
+            get { return name ?? System.IO.Path.GetFileName(fullName); }
+            set { name = value; }
+        }
+        string path;
+        /// <summary>
+        /// The folder of the picture.
+        /// </summary>
+        public string Path
+        {
+            get { return path ?? System.IO.Path.GetDirectoryName(fullName); }
+            set { path = value; }
         }
         DateTime creationDate;
         /// <summary>
@@ -44,6 +57,7 @@ namespace Intermec.Components.Gallery
         public Image Image
         {
             get { if (image != null) return this.image; else return null; }
+            set { image = value; }
         }
 
         Size size;
@@ -67,6 +81,23 @@ namespace Intermec.Components.Gallery
 
         private ImageInfo()
         {
+        }
+
+        /// <summary>
+        /// Information about the picture file: its creation date and the text of the .gps file
+        /// beside it (empty when there is none).
+        /// </summary>
+        /// <param name="fullName">Full path of the picture</param>
+        /// <param name="size">Size to load it at; Size.Empty loads it at full size</param>
+        public ImageInfo(string fullName, Size size)
+            : this(fullName, System.IO.File.GetCreationTime(fullName), null, string.Empty)
+        {
+            string gpsFile = System.IO.Path.ChangeExtension(fullName, ".gps");
+            if (System.IO.File.Exists(gpsFile))
+            {
+                this.gpsInfo = System.IO.File.ReadAllText(gpsFile).Trim();
+            }
+            this.size = size;
         }
 
         /// <summary>
