@@ -83,15 +83,13 @@ namespace ScanningComponent
             ScannerType availableScanners = FeaturesDemoComponents.SmartSystemsAPIWrapper.AvailableScanners;
             string scannerName = defaultScanner;
 
-            if( ( availableScanners & ScannerType.Bluetooth ) == ScannerType.Bluetooth )
+            if( ( availableScanners & ScannerType.BlueTooth ) == ScannerType.BlueTooth )
             {
                 DebugLog.Write( DebugLog.LOGLEVEL.LOGLEVEL_VERBOSE, "BT scanner detected. Using BTScanners" );
                 scannerName = btScanner;
                 SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.Bluetooth_Scanner_Supports_2D_Barcodes;
             }
-            else if( ( availableScanners & ScannerType.COM1_and_COM2 ) == ScannerType.COM1_and_COM2
-                    ||
-                     ( availableScanners & ScannerType.COM1 ) == ScannerType.COM1 )
+            else if( ( availableScanners & ScannerType.Tethered ) == ScannerType.Tethered )
             {
                 // If neither COM scanner is enabled, the name stays "default" and the 2D flag on
                 // the settings form keeps its earlier value.

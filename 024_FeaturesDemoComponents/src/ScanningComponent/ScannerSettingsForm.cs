@@ -805,10 +805,9 @@ namespace ScanningComponent
 
                     // The new read replaces the cached values and checkboxes with what the reader
                     // currently holds, which drops the unsaved edits. The close itself is not
-                    // cancelled here.
-                    loadingThread = new Thread(new ThreadStart(GetSymbologyInfo));
-                    loadingThread.IsBackground = true;
-                    loadingThread.Start();
+                    // cancelled here. It reads on this thread, as the save does: once the form
+                    // has closed, a reading thread could no longer reach its window.
+                    GetSymbologyInfo();
                 }
             }
             
