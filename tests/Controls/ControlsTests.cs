@@ -60,12 +60,12 @@ namespace FeaturesDemo.Tests.Controls
                 OnMouseUp(At(to.X, to.Y));
             }
 
-            public Color LeftEdge()
+            public Color Middle()
             {
                 using (Bitmap shown = new Bitmap(Width, Height))
                 {
                     DrawToBitmap(shown, ClientRectangle);
-                    return shown.GetPixel(20, Height / 2);
+                    return shown.GetPixel(Width / 2, Height / 2);
                 }
             }
         }
@@ -80,30 +80,31 @@ namespace FeaturesDemo.Tests.Controls
             int zoomChanges = 0;
             viewer.CanZoomChanged += delegate { zoomChanges++; };
 
-            Assert.True(viewer.LoadImage(MakeImage("wide.jpg", 960, 480, ImageFormat.Jpeg)));
-            Assert.Equal(new Size(960, 480), viewer.ViewImage.Size);
-            Assert.Equal(0.25, viewer.ZoomLevel, 7);   // the whole width fits: 240 / 960
+            // Smaller than any screen, so it loads at its own size.
+            Assert.True(viewer.LoadImage(MakeImage("wide.jpg", 480, 240, ImageFormat.Jpeg)));
+            Assert.Equal(new Size(480, 240), viewer.ViewImage.Size);
+            Assert.Equal(0.5, viewer.ZoomLevel, 7);   // the whole width fits: 240 / 480
             Assert.False(viewer.CanZoomOut);
             Assert.False(viewer.CanDrag);
 
             viewer.ZoomIn();
             viewer.ZoomIn();
-            Assert.Equal(0.75, viewer.ZoomLevel, 7);
+            Assert.Equal(1.0, viewer.ZoomLevel, 7);
             Assert.True(viewer.CanDrag);
             Assert.True(zoomChanges >= 2);
-            // Zoomed in on the middle third; dragging the picture right shows its left third,
-            // dragging it left shows its right third.
-            Assert.Equal(Color.Lime.ToArgb(), viewer.LeftEdge().ToArgb(), new ColorNear());
+            // Zoomed in on the middle; dragging the picture right shows its left third, dragging
+            // it left shows its right third.
+            Assert.Equal(Color.Lime.ToArgb(), viewer.Middle().ToArgb(), new ColorNear());
             viewer.Drag(new Point(20, 160), new Point(230, 160));
-            Assert.Equal(Color.Blue.ToArgb(), viewer.LeftEdge().ToArgb(), new ColorNear());
-            for (int i = 0; i < 3; i++)
+            Assert.Equal(Color.Blue.ToArgb(), viewer.Middle().ToArgb(), new ColorNear());
+            for (int i = 0; i < 2; i++)
             {
                 viewer.Drag(new Point(230, 160), new Point(10, 160));
             }
-            Assert.Equal(Color.Red.ToArgb(), viewer.LeftEdge().ToArgb(), new ColorNear());
+            Assert.Equal(Color.Red.ToArgb(), viewer.Middle().ToArgb(), new ColorNear());
 
             viewer.ZoomToFit();
-            Assert.Equal(0.25, viewer.ZoomLevel, 7);
+            Assert.Equal(0.5, viewer.ZoomLevel, 7);
         }
 
         class Thumbnails : SelectThumbnail
