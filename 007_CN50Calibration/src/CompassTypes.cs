@@ -51,4 +51,38 @@ namespace CN50Calibration
 
     public delegate void CalibrationEventHandler(object sender, CalibrationArgs Args);
     public delegate void CompassEventHandler(object sender, CompassArgs Args);
+
+    /// <summary>
+    /// Which axes are calibrated, and which got better since the last status.
+    /// </summary>
+    public class CalibrationArgs : EventArgs
+    {
+        public Boolean XCalibrated;
+        public Boolean YCalibrated;
+        public Boolean ZCalibrated;
+        public Boolean XBetter;
+        public Boolean YBetter;
+        public Boolean ZBetter;
+
+        public CalibrationArgs(Boolean XCalibrated, Boolean YCalibrated, Boolean ZCalibrated,
+            Boolean XBetter, Boolean YBetter, Boolean ZBetter)
+        {
+            this.XCalibrated = XCalibrated;
+            this.YCalibrated = YCalibrated;
+            this.ZCalibrated = ZCalibrated;
+            this.XBetter = XBetter;
+            this.YBetter = YBetter;
+            this.ZBetter = ZBetter;
+        }
+    } // CalibrationArgs
+
+    public class CompassArgs : EventArgs
+    {
+        public CompassData Data;
+
+        public CompassArgs(CompassData Data)
+        {
+            this.Data = Data;
+        }
+    } // CompassArgs
 } // namepace

@@ -113,7 +113,7 @@ int InitSensorFunctions(int async)
     if (!Load())
         return GSL_ERROR_OPENING_SENSOR;
     initialised = 1;
-    asynchronous = async;
+    asynchronous = asynchronous || async;
     return GSL_NO_ERROR;
 }
 
@@ -128,7 +128,7 @@ int ITCInitSensors(unsigned int sensorTypes, int async)
 void DeinitSensorFunctions(void)
 {
     pthread_mutex_lock(&lock);
-    initialised = 0;
+    initialised = asynchronous = 0;
     pthread_cond_broadcast(&wake);
     pthread_mutex_unlock(&lock);
 }
