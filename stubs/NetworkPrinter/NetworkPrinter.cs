@@ -11,6 +11,7 @@
 //   PrinterName=Office printer
 //   BluetoothMACAddress=0010C6123456
 //   HCD=false                     (true: it also answers HCD, with every line but this one)
+//   MediaType=LABEL (w GAPS)      (what its setup reports for the media; none: it does not answer)
 // Without that file it reports nothing: it answers no query.
 using System;
 using System.Collections.Generic;
@@ -36,10 +37,13 @@ namespace NetworkPrinter
         private const string Query_HCD_Start = "<DevInfo Action=\"RQ_CONN\"></DevInfo>";
         private const string Query_HCD_SystemInfo = "<DevInfo Action=\"SystemInfo\"></DevInfo>";
         private const string Query_HCD_End = "<DevInfo Action=\"END_CONN\"></DevInfo>";
+        // What the Print Sample (022) sends to read the media type from the printer's setup
+        private const string Query_IPL_Media = "\x02\x1B.y, setup sw\x03";
+        private const string Query_FP_Media = "INPUT OFF\nIMMEDIATE ON\nrun\"setup sw\"\n";
 
         private static readonly string[] queries = { Query_IR, Query_P, Query_ESCP_NameAndAddress, Query_IPL_FP,
             Query_FP_Name, Query_FP_Address, Query_IPL_NameAndAddress, Query_HCD, Query_HCD_Start,
-            Query_HCD_SystemInfo, Query_HCD_End };
+            Query_HCD_SystemInfo, Query_HCD_End, Query_IPL_Media, Query_FP_Media };
 
         // Bytes as they are, one character each
         private static readonly Encoding bytes = Encoding.GetEncoding(28591);
@@ -222,6 +226,10 @@ namespace NetworkPrinter
                 {
                     return "DEV_NAME: " + Get("PrinterName") + "\r\nFACTORYDEF: 0\r\nDEV_ADDR: " + Get("BluetoothMACAddress") + "\r\nFIRMWARE: \r\n";
                 }
+                if (query == Query_IPL_Media)
+                {
+                    return Get("MediaType").Length > 0 ? "MEDIA ,MEDIA TYPE," + Get("MediaType") + "\r\n" : string.Empty;
+                }
             }
             else if (fingerprint)
             {
@@ -237,6 +245,10 @@ namespace NetworkPrinter
                 if (query == Query_FP_Address)
                 {
                     return "SETUP GET \"bt\",\"DEV_ADDR\",A$\r\nOk\rPRINT A$\r" + Get("BluetoothMACAddress") + "\r\nOk";
+                }
+                if (query == Query_FP_Media)
+                {
+                    return Get("MediaType").Length > 0 ? "MEDIA,MEDIA TYPE," + Get("MediaType") + "\r\n" : string.Empty;
                 }
                 return query.Replace("\x1B", string.Empty) + "\r\nUnrecognized token\r\nOk\r\n";
             }

@@ -26,7 +26,7 @@ namespace PrintingComponent
 
         tempString = fileName;
 
-        if (tempString.IndexOf(@"\") >= 0)
+        if (tempString.IndexOf(Path.DirectorySeparatorChar) >= 0)
         {
           directory = new FileInfo(tempString).DirectoryName;
           if (directory.Length != 0)

@@ -12,6 +12,7 @@ using System.Net;
 using System.Net.Sockets;
 using FeaturesDemoComponents;
 using Microsoft.Win32;
+using Intermec.DataCollection;
 namespace PrintingComponent
 {
     /// <summary>
@@ -63,6 +64,11 @@ namespace PrintingComponent
         private bool testRunning;
         private ITestLog testLog;
         private bool skipConnection = false;
+        /// <summary>
+        /// Text handed to Start by another component (Barcode Scanning's last scan); it is
+        /// printed once, on the first printer found.
+        /// </summary>
+        private string textToPrint = null;
         #endregion
         #region Properties
 
@@ -129,6 +135,10 @@ namespace PrintingComponent
             View.ResetDocumentList += new ResetDelegate(view_ResetDocumentList);
             View.PrintDocument += new PrintDelegate(view_PrintDocument);
             View.WifiSetupRequest += new EventHandler(view_WifiSetupRequest);
+            if (parameters != null && parameters.Length > 0)
+            {
+                textToPrint = parameters[0] is BarcodeReadEventArgs ? ((BarcodeReadEventArgs)parameters[0]).strDataBuffer : parameters[0] as string;
+            }
             
             // The printer search runs on a background thread while the dialog opens. View.Printer
             // may still be null at this point and gets updated later from that thread.
@@ -197,6 +207,7 @@ namespace PrintingComponent
                             RecordIfPrinterNeedsExtraFeed();
                             View.Printer = printer;
                             View.UpdateForm();
+                            PrintHandedInText();
                         }
                     }
                     catch (ThreadAbortException)
@@ -280,6 +291,7 @@ namespace PrintingComponent
                     {
                         View.Printer = printer;
                         View.UpdateForm();
+                        PrintHandedInText();
                     }
                 }
                 catch (ThreadAbortException)
@@ -431,7 +443,21 @@ namespace PrintingComponent
                 else // document was printed OK
                     ExtraFeedIfNeeded();
             }
+            else if (document is string)
+            {
+                View.Printer.Print((string)document);
+                ExtraFeedIfNeeded();
+            }
 
+        }
+
+        private void PrintHandedInText()
+        {
+            if (textToPrint != null && printer != null && printer.Language != PrinterLanguage.Unknown)
+            {
+                view_PrintDocument(textToPrint);
+                textToPrint = null;
+            }
         }
 
         private void view_ResetDocumentList(string pattern)
@@ -443,7 +469,7 @@ namespace PrintingComponent
         void view_WifiSetupRequest(object sender, EventArgs e)
         {
             if (wifiSettings == null)
-                wifiSettings = new WiFiSettings_FF_Form();
+                wifiSettings = new WiFiSettingsForm();
             // The background printer searches are aborted so they cannot overwrite printer or the
             // view while the settings dialog is open.
             KillExtraThreads();
@@ -739,7 +765,7 @@ namespace PrintingComponent
                 if (WifiSettingsView == null)
                 {
                     createdExtraWiFi = true;
-                    WifiSettingsView = new WiFiSettings_FF_Form();
+                    WifiSettingsView = new WiFiSettingsForm();
                 }
                 if (WifiSettingsView != null && WifiSettingsView is Form)
                 {

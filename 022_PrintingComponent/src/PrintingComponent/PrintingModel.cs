@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using FeaturesDemoComponents.AppSettings;
+using static FeaturesDemoComponents.AppSettings;
 
 namespace PrintingComponent
 {
@@ -19,8 +19,9 @@ namespace PrintingComponent
 
         public void Initialize(string pattern)
         {
-            // A missing document folder yields an empty list rather than an exception.
-            if (Directory.Exists(Globals.DocumentPath))
+            // A missing document folder, or an empty pattern (no printer), yields an empty list
+            // rather than an exception.
+            if (Directory.Exists(Globals.DocumentPath) && pattern.Length > 0)
                 documentFiles = new List<string>(Directory.GetFiles(Globals.DocumentPath, pattern));
             else
                 documentFiles = new List<string>();

@@ -456,7 +456,7 @@ namespace PrintingComponent{
 			Update();
 			// The scanner state is saved here and restored in PrinterForm_Closing, so the scanner
 			// stays off only while the form is open.
-			BarcodeScanner scanner = BarcodeScanner.GetInstance();
+			Intermec.DataCollection.BarcodeReader scanner = BarcodeScanner.GetInstance();
 			initialScannerEnableValue = scanner.ScannerEnable;
 			scanner.ScannerEnable = false;
         }
@@ -464,7 +464,7 @@ namespace PrintingComponent{
 		private void PrinterForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// Return the initial scanner state
-			BarcodeScanner scanner = BarcodeScanner.GetInstance();
+			Intermec.DataCollection.BarcodeReader scanner = BarcodeScanner.GetInstance();
 			scanner.ScannerEnable = initialScannerEnableValue;
 		}
 
