@@ -127,6 +127,9 @@ namespace Intermec.Components.UI
         public new DialogResult ShowDialog()
         {
             Show();
+            // The desktop's ShowDialog takes only a hidden form; Show has placed it and started
+            // its slide.
+            Visible = false;
             return base.ShowDialog();
         }
 
