@@ -63,11 +63,13 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
 
         /// <summary>
         /// Runs the steps on the form's UI thread while Start shows it; a step returns false to be
-        /// asked again on the next tick. Closes the form after the last step (or after 15 s).
+        /// asked again on the next tick. Closes the form after the last step; after 15 s or a
+        /// failed step it closes the message boxes and disposes of the form, so Start returns.
         /// </summary>
         static void Run(Func<object> start, params Func<bool>[] steps)
         {
             int step = 0;
+            Exception failure = null;
             DateTime deadline = DateTime.Now.AddSeconds(15);
             Timer timer = new Timer();
             timer.Interval = 100;
@@ -78,19 +80,36 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
                 {
                     return;
                 }
-                while (step < steps.Length && DateTime.Now < deadline && steps[step]())
+                try
                 {
-                    step++;
+                    while (step < steps.Length && DateTime.Now < deadline && steps[step]())
+                    {
+                        step++;
+                    }
                 }
-                if (step == steps.Length || DateTime.Now >= deadline)
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+                if (step == steps.Length)
                 {
                     timer.Stop();
                     form.Close();
+                }
+                else if (failure != null || DateTime.Now >= deadline)
+                {
+                    timer.Stop();
+                    NoMessageBox(form);
+                    ((Form)form).Dispose();
                 }
             };
             timer.Start();
             start();
             timer.Dispose();
+            if (failure != null)
+            {
+                throw failure;
+            }
             Assert.True(step == steps.Length, "stopped at step " + step);
         }
 
@@ -112,16 +131,24 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
         }
 
         /// <summary>
-        /// Closes a message box that the form shows, and answers true once it has.
+        /// True once the transfer thread shows a message box beside the form.
         /// </summary>
-        static bool CloseMessageBox(Form form)
+        static bool MessageBoxShown(Form form)
         {
-            Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible);
-            if (box != null)
+            return !NoMessageBox(form);
+        }
+
+        /// <summary>
+        /// Asks every message box beside the form to close; true when none is open.
+        /// </summary>
+        static bool NoMessageBox(Form form)
+        {
+            Form[] boxes = Application.OpenForms.Cast<Form>().Where(f => f != form && f.Visible).ToArray();
+            foreach (Form box in boxes.Where(b => b.IsHandleCreated))
             {
                 box.BeginInvoke(new MethodInvoker(box.Close));
             }
-            return box != null;
+            return boxes.Length == 0;
         }
 
         #endregion
@@ -216,8 +243,8 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
 
             Run(() => controller.Start(source, @"\Incoming", 1),
                 () => { Click(form, "buttonSelectAll"); Click(form, "buttonSend"); return true; },
-                () => timedOut && CloseMessageBox(form),
-                () => form.Controls["buttonSend"].Enabled);
+                () => timedOut && MessageBoxShown(form),
+                () => NoMessageBox(form) && form.Controls["buttonSend"].Enabled);
             controller.Dispose();
 
             Assert.False(Directory.Exists(Path.Combine(server, "Incoming")));
@@ -249,8 +276,8 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
             controller.FileTransfer.TransferFailed += delegate(object value) { reason = value; };
             Run(() => controller.Start(source, @"\Incoming"),
                 () => { Click(form, "buttonSelectAll"); Click(form, "buttonSend"); return true; },
-                () => reason != null && CloseMessageBox(form),
-                () => form.Controls["buttonSend"].Enabled);
+                () => reason != null && MessageBoxShown(form),
+                () => NoMessageBox(form) && form.Controls["buttonSend"].Enabled);
             controller.Dispose();
 
             Assert.Equal("Not connected to SmartSystems", reason);
