@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using FeaturesDemoComponents;
 using Intermec.Components;
 using Intermec.Components.Test;
 using Intermec.DataCollection;
+using Microsoft.Win32;
 using ScanningComponent;
 using Xunit;
 
@@ -70,9 +72,9 @@ namespace FeaturesDemo.Tests.BarcodeScanning
             return (string)form.Invoke(new Func<string>(() => form.Controls.Find(name, true)[0].Text));
         }
 
-        static bool WaitFor(Func<bool> condition)
+        static bool WaitFor(Func<bool> condition, int times = 100)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < times && !condition(); i++)
             {
                 Thread.Sleep(50);
             }
@@ -224,6 +226,49 @@ namespace FeaturesDemo.Tests.BarcodeScanning
                     Assert.False(Checked(OpenSettings(ctrl, form), "checkBoxQRCode"));
                 });
                 Assert.Equal(new[] { "C128" }, reads.ToArray());
+            }
+        }
+
+        [Fact]
+        public void PrintSendsTheLastScanToThePrinter()
+        {
+            const string printSample = @"HKEY_LOCAL_MACHINE\Software\Intermec\Mobile Components\Print Sample";
+            object savedAddress = Registry.GetValue(printSample, "Printer IP Address", null);
+            object savedPort = Registry.GetValue(printSample, "TCP Port", null);
+            string info = Path.Combine(Path.GetTempPath(), "printer-" + Guid.NewGuid().ToString("N") + ".txt");
+            string printed = Path.ChangeExtension(info, ".prn");
+            File.WriteAllText(info, "ModelName=PB31\nCommandLanguage=ESCP\nPrinterName=Office printer\nBluetoothMACAddress=0010C6123456\n");
+            Settings(Scanner("Scanners", 0, false));
+            try
+            {
+                using (NetworkPrinter.NetworkPrinter printer = new NetworkPrinter.NetworkPrinter(info, printed, new IPEndPoint(IPAddress.Loopback, 0)))
+                using (ScannerControl ctrl = new ScannerControl())
+                {
+                    Registry.SetValue(printSample, "Printer IP Address", "127.0.0.1");
+                    Registry.SetValue(printSample, "TCP Port", printer.Port);
+                    Run(ctrl, form =>
+                    {
+                        Scan("Code128,FIRST", "Code128,LAST-128");
+                        Assert.True(WaitFor(() => Text(form, "labelDataValue") == "LAST-128"));
+                        form.BeginInvoke(new Action(form.Menu.MenuItems[0].PerformClick));
+                        Assert.True(WaitFor(() => File.Exists(printed) && File.ReadAllText(printed) == "LAST-128\r\n", 300));
+
+                        Form printing = null;
+                        Assert.True(WaitFor(() => (printing = (Form)form.Invoke(new Func<Form>(() => Application.OpenForms["Printer_FF_Form"]))) != null));
+                        printing.BeginInvoke(new Action(printing.Close));
+                        Assert.True(WaitFor(() => !printing.Visible));
+                    });
+                }
+            }
+            finally
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Intermec\Mobile Components\Print Sample"))
+                {
+                    key.DeleteValue("Printer IP Address", false);
+                    key.DeleteValue("TCP Port", false);
+                    if (savedAddress != null) key.SetValue("Printer IP Address", savedAddress);
+                    if (savedPort != null) key.SetValue("TCP Port", savedPort);
+                }
             }
         }
 
