@@ -404,9 +404,9 @@ namespace FeaturesDemoComponents
         /// </summary>
         private bool IsAlreadyRunning()
         {
-            List<Process> processes = new List<Process>(Process.GetProcesses());
-            bool alreadyRunning = false;
             string process_name = Process.GetCurrentProcess().ProcessName;
+            List<Process> processes = new List<Process>(Process.GetProcessesByName(process_name));
+            bool alreadyRunning = false;
             int process_id = Process.GetCurrentProcess().Id;
             for (int i = 0; !alreadyRunning && i < processes.Count; i++)
             {
@@ -496,7 +496,6 @@ namespace FeaturesDemoComponents
                 }
                 if (feature != null)
                 {
-                    View.Show();
                     View.ShowWaitIndicator();
                     if (feature is FeatureGroup)
                     {

@@ -43,7 +43,7 @@ namespace FeaturesDemoComponents
             // This value is overwritten a few lines below.
             ObjectStore.Set(executablePath, Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase));
             string execPath = Assembly.GetExecutingAssembly().GetName().CodeBase;
-            execPath = execPath.Replace("file:///", String.Empty);
+            execPath = new Uri(execPath).LocalPath;
             execPath = Path.GetDirectoryName(execPath);
             ObjectStore.Set(executablePath, execPath);
 

@@ -1,0 +1,297 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using FeaturesDemoComponents;
+using Intermec.Components;
+using Intermec.Components.Test;
+using Microsoft.CSharp;
+using Xunit;
+
+namespace FeaturesDemo.Tests.MainProgram
+{
+    /// <summary>
+    /// The main program as Program.Main joins it: MainController with Icon_FF_View, listing the
+    /// component exes of the current directory, a folder that each test makes.
+    /// </summary>
+    public class MainProgramTests : IDisposable
+    {
+        static readonly string Bin = ReflectionHelper.GetCurrentDirectory(false);
+        readonly string currentDirectory = Environment.CurrentDirectory;
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = currentDirectory;
+        }
+
+        /// <summary>
+        /// A new current directory with copies of the given exes of bin/; the feature list that
+        /// the program keeps for the process is dropped, so that Start reads it again.
+        /// </summary>
+        static string Folder(params string[] exes)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "FeaturesDemo-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string exe in exes)
+            {
+                File.Copy(Path.Combine(Bin, exe), Path.Combine(dir, exe));
+            }
+            Environment.CurrentDirectory = dir;
+            Type featuresInfo = typeof(MainController).Assembly.GetType("FeaturesDemoComponents.Shared_Classes.FeaturesInfo");
+            featuresInfo.GetField("features", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            featuresInfo.GetField("path", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
+            return dir;
+        }
+
+        /// <summary>
+        /// A component exe of the given name that is not supported on this device.
+        /// </summary>
+        static void UnsupportedComponent(string dir, string name)
+        {
+            CompilerParameters options = new CompilerParameters(new[] { "System.dll", typeof(IComponent).Assembly.Location }, Path.Combine(dir, name + ".exe"));
+            options.GenerateExecutable = true;
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options,
+                "namespace Unsupported { public class Component : Intermec.Components.IComponent {"
+                + " public object Start(params object[] p) { return null; } public string Name { get { return \"" + name + "\"; } }"
+                + " public string ResourceRoot { get { return Name; } } public bool Supported { get { return false; } }"
+                + " public void Dispose() { } static void Main() { } } }");
+            Assert.Empty(results.Errors);
+        }
+
+        /// <summary>
+        /// Runs Start on this thread as Program.Main does, while drive works the view from another
+        /// thread once it shows; the forms left open are closed afterwards and a failure in drive
+        /// is thrown here.
+        /// </summary>
+        static void Run(object[] args, Action<Icon_FF_View> drive)
+        {
+            using (MainController ctrl = new MainController())
+            {
+                Icon_FF_View view = new Icon_FF_View();
+                ctrl.View = view;
+                Exception failure = null;
+                bool driven = false;
+                view.Shown += delegate
+                {
+                    if (driven)
+                    {
+                        return;
+                    }
+                    driven = true;
+                    Thread driver = new Thread(delegate()
+                    {
+                        try { drive(view); }
+                        catch (Exception e) { failure = e; }
+                        foreach (Form form in Forms())
+                        {
+                            if (form != view && form.Visible) form.BeginInvoke(new Action(form.Close));
+                        }
+                        view.BeginInvoke(new Action(view.Close));
+                    });
+                    driver.IsBackground = true;
+                    driver.Start();
+                };
+                ctrl.Start(args);
+                if (failure != null)
+                {
+                    throw new Exception("The view's driver failed", failure);
+                }
+            }
+        }
+
+        static T On<T>(Control control, Func<T> get)
+        {
+            return (T)control.Invoke(get);
+        }
+
+        static ListView List(Form view)
+        {
+            return (ListView)view.Controls["listViewIcons"];
+        }
+
+        static List<string> Names(Form view)
+        {
+            return On(view, () =>
+            {
+                List<string> names = new List<string>();
+                foreach (ListViewItem item in List(view).Items)
+                {
+                    names.Add(item.Text);
+                }
+                return names;
+            });
+        }
+
+        /// <summary>
+        /// Selects the item and double-clicks the list, as the user does.
+        /// </summary>
+        static void DoubleClick(Form view, string name)
+        {
+            view.Invoke(new Action(() =>
+            {
+                ListView list = List(view);
+                foreach (ListViewItem item in list.Items)
+                {
+                    item.Selected = item.Text == name;
+                }
+                typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+            }));
+        }
+
+        static List<Form> Open(string typeName)
+        {
+            List<Form> forms = new List<Form>();
+            foreach (Form form in Forms())
+            {
+                if (form.GetType().Name == typeName && !form.IsDisposed && form.Visible)
+                {
+                    forms.Add(form);
+                }
+            }
+            return forms;
+        }
+
+        /// <summary>
+        /// The open forms of every thread, read again when another thread opens or closes one
+        /// meanwhile. Their properties are read without Invoke: the form of a feature that has
+        /// ended answers no Invoke.
+        /// </summary>
+        static Form[] Forms()
+        {
+            while (true)
+            {
+                try
+                {
+                    List<Form> forms = new List<Form>();
+                    foreach (Form form in Application.OpenForms)
+                    {
+                        forms.Add(form);
+                    }
+                    return forms.ToArray();
+                }
+                catch (InvalidOperationException)
+                {
+                }
+            }
+        }
+
+        static void Close(Form form)
+        {
+            form.Invoke(new Action(form.Close));
+        }
+
+        static bool WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Thread.Sleep(50);
+            }
+            return condition();
+        }
+
+        [Fact]
+        public void StartListsEachSupportedComponentBesideItWithItsIconAndSavesTheList()
+        {
+            string dir = Folder("InkCaptureComponent.exe", "BatchFileTransferComponent.exe", "FeaturesDemo.exe");
+            UnsupportedComponent(dir, "Unsupported Feature");
+
+            Run(null, view =>
+            {
+                Assert.Equal("Features Demo", On(view, () => view.Text));
+                Assert.Equal(new List<string> { "Ink Capture" }, Names(view));
+                Assert.True(On(view, () => List(view).Items[0].ImageIndex) >= 0);
+                Assert.True(On(view, () => ((MenuStrip)view.MainMenuStrip).Items[0].Text == "About"));
+            });
+
+            string saved = File.ReadAllText(Path.Combine(dir, "FeaturesInfo.xml"));
+            Assert.Contains("<string>Ink Capture</string>", saved);
+            Assert.DoesNotContain("Unsupported Feature", saved);
+            Assert.DoesNotContain("Batch File Transfer", saved);
+            Assert.DoesNotContain("Features Demo", saved);
+        }
+
+        [Fact]
+        public void ASavedListIsShownWithoutScanningAgain()
+        {
+            string scanned = Folder("InkCaptureComponent.exe");
+            Run(null, view => Assert.Equal(new List<string> { "Ink Capture" }, Names(view)));
+            string saved = File.ReadAllText(Path.Combine(scanned, "FeaturesInfo.xml"));
+
+            string dir = Folder();
+            UnsupportedComponent(dir, "Not In The List");
+            File.WriteAllText(Path.Combine(dir, "FeaturesInfo.xml"), saved);
+            Run(null, view => Assert.Equal(new List<string> { "Ink Capture" }, Names(view)));
+            Assert.Equal(saved, File.ReadAllText(Path.Combine(dir, "FeaturesInfo.xml")));
+        }
+
+        [Fact]
+        public void DoubleClickRunsTheFeatureWhileTheListHidesAndTheListComesBackWhenItEnds()
+        {
+            Folder("InkCaptureComponent.exe");
+            Run(null, view =>
+            {
+                DoubleClick(view, "Ink Capture");
+                Assert.True(WaitFor(() => Open("Capture_FF_View").Count == 1));
+                Assert.True(FeatureInfo.AnyFeatureIsRunning);
+                // While a feature runs the list's thread waits for it to end and answers no Invoke.
+                Assert.False(view.Visible);
+
+                Close(Open("Capture_FF_View")[0]);
+                Assert.True(WaitFor(() => !FeatureInfo.AnyFeatureIsRunning && view.Visible));
+                Assert.Equal(new List<string> { "Ink Capture" }, Names(view));
+            });
+        }
+
+        [Fact]
+        public void StartingStraightIntoAFeatureRunsItOverTheListAndRefusesASecond()
+        {
+            Folder("InkCaptureComponent.exe");
+            Run(new object[] { "Ink Capture" }, view =>
+            {
+                Assert.True(WaitFor(() => Open("Capture_FF_View").Count == 1));
+                Assert.True(On(view, () => view.Visible));
+
+                DoubleClick(view, "Ink Capture");
+                Thread.Sleep(1000);
+                Assert.Equal(1, Open("Capture_FF_View").Count);
+
+                Close(Open("Capture_FF_View")[0]);
+                Assert.True(WaitFor(() => !FeatureInfo.AnyFeatureIsRunning));
+            });
+        }
+
+        [Fact]
+        public void AboutShowsTheAboutComponentWithTheProgramsTitle()
+        {
+            Folder();
+            Run(null, view =>
+            {
+                view.BeginInvoke(new Action(((MenuStrip)view.MainMenuStrip).Items[0].PerformClick));
+                Assert.True(WaitFor(() => Array.Exists(Forms(), f => f.Visible && f.Text == "About Features Demo")));
+                Close(Array.Find(Forms(), f => f.Visible && f.Text == "About Features Demo"));
+            });
+        }
+
+        [Fact]
+        public void TestQuickWritesTheSelfTestLog()
+        {
+            Folder();
+            string log = Path.Combine(ReflectionHelper.GetCurrentDirectory(), "Features Demo Test.xml");
+            File.Delete(log);
+            using (MainController ctrl = new MainController())
+            {
+                ctrl.View = new Icon_FF_View();
+                ((ITest)ctrl).RunTest(new object[] { "QUICK" });
+            }
+
+            string written = File.ReadAllText(log);
+            Assert.Contains("name=\"Scanner check\"", written);
+            Assert.Contains("name=\"Feature Start Up\"", written);
+            Assert.Contains("No features found", written);
+            Assert.Contains("name=\"Expected Features\"", written);
+        }
+    }
+}
