@@ -73,6 +73,9 @@ namespace SensorComponent
             else
                 firstTime = false;
 
+                // The controller shows the form before it asks for the dialog, which the device
+                // allows and the desktop refuses while the form is visible.
+                Hide();
                 return base.ShowDialog();            
         }
 	}

@@ -18,7 +18,7 @@ using SensorComponent.ScreenBlanking;
 
 namespace SensorComponent
 {
-	public class Controller : ITest
+	public class Controller : IComponent, ITest
 	{
 		private const int highSpeedEnabled = 1;
 		private const int normalModelEnabled = 2;

@@ -14,6 +14,15 @@ namespace SensorComponent
 	public class FormWithDefaultMenu: Form, IRequestAbout, IRequestInstructions
 	{
 		/// <summary>
+		/// The window handle is made at once, as the device's forms have it, so the views can
+		/// Invoke from their constructors and before they are shown.
+		/// </summary>
+		public FormWithDefaultMenu()
+		{
+			CreateHandle();
+		}
+
+		/// <summary>
 		/// The count checks make this safe to call again: it adds the blank left item only when the
 		/// menu is empty and the submenu only when exactly one item exists. Errors are logged, not
 		/// thrown.

@@ -231,3 +231,48 @@ int DeleteObject(void *object)
     }
     return object != NULL && disposeImage != NULL && disposeImage(object) == 0;
 }
+
+/*
+ * The power states of the device's devices (025's Backlight, the display's backlight "BKL1:"):
+ * SetDevicePower keeps the state of the device it names (0 full on ... 4 off, -1 unspecified,
+ * which the device takes as full on) and reports it on stderr, as this machine's screen has no
+ * backlight to show it; GetDevicePower reads it back (0 for a device not yet set).
+ */
+#define POWER_DEVICES 8
+
+static struct
+{
+    char name[32];
+    int state;
+} powerDevices[POWER_DEVICES];
+
+static int PowerDevice(const char *name)
+{
+    int i;
+    for (i = 0; i < POWER_DEVICES && powerDevices[i].name[0]; i++)
+        if (strcmp(powerDevices[i].name, name) == 0)
+            return i;
+    if (i == POWER_DEVICES)
+        return -1;
+    snprintf(powerDevices[i].name, sizeof powerDevices[i].name, "%s", name);
+    return i;
+}
+
+int SetDevicePower(const char *device, int flags, int state)
+{
+    int i = device != NULL ? PowerDevice(device) : -1;
+    if (i < 0)
+        return 87; /* ERROR_INVALID_PARAMETER */
+    powerDevices[i].state = state;
+    fprintf(stderr, "coredll: %s power state D%d\n", device, state);
+    return 0;
+}
+
+int GetDevicePower(const char *device, int flags, int *state)
+{
+    int i = device != NULL ? PowerDevice(device) : -1;
+    if (i < 0)
+        return 87;
+    *state = powerDevices[i].state;
+    return 0;
+}

@@ -1,4 +1,5 @@
 using System;
+using Intermec.Components;
 using SensorComponent.QuickScan;
 
 namespace SensorComponent.Pedometer

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 
 using Intermec.Components;
 using Intermec.Components.UI;
-using Intermec.Device.Sensor;
-using Intermec.Device.Sensor.Pedometer;
 
 using FeaturesDemoComponents;
 

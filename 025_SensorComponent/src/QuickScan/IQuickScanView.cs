@@ -1,3 +1,4 @@
+using Intermec.Components;
 using Intermec.DataCollection;
 
 namespace SensorComponent.QuickScan

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Intermec.Components;
 using Intermec.Components.UI;
 using Intermec.DataCollection;
-using Intermec.Device.Sensor;
 
 using FeaturesDemoComponents;
 

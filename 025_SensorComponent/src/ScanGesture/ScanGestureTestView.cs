@@ -10,7 +10,7 @@ namespace SensorComponent.ScanGesture
     /// Test view with no UI and no scanner. Each method only raises its matching event,
     /// synchronously on the caller's thread.
     /// </summary>
-    public class ScanGestureTestView : IScanGestureView
+    public class ScanGestureTestView : IScanGestureView, IDisposableView
     {
         #region  IScanGestureView Members
 

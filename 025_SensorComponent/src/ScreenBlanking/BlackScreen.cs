@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Intermec.Components;
-using Intermec.Device.Sensor;
 using System.Drawing;
 
 namespace SensorComponent.ScreenBlanking

@@ -1,3 +1,5 @@
+using Intermec.Components;
+
 namespace SensorComponent.ScreenBlanking
 {
     public interface IScreenBlankingView : IOrientationModeAwareView, IDisposableView, IModal
