@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using Intermec.DataCollection.ImageConditioning;
 using System.IO;
 using FeaturesDemoComponents;
+using IComponent = Intermec.Components.IComponent;
 
 namespace ImageCaptureComponent
 {
@@ -42,9 +43,10 @@ namespace ImageCaptureComponent
 
         /// <summary>
         /// When true, Start overwrites the imager conditioning with ApplyDefaultSettings before the
-        /// view opens.
+        /// view opens. The main program sets it on the first start in its process; otherwise the
+        /// imager keeps the conditioning last set.
         /// </summary>
-        private bool useDefaultSettings = true;
+        private bool useDefaultSettings;
 
         private IImageCaptureView view;
         private IImageCaptureSettingsView settingsView;
@@ -143,7 +145,7 @@ namespace ImageCaptureComponent
 
             // Load settings here because this component should be able to load settings as soon as
             // its started.
-            ImageCaptureSettings.LoadSettings(this.Name);
+            Settings.LoadSettings(this.Name);
 
             // A view set from outside is kept; only a missing one is created here, and only then
             // is its test mode set.
@@ -259,7 +261,7 @@ namespace ImageCaptureComponent
                 UpdateFileName();
 
                 // Save all settings
-                ImageCaptureSettings.SaveSettings(this.Name);
+                Settings.SaveSettings(this.Name);
             }
         }
 
@@ -278,7 +280,7 @@ namespace ImageCaptureComponent
 
         private void View_RequestGalleryScreen()
         {
-            ReflectionHelper.RunComponent("Gallery", ImageCaptureSettings.Directory);
+            ReflectionHelper.RunComponent("Gallery", Settings.Directory);
         }
 
         private void View_RequestAboutScreen()
@@ -326,11 +328,11 @@ namespace ImageCaptureComponent
 
             try
             {
-                string sFileExt = Path.GetFileNameWithoutExtension(ImageCaptureSettings.FileName);
+                string sFileExt = Path.GetFileNameWithoutExtension(Settings.FileName);
                 string sSearchstring = sFileExt + "*.*";
 
                 List<string> sFileArray = new List<string>();
-                sFileArray.AddRange(Directory.GetFiles(ImageCaptureSettings.Directory, sSearchstring));
+                sFileArray.AddRange(Directory.GetFiles(Settings.Directory, sSearchstring));
 
                 if (sFileArray.Count > 0)
                 {
@@ -342,7 +344,7 @@ namespace ImageCaptureComponent
                         // Drops the FileName prefix from the found name. It assumes FileName has
                         // no extension of its own, because the search pattern used the
                         // extension-stripped form.
-                        sFileArray[i] = sFileArray[i].Substring(ImageCaptureSettings.FileName.Length, sFileArray[i].Length - ImageCaptureSettings.FileName.Length);
+                        sFileArray[i] = sFileArray[i].Substring(Settings.FileName.Length, sFileArray[i].Length - Settings.FileName.Length);
 
                         // Strip out leading and trailing letters
                         for (int j = 0; j < sFileArray[i].Length; j++)
@@ -368,7 +370,7 @@ namespace ImageCaptureComponent
             }
 
             // The {0:0000} format pads only to four digits; index 10000 and above prints in full.
-            imagePathAndFileName = ImageCaptureSettings.Directory + @"\" + ImageCaptureSettings.FileName +
+            imagePathAndFileName = Settings.Directory + @"\" + Settings.FileName +
                                   string.Format("{0:0000}", nFilenameIndex);
 
             if (View.ImagerObject.ImageConditioningAvailable)

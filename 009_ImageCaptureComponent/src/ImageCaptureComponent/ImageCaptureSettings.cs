@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Intermec.DataCollection;
-using Intermec.DataCollection.Scanning;
 using Intermec.DataCollection.ImageConditioning;
 
 namespace ImageCaptureComponent

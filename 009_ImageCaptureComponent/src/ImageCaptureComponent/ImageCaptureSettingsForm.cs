@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 using Intermec.Components.UI;
 using Intermec.DataCollection;
+using ImageConditioning = Intermec.DataCollection.ImageConditioning;
 using FeaturesDemoComponents;
 using Intermec.Components;
 

@@ -489,6 +489,35 @@ namespace FeaturesDemoComponents
             }
         }
 
+        const String XML_AimerMode =
+              "<Subsystem Name=\"Data Collection\">" +
+                  "<Group Name=\"Scanners\" Instance=\"0\">" +
+                     "<Group Name=\"Imager Settings\">" +
+                        "<Field Name=\"Aimer Flashing\">{0}</Field>" +
+                     "</Group>" +
+                  "</Group>" +
+              "</Subsystem>";
+
+        /// <summary>
+        /// Aimer flashing mode of the imager; AlwaysOff is also what an unavailable setting reads
+        /// </summary>
+        static public Imager.AimerFlashingMode AimerMode
+        {
+            get
+            {
+                string value = Get(XML_AimerMode, string.Empty);
+                if (!string.IsNullOrEmpty(value) && value.CompareTo(NotAvailable) != 0)
+                {
+                    return (Imager.AimerFlashingMode)int.Parse(value);
+                }
+                return Imager.AimerFlashingMode.AlwaysOff;
+            }
+            set
+            {
+                Set(XML_AimerMode, (int)value);
+            }
+        }
+
         #endregion
 
         #region WWAN
