@@ -233,6 +233,76 @@ int DeleteObject(void *object)
 }
 
 /*
+ * Calls of the warm boot (FeaturesDemoComponents.Reboot).
+ * GetModuleFileName (of the process, hModule NULL) gives the program this process runs: for Mono
+ * the first argument ending in .exe, else the process's own file. SHCreateShortcut writes a
+ * shortcut file as the device does, "<length>#<target>", its path's backslashes made slashes
+ * (\Windows\StartUp lands under /, as MONO_IOMAP puts it) and its folders made.
+ * SetSystemPowerState does not restart this machine: it reports the warm boot on stderr.
+ */
+#include <limits.h>
+#include <strings.h>
+#include <sys/stat.h>
+
+unsigned int GetModuleFileName(void *hModule, char *fileName, int size)
+{
+    char cmdline[4096], program[PATH_MAX];
+    const char *found = NULL;
+    FILE *f = fopen("/proc/self/cmdline", "rb");
+    size_t n = f ? fread(cmdline, 1, sizeof cmdline - 1, f) : 0;
+    char *arg;
+    if (f)
+        fclose(f);
+    cmdline[n] = '\0';
+    for (arg = cmdline; arg < cmdline + n; arg += strlen(arg) + 1)
+        if (strlen(arg) > 4 && strcasecmp(arg + strlen(arg) - 4, ".exe") == 0)
+        {
+            found = arg;
+            break;
+        }
+    if (found == NULL || realpath(found, program) == NULL)
+    {
+        ssize_t length = readlink("/proc/self/exe", program, sizeof program - 1);
+        if (length < 0)
+            return 0;
+        program[length] = '\0';
+    }
+    if (size <= 0 || strlen(program) >= (size_t)size)
+        return 0;
+    strcpy(fileName, program);
+    return strlen(fileName);
+}
+
+int SHCreateShortcut(const char *shortcut, const char *target)
+{
+    char path[4096];
+    char *c;
+    FILE *file;
+    snprintf(path, sizeof(path), "%s", shortcut);
+    for (c = path; *c; c++)
+        if (*c == '\\')
+            *c = '/';
+    for (c = path + 1; *c; c++)
+        if (*c == '/')
+        {
+            *c = '\0';
+            mkdir(path, 0777);
+            *c = '/';
+        }
+    if ((file = fopen(path, "w")) == NULL)
+        return 0;
+    fprintf(file, "%d#%s", (int)strlen(target), target);
+    fclose(file);
+    return 1;
+}
+
+int SetSystemPowerState(const char *state, int stateFlags, int options)
+{
+    fprintf(stderr, "coredll: warm boot requested (power state 0x%x)\n", stateFlags);
+    return 0;
+}
+
+/*
  * The power states of the device's devices (025's Backlight, the display's backlight "BKL1:"):
  * SetDevicePower keeps the state of the device it names (0 full on ... 4 off, -1 unspecified,
  * which the device takes as full on) and reports it on stderr, as this machine's screen has no

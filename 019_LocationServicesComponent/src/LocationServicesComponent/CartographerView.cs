@@ -284,7 +284,7 @@ namespace LocationServicesComponent
 					cmbMAC.Items.Add(points[i].MacAddress);
 
 			// Maps are read from a "Maps" folder next to the executing assembly.
-			string execDir = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string execDir = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 			execDir = System.IO.Path.Combine(execDir, mapFilesDirectory);
 
 			if(System.IO.Directory.Exists(execDir) == true)

@@ -218,7 +218,7 @@ namespace LocationServicesComponent
             {
                 //No need to check if the LS demo period is over as because we have created the view
                 //The LS demo period will still be running
-                if (((IModal)View).AskYesNoQuestion(ResourceHelper.GetResourceString("LocationServices_MessageBox_DemoPeriodOver")) == System.Windows.Forms.DialogResult.Yes)
+                if (View.AskYesNoQuestion(ResourceHelper.GetResourceString("LocationServices_MessageBox_DemoPeriodOver")) == System.Windows.Forms.DialogResult.Yes)
                 {
                     Reboot.WarmBootEntryExe(this.Name);
                 }
@@ -244,7 +244,7 @@ namespace LocationServicesComponent
                 && !TestRunning)
             {
                 View.Show();
-                rebootRequired = ((IModal)View).AskYesNoQuestion(ResourceHelper.GetResourceString("LocationServices_MessageBox_LSNotRunning")) == System.Windows.Forms.DialogResult.Yes;
+                rebootRequired = View.AskYesNoQuestion(ResourceHelper.GetResourceString("LocationServices_MessageBox_LSNotRunning")) == System.Windows.Forms.DialogResult.Yes;
             }
             return rebootRequired;
         }

@@ -370,7 +370,7 @@ namespace LocationServicesComponent
         {
             // The Maps folder is looked up beside the executing assembly. If it is missing, only
             // the built-in maps are used.
-            string mapsFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string mapsFolder = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             mapsFolder = Path.Combine(mapsFolder, mapFilesDirectory);
 
             if (Directory.Exists(mapsFolder))
@@ -434,6 +434,8 @@ namespace LocationServicesComponent
 
         DialogResult IModal.ShowDialog()
         {
+            // The desktop refuses ShowDialog on a form already shown (the warm boot prompt shows it).
+            this.Hide();
             return this.ShowDialog();
         }
 

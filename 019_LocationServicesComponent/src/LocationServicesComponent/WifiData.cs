@@ -126,7 +126,7 @@ namespace LocationServicesComponent
                 // CodeBase gives the program's own location, so the file sits next to the program
                 // rather than in the current directory.
                 var executingPath = Path.GetDirectoryName(
-                    System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 sw = new StreamWriter(Path.Combine(executingPath, filename));
                 newSerializer.Serialize(sw, data);
             }
@@ -157,7 +157,7 @@ namespace LocationServicesComponent
                 // serializer expects.
                 var newSerializer = new XmlSerializer(typeof(WifiDataList));
                 var executingPath = Path.GetDirectoryName(
-                    System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 sr = new StreamReader(Path.Combine(executingPath, filename));
                 result = (WifiDataList)newSerializer.Deserialize(sr);
             }
