@@ -7,6 +7,7 @@
 // BarcodeRead if its symbology is enabled (else it is dropped, as a scanner does not decode it).
 // Appending a line to the file scans it. Without the file the scanner reads nothing.
 // The scanner's settings (enable, on, symbologies) belong to the device: every reader shares them.
+// Each decoded barcode is also handed to the signature imager (SignatureCapture2).
 namespace Intermec.DataCollection
 {
     using System;
@@ -310,6 +311,11 @@ namespace Intermec.DataCollection
             if (code != null && code.Enable && reading && handler != null)
             {
                 handler(this, new BarcodeReadEventArgs(line.Substring(comma + 1), code.Symbology, code.Detail));
+            }
+            // The signature imager looks at every barcode the scanner decodes.
+            if (code != null && code.Enable && reading)
+            {
+                SignatureCapture2.Decoded(line.Substring(comma + 1), code.Detail);
             }
         }
     }

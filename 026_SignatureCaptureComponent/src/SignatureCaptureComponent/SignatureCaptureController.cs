@@ -706,7 +706,7 @@ namespace SignatureCaptureComponent
             {
                 // When the send is asynchronous, the wait indicator is cleared later by
                 // networkIO_StateChange when the send is done.
-                networkIO.StartAsync(this.GetCurrentFileName());
+                networkIO.SendAsync(this.GetCurrentFileName());
             }
 
             if (loopBack)
