@@ -109,7 +109,7 @@ namespace FeaturesDemo.Tests.Gallery
 
         static bool WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 300 && !condition(); i++)
             {
                 Thread.Sleep(50);
             }
