@@ -78,6 +78,12 @@ unsigned int WaitForMultipleObjects(int count, Event **handles, int waitAll, int
     clock_gettime(CLOCK_REALTIME, &until);
     if (milliseconds >= 0)
     {
+        /*
+         * As on the device, a timeout ends on the clock tick (1 ms) after its time has passed, so
+         * a caller that counts the ticks (TickCount) sees more than the time it asked for.
+         */
+        if (milliseconds > 0)
+            milliseconds++;
         until.tv_sec += milliseconds / 1000;
         until.tv_nsec += (long)(milliseconds % 1000) * 1000000L;
         if (until.tv_nsec >= 1000000000L)
@@ -101,9 +107,10 @@ unsigned int WaitForSingleObject(void *handle, int milliseconds)
     return WaitForMultipleObjects(1, handles, 0, milliseconds);
 }
 
+/* The event is not freed: a thread that was woken by SetEvent may still look at it after the
+ * owner has closed it (RegistryWatch, the sensor models), so closing only ends its use here. */
 int CloseHandle(void *handle)
 {
-    free(handle);
     return handle != NULL;
 }
 

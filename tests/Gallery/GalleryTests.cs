@@ -337,16 +337,23 @@ namespace FeaturesDemo.Tests.Gallery
         [Fact]
         public void TheMainProgramListsTheGallery()
         {
-            string dir = Path.Combine(folder, "list");
-            Directory.CreateDirectory(dir);
-            File.Copy(typeof(GalleryComponent).Assembly.Location, Path.Combine(dir, Path.GetFileName(typeof(GalleryComponent).Assembly.Location)));
+            // The program's own folder: a copy elsewhere would load a second Gallery assembly.
+            string dir = Path.GetDirectoryName(typeof(GalleryComponent).Assembly.Location);
+            string current = Environment.CurrentDirectory;
             Environment.CurrentDirectory = dir;
-            Type featuresInfo = typeof(MainController).Assembly.GetType("FeaturesDemoComponents.Shared_Classes.FeaturesInfo");
-            featuresInfo.GetField("features", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            featuresInfo.GetField("path", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
+            try
+            {
+                Type featuresInfo = typeof(MainController).Assembly.GetType("FeaturesDemoComponents.Shared_Classes.FeaturesInfo");
+                featuresInfo.GetField("features", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                featuresInfo.GetField("path", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
 
-            System.Collections.IDictionary features = (System.Collections.IDictionary)featuresInfo.GetMethod("GetFeatureInfo").Invoke(null, new object[] { typeof(MainController), null });
-            Assert.Equal(new[] { "Gallery" }, features.Keys.Cast<string>());
+                System.Collections.IDictionary features = (System.Collections.IDictionary)featuresInfo.GetMethod("GetFeatureInfo").Invoke(null, new object[] { typeof(MainController), null });
+                Assert.Contains("Gallery", features.Keys.Cast<string>());
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
         }
     }
 }
