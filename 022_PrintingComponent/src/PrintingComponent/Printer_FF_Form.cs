@@ -69,6 +69,9 @@ namespace PrintingComponent
         public Printer_FF_Form()
         {
             InitializeComponent();
+            // The window handle is made at once, as the device's forms have it, so the printer
+            // search's thread marshals its calls onto the form even before the form shows.
+            CreateHandle();
             InitializeControls();
 
             // A null value keeps the existing empty list, so the form starts in the single-printer

@@ -135,6 +135,7 @@ namespace PrintingComponent
             View.ResetDocumentList += new ResetDelegate(view_ResetDocumentList);
             View.PrintDocument += new PrintDelegate(view_PrintDocument);
             View.WifiSetupRequest += new EventHandler(view_WifiSetupRequest);
+            // Barcode Scanning hands in its last scan: the scanner's read, or its text.
             if (parameters != null && parameters.Length > 0)
             {
                 textToPrint = parameters[0] is BarcodeReadEventArgs ? ((BarcodeReadEventArgs)parameters[0]).strDataBuffer : parameters[0] as string;
