@@ -818,6 +818,10 @@ namespace Intermec.Components.UI
                 CreateImage();
                 ValidatePosition();
             }
+            // Nothing is drawn before the form is shown (CreateImage skips it); the desktop paints
+            // a control of a form never shown when it is invalidated.
+            if (fullBitmap == null)
+                return;
             if (!HasAlphaChildern)
                 e.Graphics.DrawImage(fullBitmap, 0, 0, new Rectangle(-bitmapOffset.X, -bitmapOffset.Y, this.Width, this.Height), GraphicsUnit.Pixel);
             else

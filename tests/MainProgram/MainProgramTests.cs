@@ -47,16 +47,16 @@ namespace FeaturesDemo.Tests.MainProgram
         }
 
         /// <summary>
-        /// A component exe of the given name that is not supported on this device.
+        /// A component exe of the given name, supported or not, whose Start runs the given code.
         /// </summary>
-        static void UnsupportedComponent(string dir, string name)
+        static void Component(string dir, string name, bool supported, string start)
         {
             CompilerParameters options = new CompilerParameters(new[] { "System.dll", typeof(IComponent).Assembly.Location }, Path.Combine(dir, name + ".exe"));
             options.GenerateExecutable = true;
             CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options,
-                "namespace Unsupported { public class Component : Intermec.Components.IComponent {"
-                + " public object Start(params object[] p) { return null; } public string Name { get { return \"" + name + "\"; } }"
-                + " public string ResourceRoot { get { return Name; } } public bool Supported { get { return false; } }"
+                "namespace Made { public class Component : Intermec.Components.IComponent {"
+                + " public object Start(params object[] p) { " + start + " return null; } public string Name { get { return \"" + name + "\"; } }"
+                + " public string ResourceRoot { get { return Name; } } public bool Supported { get { return " + (supported ? "true" : "false") + "; } }"
                 + " public void Dispose() { } static void Main() { } } }");
             Assert.Empty(results.Errors);
         }
@@ -196,7 +196,7 @@ namespace FeaturesDemo.Tests.MainProgram
         public void StartListsEachSupportedComponentBesideItWithItsIconAndSavesTheList()
         {
             string dir = Folder("InkCaptureComponent.exe", "BatchFileTransferComponent.exe", "FeaturesDemo.exe");
-            UnsupportedComponent(dir, "Unsupported Feature");
+            Component(dir, "Unsupported Feature", false, "");
 
             Run(null, view =>
             {
@@ -221,7 +221,7 @@ namespace FeaturesDemo.Tests.MainProgram
             string saved = File.ReadAllText(Path.Combine(scanned, "FeaturesInfo.xml"));
 
             string dir = Folder();
-            UnsupportedComponent(dir, "Not In The List");
+            Component(dir, "Not In The List", false, "");
             File.WriteAllText(Path.Combine(dir, "FeaturesInfo.xml"), saved);
             Run(null, view => Assert.Equal(new List<string> { "Ink Capture" }, Names(view)));
             Assert.Equal(saved, File.ReadAllText(Path.Combine(dir, "FeaturesInfo.xml")));
@@ -263,6 +263,37 @@ namespace FeaturesDemo.Tests.MainProgram
             });
         }
 
+        /// <summary>
+        /// Runs the GPS feature from the list, clicks its Connect/Disconnect menu item and closes it.
+        /// </summary>
+        static void ToggleGps(Form view, string itemText, string menuText)
+        {
+            DoubleClick(view, itemText);
+            Assert.True(WaitFor(() => Open("GpsForm").Count == 1));
+            Form gps = Open("GpsForm")[0];
+            MenuItem connect = gps.Menu.MenuItems[0];
+            gps.BeginInvoke(new Action(connect.PerformClick));
+            Assert.True(WaitFor(() => connect.Text == menuText));
+            Close(gps);
+            Assert.True(WaitFor(() => !FeatureInfo.AnyFeatureIsRunning && view.Visible));
+        }
+
+        [Fact]
+        public void GpsOnAndOffFollowTheStateTheGpsFeatureEndsIn()
+        {
+            string fixes = Path.Combine(Folder("GPSComponent.exe"), "fixes.txt");
+            File.WriteAllText(fixes, "2024-07-03T14:05:09,54.2095,-97.5,3D,230.5,7,1.2,3:40 7:35\n");
+            Environment.SetEnvironmentVariable("GPS_POSITIONS_FILE", fixes);
+            Run(null, view =>
+            {
+                Assert.Equal(new List<string> { "GPS Off" }, Names(view));
+                ToggleGps(view, "GPS Off", "Disconnect");
+                Assert.Equal(new List<string> { "GPS On" }, Names(view));
+                ToggleGps(view, "GPS On", "Connect");
+                Assert.Equal(new List<string> { "GPS Off" }, Names(view));
+            });
+        }
+
         [Fact]
         public void AboutShowsTheAboutComponentWithTheProgramsTitle()
         {
@@ -278,7 +309,7 @@ namespace FeaturesDemo.Tests.MainProgram
         [Fact]
         public void TestQuickWritesTheSelfTestLog()
         {
-            Folder();
+            Component(Folder(), "Quick Feature", true, "System.Threading.Thread.Sleep(1000);");
             string log = Path.Combine(ReflectionHelper.GetCurrentDirectory(), "Features Demo Test.xml");
             File.Delete(log);
             using (MainController ctrl = new MainController())
@@ -290,7 +321,7 @@ namespace FeaturesDemo.Tests.MainProgram
             string written = File.ReadAllText(log);
             Assert.Contains("name=\"Scanner check\"", written);
             Assert.Contains("name=\"Feature Start Up\"", written);
-            Assert.Contains("No features found", written);
+            Assert.Contains("<testcase name=\"Quick Feature\" />", written);
             Assert.Contains("name=\"Expected Features\"", written);
         }
     }
