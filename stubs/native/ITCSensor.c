@@ -46,6 +46,8 @@ static Reading *readings;
 static int count;
 static struct timespec opened;
 static int initialised, asynchronous, notified, delivering;
+/* How many opens have not closed yet: one program may hold several (025's model and 003's). */
+static int opens;
 static unsigned int enabled;
 static float minimumDelta[KINDS];
 static unsigned int updateInterval = 100;
@@ -112,7 +114,10 @@ int InitSensorFunctions(int async)
 {
     if (!Load())
         return GSL_ERROR_OPENING_SENSOR;
+    pthread_mutex_lock(&lock);
     initialised = 1;
+    opens++;
+    pthread_mutex_unlock(&lock);
     asynchronous = asynchronous || async;
     return GSL_NO_ERROR;
 }
@@ -128,7 +133,10 @@ int ITCInitSensors(unsigned int sensorTypes, int async)
 void DeinitSensorFunctions(void)
 {
     pthread_mutex_lock(&lock);
-    initialised = asynchronous = 0;
+    /* The readings stay for the opens left; the waiter for events stops. */
+    opens = opens > 0 ? opens - 1 : 0;
+    initialised = opens > 0;
+    asynchronous = 0;
     pthread_cond_broadcast(&wake);
     pthread_mutex_unlock(&lock);
 }

@@ -70,7 +70,7 @@ static int Signalled(int count, Event **handles, int waitAll)
 
 unsigned int WaitForMultipleObjects(int count, Event **handles, int waitAll, int milliseconds)
 {
-    struct timespec until;
+    struct timespec until, tick;
     int index, rc = 0;
     for (index = 0; index < count; index++)
         if (handles[index] == NULL)
@@ -79,11 +79,12 @@ unsigned int WaitForMultipleObjects(int count, Event **handles, int waitAll, int
     if (milliseconds >= 0)
     {
         /*
-         * As on the device, a timeout ends on the clock tick (1 ms) after its time has passed, so
-         * a caller that counts the ticks (TickCount) sees more than the time it asked for.
+         * As on the device, a timeout ends only once the program's tick count (TickCount) has
+         * counted more than the time asked for: here that count is a coarse clock, so a timeout
+         * lasts one of its ticks (and a millisecond) longer.
          */
-        if (milliseconds > 0)
-            milliseconds++;
+        if (milliseconds > 0 && clock_getres(CLOCK_MONOTONIC_COARSE, &tick) == 0)
+            milliseconds += tick.tv_nsec / 1000000L + 1;
         until.tv_sec += milliseconds / 1000;
         until.tv_nsec += (long)(milliseconds % 1000) * 1000000L;
         if (until.tv_nsec >= 1000000000L)
