@@ -284,6 +284,42 @@ namespace FeaturesDemo.Tests.Sensor
         }
 
         [Fact]
+        public void ScheduledTheAlarmIsArmedBetweenTheArmAndDisarmTimes()
+        {
+            Readings(0, Level);
+            bool inside = false, outside = true;
+            Run<AntiTheftForm>("Anti-Theft", delegate(AntiTheftForm form, long ms)
+            {
+                RadioButton scheduled = Find<RadioButton>(form, "rbScheduled");
+                DateTimePicker arm = Find<DateTimePicker>(form, "timeArm");
+                DateTimePicker disarm = Find<DateTimePicker>(form, "timeDisarm");
+                if (!scheduled.Checked)
+                {
+                    scheduled.Checked = true;
+                }
+                else if (ms > 300 && ms < 2000 && arm.Value > DateTime.Now)
+                {
+                    arm.Value = DateTime.Now.AddMinutes(-1);
+                    disarm.Value = DateTime.Now.AddHours(1);
+                }
+                else if (ms >= 2000 && arm.Value < DateTime.Now)
+                {
+                    inside = (bool)Field(form, "locked");
+                    arm.Value = DateTime.Now.AddHours(1);
+                    disarm.Value = DateTime.Now.AddHours(2);
+                }
+                else if (ms > 3500)
+                {
+                    outside = (bool)Field(form, "locked");
+                    return false;
+                }
+                return true;
+            });
+            Assert.True(inside);
+            Assert.False(outside);
+        }
+
+        [Fact]
         public void InactivityAlarmsAfterTheSetTimeWithoutMotionAndMotionStartsItAgain()
         {
             Readings(0, Level, 2000, "0.3 0 1", 2100, Level);
