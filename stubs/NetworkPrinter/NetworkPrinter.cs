@@ -13,6 +13,10 @@
 //   HCD=false                     (true: it also answers HCD, with every line but this one)
 //   MediaType=LABEL (w GAPS)      (what its setup reports for the media; none: it does not answer)
 // Without that file it reports nothing: it answers no query.
+// Its magnetic stripe reader reads only the swipes in the file NETWORK_PRINTER_SWIPES names, one
+// a line as the printer sends the card's tracks (e.g. for ESC/P
+// ";4111111111111111=2507101?+B4111111111111111^DOE/J^2507101?"): a connection that asks nothing
+// for a moment is a reader waiting for a card, and it is sent the next line not yet swiped.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -52,6 +56,8 @@ namespace NetworkPrinter
         private readonly string receivedFile;
         private readonly TcpListener listener;
         private readonly object fileLock = new object();
+        private string swipedFile;
+        private int swipedLines;
 
         /// <param name="infoFile">The printer's details ("Name=Value" lines), or null for none.</param>
         /// <param name="receivedFile">The file what it receives is appended to.</param>
@@ -140,6 +146,11 @@ namespace NetworkPrinter
                 using (client)
                 {
                     NetworkStream stream = client.GetStream();
+                    if (!client.Client.Poll(100000, SelectMode.SelectRead))
+                    {
+                        byte[] swipe = bytes.GetBytes(NextSwipe());
+                        stream.Write(swipe, 0, swipe.Length);
+                    }
                     byte[] buffer = new byte[8192];
                     int read;
                     while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
@@ -168,6 +179,29 @@ namespace NetworkPrinter
                     }
                 }
                 Console.WriteLine("Received {0} bytes", data.Length);
+            }
+        }
+
+        /// <summary>
+        /// The next line of the swipes file not yet swiped, empty when there is none.
+        /// </summary>
+        private string NextSwipe()
+        {
+            string file = Environment.GetEnvironmentVariable("NETWORK_PRINTER_SWIPES");
+            if (string.IsNullOrEmpty(file) || !File.Exists(file))
+            {
+                return string.Empty;
+            }
+            lock (fileLock)
+            {
+                string[] lines = File.ReadAllLines(file);
+                // Another file, or the file written anew: its swipes start from its first line.
+                if (file != swipedFile || lines.Length < swipedLines)
+                {
+                    swipedFile = file;
+                    swipedLines = 0;
+                }
+                return swipedLines < lines.Length ? lines[swipedLines++] : string.Empty;
             }
         }
 

@@ -196,12 +196,13 @@ namespace MagStripeComponent
         private void MaximizeTextSize(Label lbl)
         {
             // The thread only lets the caller return at once. All measuring and the font change
-            // still run on the UI thread through Invoke, which blocks this thread until they
-            // finish.
+            // still run on the UI thread through BeginInvoke (Mono runs an Invoke made while the
+            // form loads on the calling thread, and two measurings at once crash its drawing
+            // library).
             Thread nonBlockResize = new Thread(
                 delegate()
                 {
-                    this.Invoke(new ThreadStart(
+                    this.BeginInvoke(new ThreadStart(
                     delegate
                     {
 
