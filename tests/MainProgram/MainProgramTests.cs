@@ -28,8 +28,9 @@ namespace FeaturesDemo.Tests.MainProgram
         }
 
         /// <summary>
-        /// A new current directory with copies of the given exes of bin/; the feature list that
-        /// the program keeps for the process is dropped, so that Start reads it again.
+        /// A new current directory with copies of the given exes of bin/ (which load as bin's
+        /// assemblies); the feature list that the program keeps for the process is dropped, so
+        /// that Start reads it again.
         /// </summary>
         static string Folder(params string[] exes)
         {
@@ -37,6 +38,8 @@ namespace FeaturesDemo.Tests.MainProgram
             Directory.CreateDirectory(dir);
             foreach (string exe in exes)
             {
+                // bin's assembly is loaded first, so that the copy loads as that same assembly
+                Assembly.LoadFrom(Path.Combine(Bin, exe));
                 File.Copy(Path.Combine(Bin, exe), Path.Combine(dir, exe));
             }
             Environment.CurrentDirectory = dir;
