@@ -354,3 +354,116 @@ int GetDevicePower(const char *device, int flags, int *state)
     *state = powerDevices[i].state;
     return 0;
 }
+
+/*
+ * Registry change notifications (Intermec.Components.RegistryWatch, under MailBox).
+ * The registry here is Mono's store: a key is a folder (names lower-cased) holding values.xml,
+ * under $MONO_REGISTRY_PATH (else /etc/mono/registry) for HKEY_LOCAL_MACHINE ("LocalMachine").
+ * RegOpenKeyEx hands out that folder's path as the key's handle (the key must exist).
+ * CeFindFirstRegChange gives an event (auto-reset, for WaitForMultipleObjects) that a thread sets
+ * whenever the key's values.xml or the folder itself changes, looked at every 100 ms;
+ * CeFindCloseRegChange ends that thread.
+ */
+#include <ctype.h>
+
+#define HKEY_LOCAL_MACHINE 0x80000002u
+#define ERROR_FILE_NOT_FOUND 2
+
+int RegOpenKeyEx(unsigned int root, const char *subKey, unsigned int options, int sam, char **key)
+{
+    const char *store = getenv("MONO_REGISTRY_PATH");
+    struct stat info;
+    char *c;
+    *key = NULL;
+    if (root != HKEY_LOCAL_MACHINE)
+        return ERROR_FILE_NOT_FOUND;
+    *key = malloc(strlen(store != NULL ? store : "/etc/mono/registry") + strlen(subKey) + 16);
+    sprintf(*key, "%s/LocalMachine/%s", store != NULL ? store : "/etc/mono/registry", subKey);
+    for (c = *key + strlen(*key) - strlen(subKey); *c; c++)
+        *c = *c == '\\' ? '/' : tolower((unsigned char)*c);
+    if (stat(*key, &info) != 0 || !S_ISDIR(info.st_mode))
+    {
+        free(*key);
+        *key = NULL;
+        return ERROR_FILE_NOT_FOUND;
+    }
+    return 0;
+}
+
+int RegCloseKey(char *key)
+{
+    free(key);
+    return 0;
+}
+
+typedef struct
+{
+    Event event; /* first, so the watch is also an event to wait on */
+    char *key;
+    volatile int closed;
+} RegChange;
+
+/* What the key looks like now: the times and sizes of its folder and values.xml. */
+static void KeyState(const char *key, long long state[4])
+{
+    char path[4096];
+    struct stat info;
+    memset(state, 0, 4 * sizeof(long long));
+    if (stat(key, &info) == 0)
+    {
+        state[0] = info.st_mtim.tv_sec * 1000000000LL + info.st_mtim.tv_nsec;
+        state[1] = info.st_ino;
+    }
+    snprintf(path, sizeof path, "%s/values.xml", key);
+    if (stat(path, &info) == 0)
+    {
+        state[2] = info.st_mtim.tv_sec * 1000000000LL + info.st_mtim.tv_nsec;
+        state[3] = info.st_size ^ ((long long)info.st_ino << 32);
+    }
+}
+
+static void *WatchKey(void *argument)
+{
+    RegChange *watch = argument;
+    long long before[4], now[4];
+    KeyState(watch->key, before);
+    while (!watch->closed)
+    {
+        usleep(100000);
+        KeyState(watch->key, now);
+        if (memcmp(before, now, sizeof now) != 0)
+        {
+            memcpy(before, now, sizeof now);
+            SetEvent(watch);
+        }
+    }
+    free(watch->key);
+    return NULL;
+}
+
+void *CeFindFirstRegChange(char *key, int watchSubtree, long long filter)
+{
+    RegChange *watch;
+    pthread_t thread;
+    if (key == NULL)
+        return NULL;
+    watch = calloc(1, sizeof(RegChange));
+    watch->key = strdup(key);
+    pthread_create(&thread, NULL, WatchKey, watch);
+    pthread_detach(thread);
+    return watch;
+}
+
+int CeFindNextRegChange(void *handle)
+{
+    return handle != NULL;
+}
+
+/* The watch is not freed, as a woken waiter may still look at its event (see CloseHandle). */
+int CeFindCloseRegChange(RegChange *watch)
+{
+    if (watch == NULL)
+        return 0;
+    watch->closed = 1;
+    return 1;
+}

@@ -1,4 +1,4 @@
-using Intermec.Multimedia.Camera;
+using static Intermec.Multimedia.Camera;
 using System;
 using Intermec.Components.Shared;
 using System.Threading;
@@ -131,7 +131,7 @@ namespace Intermec.Components.Camera
 
             Settings.LoadSettings();
 
-            standAlone = new DefaultStandAlone(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            standAlone = new DefaultStandAlone(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
         }
 
         public string Name
