@@ -74,7 +74,8 @@ namespace FeaturesDemo.Tests.LocationServices
                 catch (Exception e) { failure = e; }
                 foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
                 {
-                    open.BeginInvoke(new MethodInvoker(open.Close));
+                    // A form left disabled under its own dialog would not close.
+                    open.BeginInvoke(new MethodInvoker(delegate { open.Enabled = true; open.Close(); }));
                 }
             });
             driver.IsBackground = true;
@@ -219,6 +220,16 @@ namespace FeaturesDemo.Tests.LocationServices
                         Assert.Equal(2, (int)form.Invoke(new Func<int>(() => macs.Items.Count)));
                         form.Invoke(new MethodInvoker(() => ((CheckBox)form.Controls["cbReview"]).CheckState = CheckState.Checked));
                         Assert.True((bool)form.Invoke(new Func<bool>(() => macs.Visible)), "review lists the access points");
+                        // Review draws the first access point's dot where it was recorded.
+                        Color dot = (Color)form.Invoke(new Func<Color>(delegate
+                        {
+                            using (Bitmap shot = new Bitmap(map.Width, map.Height))
+                            {
+                                map.DrawToBitmap(shot, new Rectangle(0, 0, map.Width, map.Height));
+                                return shot.GetPixel(60, 41);
+                            }
+                        }));
+                        Assert.True(dot.G > 200 && dot.R < 100, dot.ToString());
                     });
                 }
                 WifiDataList points = WifiDataList.Load("wifiData.xml");
@@ -238,6 +249,119 @@ namespace FeaturesDemo.Tests.LocationServices
                 Directory.Delete(maps, true);
                 File.Delete(saved);
             }
+        }
+
+        [Fact]
+        public void CommentsAreSkippedAndAShortLineShowsNothingButKeepsItsDelay()
+        {
+            Service("1");
+            string file = TempFile("// replayed positions", "0.1,1,2,3,GPS", "//0.1,50,60,70,Bluetooth", "1,9", "0.1,3,4");
+            using (LocationServicesController ctrl = new LocationServicesController())
+            {
+                Run(ctrl, file, form =>
+                {
+                    Assert.True(WaitFor(() => Text(form, "lblLatitudeData") == "1"));
+                    System.Diagnostics.Stopwatch held = System.Diagnostics.Stopwatch.StartNew();
+                    Assert.True(WaitFor(() => Text(form, "lblLatitudeData") == "3"));
+                    Assert.True(held.ElapsedMilliseconds >= 900, held.ElapsedMilliseconds + " ms");
+                    Assert.Equal("4", Text(form, "lblLongitudeData"));
+                    Assert.Equal("3", Text(form, "lblAltitudeData"));
+                    Assert.Equal("GPS", Text(form, "lblSourceData"));
+                });
+            }
+        }
+
+        /// <summary>
+        /// The warm boot's shortcuts in \Windows\StartUp that start the program again as Location Services.
+        /// </summary>
+        static string[] WarmBootShortcuts()
+        {
+            string startUp = "/Windows/StartUp";
+            return Directory.Exists(startUp) ? Directory.GetFiles(startUp, "*.lnk").Where(f => File.ReadAllText(f).EndsWith("\"Location Services\"")).ToArray() : new string[0];
+        }
+
+        [Theory]
+        [InlineData(DialogResult.Yes, "44.9778", "1")]
+        [InlineData(DialogResult.No, "------", "0")]
+        public void WithTheServiceOffTheUserIsAskedToEnableItAndWarmBoot(DialogResult answer, string latitude, string enabled)
+        {
+            Service("0", "44.9778,-93.2650,256,High,AccessPoint", "40.7128,-74.0060,10,Medium,GPS");
+            string settings = Environment.GetEnvironmentVariable("SMARTSYSTEMS_SETTINGS");
+            Array.ForEach(WarmBootShortcuts(), File.Delete);
+            string question = null;
+            using (LocationServicesController ctrl = new LocationServicesController())
+            {
+                Run(() => ctrl.Start(null), f => f.GetType().Name == "MessageBoxForm" && f.Visible, box =>
+                {
+                    question = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                    box.BeginInvoke(new MethodInvoker(delegate { box.DialogResult = answer; box.Close(); }));
+                    Form form = Find(f => f is LocationView && f.Visible);
+                    Assert.True(WaitFor(() => (bool)form.Invoke(new Func<bool>(() => form.Modal && form.Enabled))), "the view can be used");
+                    Assert.Equal(latitude, Text(form, "lblLatitudeData"));
+                });
+            }
+            Assert.Equal(ObjectStore.GetString("Location Services", "LocationServices_MessageBox_LSNotRunning"), question);
+            Assert.Contains("Enable Server=" + enabled, File.ReadAllText(settings));
+            string[] shortcuts = WarmBootShortcuts();
+            Array.ForEach(shortcuts, File.Delete);
+            Assert.Equal(answer == DialogResult.Yes ? 1 : 0, shortcuts.Length);
+        }
+
+        [Fact]
+        public void TheProgramReplaysTheFileItIsGiven()
+        {
+            Service("1");
+            string file = TempFile("0.1,12.5,-8.25,40,Bluetooth");
+            Run(() => typeof(LocationServicesController).Assembly.EntryPoint.Invoke(null, new object[] { new string[] { file } }),
+                f => f is LocationView && f.Visible, form =>
+                {
+                    Assert.True(WaitFor(() => Text(form, "lblLatitudeData") == "12.5"));
+                    Assert.Equal("Bluetooth", Text(form, "lblSourceData"));
+                });
+        }
+
+        [Fact]
+        public void StartedByNameAsDocumentImagingDoesItShowsTheServicePosition()
+        {
+            Service("1", "44.9778,-93.2650,256,High,AccessPoint");
+            Run(() => ReflectionHelper.RunComponent("Location Services", (object[])null), f => f.GetType().Name == "LocationView" && f.Visible, form =>
+            {
+                Assert.Equal("44.9778", Text(form, "lblLatitudeData"));
+            });
+        }
+
+        [Fact]
+        public void TheMainProgramFindsTheComponentBesideItWithItsIcon()
+        {
+            Service("1");
+            string exe = Path.Combine(ReflectionHelper.GetCurrentDirectory(false), "LocationServicesComponent.exe");
+            Intermec.Components.TypeInfo type = ReflectionHelper.GetTypes(new[] { exe }, typeof(IComponent)).Single();
+            using (IComponent component = (IComponent)ReflectionHelper.CreateInstance(type))
+            {
+                Assert.Equal("Location Services", component.Name);
+                Assert.True(component.Supported);
+                Assert.IsType<Icon>(ObjectStore.GetObject(component.ResourceRoot, component.Name + "_Icon"));
+            }
+        }
+
+        [Fact]
+        public void TheSelfTestShowsTheViewAndReceivesAPosition()
+        {
+            Service("1", "44.9778,-93.2650,256,High,AccessPoint", "40.7128,-74.0060,10,Medium,GPS");
+            LocationServicesController controller = new LocationServicesController();
+            string failure = null;
+            controller.TestComplete += (sender, ok, message) => failure = ok ? string.Empty : message;
+            controller.RunTest();
+
+            // The view stays open on the test's own thread until it is exited
+            Form view = (Form)controller.View;
+            Assert.True(WaitFor(() => view.IsHandleCreated));
+            view.Invoke(new MethodInvoker(view.Close));
+            Assert.Equal(string.Empty, failure);
+            Assert.False(controller.TestRunning);
+            string log = Path.Combine(ReflectionHelper.GetCurrentDirectory(), "Location Services Test.xml");
+            Assert.Contains("failures=\"0\"", File.ReadAllText(log));
+            File.Delete(log);
         }
     }
 }

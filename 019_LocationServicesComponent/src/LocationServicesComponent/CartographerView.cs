@@ -243,7 +243,7 @@ namespace LocationServicesComponent
 		/// </summary>
 		private Point ConvertLocationToPoint(float lat, float lon)
 		{
-			return new Point((int)((lon - worldMap1.ImageMinimumLongitude) / (worldMap1.ImageMaximumLongitude - worldMap1.ImageMinimumLongitude) * worldMap1.Width), this.Height - (int)((lat - worldMap1.ImageMinimumLatitude) / (worldMap1.ImageMaximumLatitude - worldMap1.ImageMinimumLatitude) * worldMap1.Height));
+			return new Point((int)((lon - worldMap1.ImageMinimumLongitude) / (worldMap1.ImageMaximumLongitude - worldMap1.ImageMinimumLongitude) * worldMap1.Width), this.ClientSize.Height - (int)((lat - worldMap1.ImageMinimumLatitude) / (worldMap1.ImageMaximumLatitude - worldMap1.ImageMinimumLatitude) * worldMap1.Height));
 		}
 
 		/// <summary>

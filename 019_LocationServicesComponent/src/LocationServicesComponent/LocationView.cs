@@ -434,8 +434,13 @@ namespace LocationServicesComponent
 
         DialogResult IModal.ShowDialog()
         {
-            // The desktop refuses ShowDialog on a form already shown (the warm boot prompt shows it).
-            this.Hide();
+            // The desktop refuses ShowDialog on a form already shown (the warm boot prompt shows it),
+            // and its dialog disables every open form, this one too once shown: it enables it again.
+            if (this.Visible)
+            {
+                this.Hide();
+                this.BeginInvoke(new MethodInvoker(delegate { this.Enabled = true; }));
+            }
             return this.ShowDialog();
         }
 
