@@ -181,7 +181,7 @@ namespace FeaturesDemo.Tests.Gallery
             form.BeginInvoke(new Action(item.PerformClick));
         }
 
-        [Fact(Skip = "Passes alone and with the Gallery tests; in the full run another test loads a second copy of the Gallery assembly first, so the form is of another type. To be mended.")]
+        [Fact]
         public void OpenedByNameOnAFolderItShowsItsPicturesAsThumbnailsThenTheOneTapped()
         {
             string[] names = Pictures(3);
@@ -203,7 +203,7 @@ namespace FeaturesDemo.Tests.Gallery
             });
         }
 
-        [Fact(Skip = "Passes alone and with the Gallery tests; in the full run another test loads a second copy of the Gallery assembly first, so the form is of another type. To be mended.")]
+        [Fact]
         public void NextAndPreviousByButtonArrowKeyAndSwipeAndZoom()
         {
             string[] names = Pictures(3);
@@ -243,7 +243,7 @@ namespace FeaturesDemo.Tests.Gallery
             });
         }
 
-        [Fact(Skip = "Passes alone and with the Gallery tests; in the full run another test loads a second copy of the Gallery assembly first, so the form is of another type. To be mended.")]
+        [Fact]
         public void DeleteRemovesTheFileAndShowsTheNextUntilNoneIsLeft()
         {
             string[] names = Pictures(2);
@@ -263,7 +263,7 @@ namespace FeaturesDemo.Tests.Gallery
             });
         }
 
-        [Fact(Skip = "Passes alone and with the Gallery tests; in the full run another test loads a second copy of the Gallery assembly first, so the form is of another type. To be mended.")]
+        [Fact]
         public void DeleteAllConfirmedRemovesEveryFileAndShowsNoImages()
         {
             Pictures(3);
@@ -281,7 +281,7 @@ namespace FeaturesDemo.Tests.Gallery
             });
         }
 
-        [Fact(Skip = "Passes alone and with the Gallery tests; in the full run another test loads a second copy of the Gallery assembly first, so the form is of another type. To be mended.")]
+        [Fact]
         public void AnEmptyFolderShowsNoImages()
         {
             Run(() => ReflectionHelper.RunComponent("Gallery", folder), form =>
@@ -292,7 +292,7 @@ namespace FeaturesDemo.Tests.Gallery
             });
         }
 
-        [Fact(Skip = "Passes alone and with the Gallery tests; in the full run another test loads a second copy of the Gallery assembly first, so the form is of another type. To be mended.")]
+        [Fact]
         public void ImageInfoShowsTheNameDateAndTheGpsTextBesideThePicture()
         {
             string[] names = Pictures(3);
@@ -316,7 +316,7 @@ namespace FeaturesDemo.Tests.Gallery
             });
         }
 
-        [Fact(Skip = "Passes alone and with the Gallery tests; in the full run another test loads a second copy of the Gallery assembly first, so the form is of another type. To be mended.")]
+        [Fact]
         public void SendToServerRaisesTheEventForTheCallerToHandle()
         {
             Pictures(1);
