@@ -313,7 +313,10 @@ namespace Intermec.DataCollection
             {
                 EncoderParameters quality = new EncoderParameters(1);
                 quality.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)match.QualitySetting);
-                image.Save(file, Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == ImageFormat.Jpeg.Guid), quality);
+                using (FileStream stream = File.Create(file))
+                {
+                    image.Save(stream, Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == ImageFormat.Jpeg.Guid), quality);
+                }
             }
             foreach (SignatureCapture2 imager in watching)
             {

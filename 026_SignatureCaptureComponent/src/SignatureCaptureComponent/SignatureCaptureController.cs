@@ -881,7 +881,7 @@ namespace SignatureCaptureComponent
                     // every name has exactly four digits.
                     Array.Sort(files);
                     string lastFileName = files[(files.Length - 1)];
-                    lastFileName = lastFileName.Replace(AppSettings.Globals.GalleryPath + "\\SIG", "");
+                    lastFileName = Path.GetFileName(lastFileName).Replace("SIG", "");
                     // Takes the four digits that follow SIG. For example, SIG0042.jpg gives 42, so
                     // the next index is 43.
                     lastFileName = lastFileName.Substring(0, 4);

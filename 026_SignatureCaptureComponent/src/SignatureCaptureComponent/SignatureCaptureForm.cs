@@ -186,6 +186,13 @@ namespace SignatureCaptureComponent
 
             labelImageName.Visible = false;
 
+            // The viewer made its window before the form's (its resize asks for its handle); a
+            // hidden one is never put into the form's window on the desktop (Mono), so it is added
+            // again, in its place, now that the form's window exists.
+            Controls.Remove(imageViewer);
+            Controls.Add(imageViewer);
+            Controls.SetChildIndex(imageViewer, 0);
+
             clock.Tick += new EventHandler(clock_Tick);
             clock.Interval = messageInterval;
             // The timer stays disabled until a Direction event needs a hint hidden.
@@ -397,6 +404,20 @@ namespace SignatureCaptureComponent
                     DialogResult = DialogResult.Cancel;
                     break;
             }
+        }
+
+        /// <summary>
+        /// Up and Down go to SignatureCaptureForm_KeyDown, as on the device, instead of moving the
+        /// focus between the controls.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (keyData == Keys.Up || keyData == Keys.Down)
+            {
+                return false;
+            }
+
+            return base.ProcessDialogKey(keyData);
         }
 
         private void menuItemExit_Click(object sender, EventArgs e)
