@@ -280,6 +280,15 @@ namespace FeaturesDemo.Tests.LocationServices
             return Directory.Exists(startUp) ? Directory.GetFiles(startUp, "*.lnk").Where(f => File.ReadAllText(f).EndsWith("\"Location Services\"")).ToArray() : new string[0];
         }
 
+        /// <summary>
+        /// Answers the message box and returns its text (Mono's message box keeps it in a field).
+        /// </summary>
+        static string Answer(Form box, DialogResult answer)
+        {
+            box.BeginInvoke(new MethodInvoker(delegate { box.DialogResult = answer; box.Close(); }));
+            return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+        }
+
         [Theory]
         [InlineData(DialogResult.Yes, "44.9778", "1")]
         [InlineData(DialogResult.No, "------", "0")]
@@ -293,8 +302,7 @@ namespace FeaturesDemo.Tests.LocationServices
             {
                 Run(() => ctrl.Start(null), f => f.GetType().Name == "MessageBoxForm" && f.Visible, box =>
                 {
-                    question = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-                    box.BeginInvoke(new MethodInvoker(delegate { box.DialogResult = answer; box.Close(); }));
+                    question = Answer(box, answer);
                     Form form = Find(f => f is LocationView && f.Visible);
                     Assert.True(WaitFor(() => (bool)form.Invoke(new Func<bool>(() => form.Modal && form.Enabled))), "the view can be used");
                     Assert.Equal(latitude, Text(form, "lblLatitudeData"));
@@ -305,6 +313,22 @@ namespace FeaturesDemo.Tests.LocationServices
             string[] shortcuts = WarmBootShortcuts();
             Array.ForEach(shortcuts, File.Delete);
             Assert.Equal(answer == DialogResult.Yes ? 1 : 0, shortcuts.Length);
+        }
+
+        [Fact]
+        public void WhenTheServiceShutsDownAWarmBootIsOffered()
+        {
+            Service("1", "44.9778,-93.2650,256,High,AccessPoint", "shutdown");
+            Array.ForEach(WarmBootShortcuts(), File.Delete);
+            string question = null;
+            using (LocationServicesController ctrl = new LocationServicesController())
+            {
+                Run(() => ctrl.Start(null), f => f.GetType().Name == "MessageBoxForm" && f.Visible, box => question = Answer(box, DialogResult.Yes));
+            }
+            Assert.Equal(ObjectStore.GetString("Location Services", "LocationServices_MessageBox_DemoPeriodOver"), question);
+            string[] shortcuts = WarmBootShortcuts();
+            Array.ForEach(shortcuts, File.Delete);
+            Assert.Single(shortcuts);
         }
 
         [Fact]
@@ -324,6 +348,8 @@ namespace FeaturesDemo.Tests.LocationServices
         public void StartedByNameAsDocumentImagingDoesItShowsTheServicePosition()
         {
             Service("1", "44.9778,-93.2650,256,High,AccessPoint");
+            // The first look-up by name creates every component beside the program once.
+            Assert.True(ReflectionHelper.ComponentExists("Location Services"));
             Run(() => ReflectionHelper.RunComponent("Location Services", (object[])null), f => f.GetType().Name == "LocationView" && f.Visible, form =>
             {
                 Assert.Equal("44.9778", Text(form, "lblLatitudeData"));
@@ -353,7 +379,7 @@ namespace FeaturesDemo.Tests.LocationServices
             controller.TestComplete += (sender, ok, message) => failure = ok ? string.Empty : message;
             controller.RunTest();
 
-            // The view stays open on the test's own thread until it is exited
+            // The view stays open on the self-test's thread until it is exited
             Form view = (Form)controller.View;
             Assert.True(WaitFor(() => view.IsHandleCreated));
             view.Invoke(new MethodInvoker(view.Close));
