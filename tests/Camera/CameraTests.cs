@@ -7,12 +7,15 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using CameraComponent::Intermec.Components.Camera;
 using Intermec.Components;
+using Intermec.Components.UI;
 using Microsoft.Win32;
 using Microsoft.WindowsMobile.Samples.Location;
 using NetworkIOServer;
@@ -150,6 +153,30 @@ namespace FeaturesDemo.Tests.Camera
             }
         }
 
+        /// <summary>
+        /// Keeps the messages the controller shows.
+        /// </summary>
+        class Messages : IGetUserResponse
+        {
+            public readonly List<string> Shown = new List<string>();
+
+            public DialogResult Show(string text)
+            {
+                lock (Shown) { Shown.Add(text); }
+                return DialogResult.OK;
+            }
+
+            public DialogResult Show(string text, string caption)
+            {
+                return Show(text);
+            }
+
+            public DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+            {
+                return Show(text);
+            }
+        }
+
         #endregion
 
         [Fact]
@@ -246,6 +273,44 @@ namespace FeaturesDemo.Tests.Camera
             }
 
             Assert.Equal(File.ReadAllBytes(Picture("CAM0001.BMP")), File.ReadAllBytes(Path.Combine(received, "CAM0001.BMP")));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void SendToAnotherAddressTellsWhetherThePhotoWasSent(bool serverUp)
+        {
+            // This machine's own address other than loopback: the controller sends in the background
+            IPAddress address = NetworkInterface.GetAllNetworkInterfaces()
+                .SelectMany(i => i.GetIPProperties().UnicastAddresses).Select(a => a.Address)
+                .First(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
+            string received = Path.Combine(root, "received");
+            Server server = new Server(received, new IPEndPoint(address, 0));
+            int port = server.Port;
+            if (!serverUp)
+            {
+                server.Dispose();
+            }
+            Environment.SetEnvironmentVariable("NETWORKIO_SERVER", address + ":" + port);
+            Messages messages = new Messages();
+            try
+            {
+                Run(new CameraController { PopUp = messages }, view =>
+                {
+                    Snapshot(view, "CAM0001.BMP");
+                    Click(view, "menuItemSendToServer");
+                    Assert.True(WaitFor(() => { lock (messages.Shown) { return messages.Shown.Count > 0; } }));
+                });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NETWORKIO_SERVER", null);
+                server.Dispose();
+            }
+
+            string message = Assert.Single(messages.Shown);
+            Assert.Equal(serverUp, message.StartsWith("CAM0001.BMP was sent to " + address + ":" + port));
+            Assert.Equal(serverUp, File.Exists(Path.Combine(received, "CAM0001.BMP")));
         }
 
         [Fact]
