@@ -54,7 +54,7 @@ namespace FeaturesDemo.Tests.MainProgram
         /// </summary>
         static void Component(string dir, string name, bool supported, string start)
         {
-            CompilerParameters options = new CompilerParameters(new[] { "System.dll", typeof(IComponent).Assembly.Location }, Path.Combine(dir, name + ".exe"));
+            CompilerParameters options = new CompilerParameters(new[] { "System.dll", "System.Windows.Forms.dll", typeof(IComponent).Assembly.Location }, Path.Combine(dir, name + ".exe"));
             options.GenerateExecutable = true;
             CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options,
                 "namespace Made { public class Component : Intermec.Components.IComponent {"
@@ -310,9 +310,10 @@ namespace FeaturesDemo.Tests.MainProgram
         }
 
         [Fact]
-        public void TestQuickWritesTheSelfTestLog()
+        public void TestQuickStartsEachFeatureAndWritesTheSelfTestLog()
         {
-            Component(Folder(), "Quick Feature", true, "System.Threading.Thread.Sleep(1000);");
+            // The self-test leaves each feature up to 10 s, then stops it.
+            Component(Folder(), "Feature With A Form", true, "new System.Windows.Forms.Form().ShowDialog();");
             string log = Path.Combine(ReflectionHelper.GetCurrentDirectory(), "Features Demo Test.xml");
             File.Delete(log);
             using (MainController ctrl = new MainController())
@@ -324,7 +325,7 @@ namespace FeaturesDemo.Tests.MainProgram
             string written = File.ReadAllText(log);
             Assert.Contains("name=\"Scanner check\"", written);
             Assert.Contains("name=\"Feature Start Up\"", written);
-            Assert.Contains("<testcase name=\"Quick Feature\" />", written);
+            Assert.Contains("<testcase name=\"Feature With A Form\" />", written);
             Assert.Contains("name=\"Expected Features\"", written);
         }
     }

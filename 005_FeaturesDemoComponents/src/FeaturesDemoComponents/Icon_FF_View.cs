@@ -304,6 +304,9 @@ namespace FeaturesDemoComponents
                 // called as a dialog from other threads.
                 return (DialogResult)this.Invoke(new ShowDialogDelegate(this.ShowDialog));
             }
+            // On the desktop a feature's modal form disables this one too, though it runs on its
+            // own thread; a feature that the self-test stops leaves it disabled.
+            this.Enabled = true;
             return base.ShowDialog();
         }
         #endregion
