@@ -79,7 +79,7 @@ namespace Intermec.Components.Printing
         XP4ie = 25,
         Pro4 = 26,
         Pro5S = 27,
-        PR4 = 28,
+        PM_PR4 = 28,
         PC43 = 29,
         PM43c = 30,
         PM_PR3HC_RH = 31,
@@ -92,7 +92,6 @@ namespace Intermec.Components.Printing
         PM_UNKNOWN = Unknown,
         PM_PB31 = PB31,
         PM_PR3 = PR3,
-        PM_PR4 = PR4,
         EasyCoder_PB51 = PB51,
         EasyCoder_PM43 = PM43,
         EasyCoder_PM43c = PM43c,
@@ -518,12 +517,28 @@ namespace Intermec.Components.Printing
                     this.model = PrinterModel.PB51;
                     this.printWidth = "4";
                 }
+                else if (response.IndexOf("PM_PR3HC_RH") >= 0)
+                {
+                    this.model = PrinterModel.PM_PR3HC_RH;
+                    this.printWidth = "3";
+                }
+                else if (response.IndexOf("PM_PR4HC_LH") >= 0)
+                {
+                    this.model = PrinterModel.PM_PR4HC_LH;
+                    this.printWidth = "4";
+                }
+                else if (response.IndexOf("PM_PR4") >= 0)
+                {
+                    this.model = PrinterModel.PM_PR4;
+                    this.printWidth = "4";
+                }
                 else if (response.IndexOf("PR2") >= 0)
                 {
                     this.model = PrinterModel.PR2;
                     this.printWidth = "2";
                     // PR2 and PR3 matches set isHCD, and callers then switch to HCD querying
-                    // instead of parsing the language themselves.
+                    // instead of parsing the language themselves (a printer that does not answer HCD
+                    // is read as the others are).
                     this.isHCD = true;
                 }
                 else if (response.IndexOf("PR3") >= 0)
@@ -600,7 +615,7 @@ namespace Intermec.Components.Printing
             if (this.isHCD)
             {
                 this.GetHCDInfo();
-                return;
+                if (this.isHCD) return;
             }
             if (foundModel)
             {
@@ -649,7 +664,7 @@ namespace Intermec.Components.Printing
             if (this.isHCD)
             {
                 this.GetHCDInfo();
-                return;
+                if (this.isHCD) return;
             }
             if (foundModel)
             {

@@ -131,8 +131,9 @@ namespace FeaturesDemo.Tests.PrintSample
                 widths.SelectedIndex = widths.Items.IndexOf(width);
                 ComboBox documents = Find<ComboBox>(form, "comboBoxDocuments");
                 documents.SelectedIndex = documents.Items.IndexOf(document);
-                Find<Button>(form, "buttonPrint").PerformClick();
             });
+            // Not waited for: an error message would hold the click until it is closed.
+            form.BeginInvoke(new MethodInvoker(Find<Button>(form, "buttonPrint").PerformClick));
         }
 
         /// <summary>
@@ -405,15 +406,11 @@ namespace FeaturesDemo.Tests.PrintSample
             WaitFor(() => !form.Visible);
             controller.Dispose();
 
-            // The cases of the models and languages that 015's Printer tells apart pass (see README).
             XmlDocument log = new XmlDocument();
             log.Load(Path.Combine(ReflectionHelper.GetCurrentDirectory(), "Printing Test.xml"));
-            Assert.Equal("0", log.SelectSingleNode("//testsuite[@name='UI Validation']/@failures").Value);
-            foreach (string name in new[] { "PB31 PL_ESCP", "Invalid Fingerprint model Test", "Invalid ESC/P model Test", "Invalid HCD model Test" })
-            {
-                Assert.Null(log.SelectSingleNode("//testcase[@name='" + name + "']/failure"));
-            }
-            Assert.NotNull(failures);
+            Assert.Equal("11", log.SelectSingleNode("/testsuites/@tests").Value);
+            Assert.Equal("0", log.SelectSingleNode("/testsuites/@failures").Value);
+            Assert.Equal(string.Empty, failures);
         }
     }
 }

@@ -360,8 +360,11 @@ namespace PrintingComponent
                     }
                 }
 
-                listener.Close();
+                // Cleared before closing: the close completes the pending accept, whose callback
+                // then finds no listener.
+                Socket closing = listener;
                 listener = null;
+                closing.Close();
                 abortSignal.Reset();
             }
             catch (Exception ex)
