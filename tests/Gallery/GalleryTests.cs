@@ -92,9 +92,13 @@ namespace FeaturesDemo.Tests.Gallery
             }
         }
 
-        static T Open<T>() where T : Form
+        /// <summary>
+        /// The form shown, read without Invoke: a form another test left behind may have no
+        /// thread that answers.
+        /// </summary>
+        static T Open<T>(Func<T, bool> which = null) where T : Form
         {
-            return Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !f.IsDisposed);
+            return Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !f.IsDisposed && (which == null || which(f)));
         }
 
         static T On<T>(Control control, Func<T> get)
@@ -271,7 +275,7 @@ namespace FeaturesDemo.Tests.Gallery
             {
                 Click(form, Option(form, "Delete All Images"));
                 Form box = null;
-                Assert.True(WaitFor(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && On(f, () => f.Visible))) != null));
+                Assert.True(WaitFor(() => (box = Open<Form>(f => f.GetType().Name == "MessageBoxForm")) != null));
                 Do(box, () => box.Controls.OfType<Button>().First(b => b.Text == "Yes").PerformClick());
 
                 Assert.True(WaitFor(() => !Directory.GetFiles(folder, "*.jpg").Any()));
