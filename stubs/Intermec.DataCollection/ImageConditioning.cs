@@ -13,6 +13,7 @@ namespace Intermec.DataCollection.ImageConditioning
         EdgeEnhanceMedium = Medium,
         High = 3,
         EdgeEnhanceHigh = High,
+        Normal = Medium,
     }
 
     public enum ImageLightingCorrectionValue
@@ -23,6 +24,9 @@ namespace Intermec.DataCollection.ImageConditioning
         On = 1,
         AUTO = On,
         Enabled = On,
+        Enable = On,
+        Disable = None,
+        Auto = On,
     }
 
     /// <summary>
@@ -73,21 +77,59 @@ namespace Intermec.DataCollection.ImageConditioning
         Rotate270 = 3,
         CCW_90 = Rotate270,
         ROTATION_270_DEGREES = Rotate270,
+        RotateNone = None,
     }
 
     public enum OutputCompressionValue
     {
         BMP = 0,
+        BITMAP = BMP,
+        Bitmap = BMP,
+        Format_BMP = BMP,
         JPEG = 1,
+        JPG = JPEG,
+        Format_JPEG = JPEG,
+        Output_Compression_JPEG = JPEG,
+        TIFF = 2,
+        Format_TIFF_G4 = TIFF,
     }
 
     public enum ColorModeValue
     {
         Gray = 0,
+        // The document imager's modes (004), in the order of 004's ColorModeEx.
+        Colormode_Monochrome_Normal = 1,
+        MONO = Colormode_Monochrome_Normal,
+        Colormode_Monochrome_Enhanced_TIFF_Quality = 2,
+        MONO_TIFF = Colormode_Monochrome_Enhanced_TIFF_Quality,
+        Colormode_Grayscale = 3,
+        ColorOrGrayscale = Colormode_Grayscale,
+        Color_Color = 4,
+    }
+
+    public enum ColorConversionValue
+    {
+        Color_Conversion_Color = 0,
+        Color_Conversion_Grayscale = 1,
+    }
+
+    public enum ColorModeBrightnessThresholdValue
+    {
+        Dynamic = 0,
+        VeryDark,
+        Dark,
+        Normal,
+        Bright,
+        VeryBright,
     }
 
     public enum ContrastEnhancementValue
     {
         High = 0,
+        None = 1,
+        Dynamic = 2,
+        BlackTextOnWhite = 3,
+        WhiteTextOnBlack = 4,
+        contrastEnhancement = 5,
     }
 }

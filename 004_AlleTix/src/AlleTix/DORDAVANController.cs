@@ -8,7 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.WindowsMobile.Samples.Location;
 using Intermec.DataCollection;
-using Intermec.DataCollection.DocumentCapture;
+using static Intermec.DataCollection.DocumentCapture;
 using Intermec.DataCollection.ImageConditioning;
 using Intermec.Components;
 using Intermec.Components.Test;
@@ -902,7 +902,7 @@ namespace AlleTix
                 networkIO.Send(showingPreview);
             }
             else
-                networkIO.StartAsync(showingPreview);
+                networkIO.SendAsync(showingPreview);
             
             if (localhost)//We need to redo what we dismantled.
             {
@@ -1275,7 +1275,7 @@ namespace AlleTix
             // first four fields is in use. field5 does not affect this.
             if(View.DocumentImagingObject != null &&
             ApplicationConfiguration.FileIndexInformation != null && 
-            ApplicationConfiguration.FileIndexInformation.allowIndexInformationChanges != IndexAccess.DISABLED )
+            ApplicationConfiguration.FileIndexInformation.allowIndexInformationChanges != AllowIndexInformationChanges.Disabled )
                 if(!ApplicationConfiguration.FileIndexInformation.field1.Empty ||
                     !ApplicationConfiguration.FileIndexInformation.field2.Empty ||
                     !ApplicationConfiguration.FileIndexInformation.field3.Empty ||
@@ -1323,7 +1323,7 @@ namespace AlleTix
             string textFile= GenerateAssociatedTextFile(imageName);
             // A name that does not start with a backslash is treated as relative and is placed
             // under the capture folder. Rooted device paths are kept as they are.
-            if (!textFile.StartsWith(@"\"))
+            if (!textFile.StartsWith(@"\") && !Path.IsPathRooted(textFile))
                 textFile = View.DocumentImagingObject.CapturedDocumentLocation + Path.DirectorySeparatorChar + textFile;
             int i = 1;
             // This is measured once, before the loop, from the unsuffixed path. The cut point must
@@ -1763,7 +1763,7 @@ namespace AlleTix
             {
                 useDefaults = value;
                 if (value)
-                    XmlSettingsFilePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase), defaultXMLConfigFile);
+                    XmlSettingsFilePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath), defaultXMLConfigFile);
             }
         }
 

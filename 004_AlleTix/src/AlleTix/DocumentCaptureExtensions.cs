@@ -1,5 +1,6 @@
 using System;
 using Intermec.DataCollection;
+using ImageConditioning = Intermec.DataCollection.ImageConditioning;
 using AlleTix.Settings;
 using AlleTix;
 using Intermec.Components;

@@ -479,6 +479,38 @@ namespace AlleTix
         #endregion
 
         #region Private Methods
+        private void InitializeControls()
+        {
+            messageTimeout = new System.Windows.Forms.Timer();
+            messageTimeout.Interval = displayTimeout;
+            messageTimeout.Tick += new EventHandler(messageTimeout_Tick);
+            focusDisplayTimeout = new System.Windows.Forms.Timer();
+            focusDisplayTimeout.Interval = displayTimeout;
+            focusDisplayTimeout.Tick += new EventHandler(focusDisplayTimeout_Tick);
+
+            snapshotSound = AppSounds.SnapShot;
+
+            focusLockedImg = new AlphaImage(ResourceHelper.GetResourceObject("DocumentCaptureForm_FocusLocked"));
+            focusLockedSelectedImg = new AlphaImage(ResourceHelper.GetResourceObject("DocumentCaptureForm_FocusLockedSelected"));
+            focusUnlockedImg = new AlphaImage(ResourceHelper.GetResourceObject("DocumentCaptureForm_FocusUnlocked"));
+            focusUnlockedSelectedImg = new AlphaImage(ResourceHelper.GetResourceObject("DocumentCaptureForm_FocusUnlockedSelected"));
+
+            // One viewer button for each member of Button, in its order.
+            imageViewerSnapshot.ButtonCount = Enum.GetValues(typeof(Button)).Length;
+            imageViewerSnapshot.ZoomInButtonIndex = (int)Button.ZoomIn;
+            imageViewerSnapshot.ZoomOutButtonIndex = (int)Button.ZoomOut;
+            imageViewerSnapshot.SetAlphaIconImage((int)Button.FocusLock, focusUnlockedImg);
+            imageViewerSnapshot.SetAlphaIconImage((int)Button.Discard, (byte[])ResourceHelper.GetResourceObject("DocumentCaptureForm_Discard"));
+            imageViewerSnapshot.SetAlphaIconImage((int)Button.ZoomOut, (byte[])ResourceHelper.GetResourceObject("DocumentCaptureForm_ZoomOut"));
+            imageViewerSnapshot.SetAlphaIconImage((int)Button.ZoomIn, (byte[])ResourceHelper.GetResourceObject("DocumentCaptureForm_ZoomIn"));
+            imageViewerSnapshot.SetAlphaIconImage((int)Button.Gallery, (byte[])ResourceHelper.GetResourceObject("DocumentCaptureForm_Gallery"));
+            imageViewerSnapshot.SetVisible((int)Button.Discard, true);
+            imageViewerSnapshot.SetVisible((int)Button.ZoomOut, true);
+            imageViewerSnapshot.SetVisible((int)Button.ZoomIn, true);
+
+            originalMessageLocation = labelImageName.Location;
+        }
+
         private void BeginDocumentSnapshot()
         {
             Cursor.Current = Cursors.WaitCursor;
@@ -760,7 +792,7 @@ namespace AlleTix
                         RequestIndexSettingsView(false);
                     }
                 }
-                else if(ApplicationConfiguration.FileIndexInformation.allowIndexInformationChanges == AllowIndexInformationChanges.Allowed)
+                else if(ApplicationConfiguration.FileIndexInformation.allowIndexInformationChanges == AllowIndexInformationChanges.Disabled)
                 {
                     menuItemOptions.MenuItems.Remove(menuItemIndexSettings);
                 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Intermec.DataCollection;
+using ImageConditioning = Intermec.DataCollection.ImageConditioning;
 using FeaturesDemoComponents;
 using Microsoft.Win32;
 using AlleTix.Settings;

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Collections.Generic;
 using System.IO;
-using Intermec.DataCollection.WVCA.FileTransfer;
 
 namespace AlleTix
 {

@@ -8,7 +8,7 @@ using System.Xml.Schema;
 namespace AlleTix
 {
     [Serializable()]
-    public class IndexFieldSetting : Settings, IXmlSerializable
+    public class IndexFieldSetting : Intermec.Components.Settings, IXmlSerializable
     {
         #region Resource strings for mapping file
 

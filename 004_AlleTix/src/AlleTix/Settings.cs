@@ -252,11 +252,11 @@ namespace AlleTix
         {
             StreamReader file = null;
 
-            // A path not starting with a backslash is taken as relative to the executable's
-            // folder.
-            if (path.StartsWith("\\") == false)
+            // A path not starting with a backslash (nor rooted otherwise) is taken as relative to
+            // the executable's folder.
+            if (path.StartsWith("\\") == false && !Path.IsPathRooted(path))
             {
-                string executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string executablePath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 // Leading dots and backslashes are stripped, e.g. ".\\config.xml" becomes
                 // "config.xml" before the executable folder is prefixed.
                 while (path.StartsWith(".") || path.StartsWith("\\"))

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using Intermec.Components;
-using Intermec.DataCollection.DocumentCapture;
+using static Intermec.DataCollection.DocumentCapture;
 using Intermec.DataCollection.ImageConditioning;
-using Intermec.DataCollection.Intrepid;
-using Intermec.DataCollection.WVCA;
 
 namespace AlleTix.Settings
 {

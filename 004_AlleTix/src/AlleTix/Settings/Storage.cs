@@ -2,7 +2,6 @@ using System;
 using Intermec.Components;
 using System.IO;
 using Intermec.DataCollection.ImageConditioning;
-using Intermec.DataCollection.OCR;
 
 namespace AlleTix.Settings
 {

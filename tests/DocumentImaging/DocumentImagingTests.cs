@@ -1,0 +1,408 @@
+extern alias DocumentImaging;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DocumentImaging::AlleTix;
+using Intermec.Components;
+using Intermec.DataCollection;
+using Microsoft.Win32;
+using NetworkIOServer;
+using Xunit;
+
+namespace FeaturesDemo.Tests.DocumentImaging
+{
+    /// <summary>
+    /// The controller with its real capture, index and settings forms, driven step by step from a
+    /// timer on the form's thread; the imager captures the images the test puts in its folder.
+    /// No test writes the licence key, so each run starts behind the no-licence warning. The
+    /// imager's stored settings are put back afterwards.
+    /// </summary>
+    public class DocumentImagingTests : IDisposable
+    {
+        const string DeviceKey = @"Software\Intermec\DocumentCapture";
+
+        readonly string root = Path.Combine(Path.GetTempPath(), "docimaging" + Guid.NewGuid().ToString("N"));
+        readonly string images;
+        readonly string captures;
+        readonly Dictionary<string, object> previous = new Dictionary<string, object>();
+
+        public DocumentImagingTests()
+        {
+            images = Path.Combine(root, "imager");
+            captures = Path.Combine(root, "captures") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(images);
+            Environment.SetEnvironmentVariable("IMAGER_IMAGES_DIR", images);
+            Environment.SetEnvironmentVariable("CAMERA_IMAGES_DIR", null);
+            File.WriteAllText(Path.Combine(root, "settings.txt"), "Device Settings/Good Read Settings/Internal Scanner/Beep or Vibrate=1\n");
+            Environment.SetEnvironmentVariable("SMARTSYSTEMS_SETTINGS", Path.Combine(root, "settings.txt"));
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(DeviceKey))
+            {
+                foreach (string name in key.GetValueNames())
+                {
+                    previous[name] = key.GetValue(name);
+                    key.DeleteValue(name);
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(DeviceKey, false);
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(DeviceKey))
+            {
+                foreach (KeyValuePair<string, object> value in previous)
+                {
+                    key.SetValue(value.Key, value.Value);
+                }
+            }
+            Environment.SetEnvironmentVariable("IMAGER_IMAGES_DIR", null);
+            Environment.SetEnvironmentVariable("SMARTSYSTEMS_SETTINGS", null);
+            Directory.Delete(root, true);
+        }
+
+        #region Helpers
+
+        /// <summary>
+        /// A configuration beside the test: the transfer's destination, the capture folder and
+        /// template, and the index fields (a required text field and a number), asked for before
+        /// the first capture when required.
+        /// </summary>
+        string Config(string access, string template = "doc_$(num)")
+        {
+            string file = Path.Combine(root, "config.xml");
+            File.WriteAllText(file,
+                "<DocumentCapture><FileTransfer><destinationFilePath>\\Share</destinationFilePath></FileTransfer><Settings allowChanges=\"True\"><Storage><capturedDocumentLocation>" + captures +
+                "</capturedDocumentLocation><fileNameTemplate>" + template + "</fileNameTemplate></Storage></Settings>" +
+                "<FileIndexInformation allowIndexInformationChanges=\"" + access + "\" includeTextFile=\"True\">" +
+                "<field1 entryRequired=\"True\" minLength=\"1\" maxLength=\"20\" fieldType=\"AN\"><displayName>Customer</displayName></field1>" +
+                "<field2 entryRequired=\"False\" minLength=\"0\" maxLength=\"10\" fieldType=\"NUM\"><displayName>Invoice</displayName></field2>" +
+                "</FileIndexInformation></DocumentCapture>");
+            return file;
+        }
+
+        /// <summary>
+        /// Starts the controller (the view made by it) and runs the steps on its form's thread, the
+        /// next step once the previous one answers true; the view closes after the last step. The
+        /// first step always waits for the no-licence warning and closes it.
+        /// </summary>
+        static void Run(DORDAVANController controller, params Func<DocumentCaptureForm, bool>[] steps)
+        {
+            DocumentCaptureForm view = new DocumentCaptureForm();
+            controller.View = view;
+            steps = new Func<DocumentCaptureForm, bool>[] { v => CloseMessage(v, Resource("DocumentCaptureForm_MessageBox_NoLicense")) }.Concat(steps).ToArray();
+            int step = 0;
+            Exception failure = null;
+            DateTime deadline = DateTime.Now.AddSeconds(15);
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                timer.Enabled = false;
+                try
+                {
+                    while (step < steps.Length && steps[step](view))
+                    {
+                        step++;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+                if (step == steps.Length || failure != null || DateTime.Now > deadline)
+                {
+                    foreach (Form box in OtherForms(view))
+                    {
+                        box.BeginInvoke(new MethodInvoker(box.Close));
+                    }
+                    view.BeginInvoke(new MethodInvoker(delegate { Click(view, "menuItemExit"); }));
+                }
+                else
+                {
+                    timer.Enabled = true;
+                }
+            };
+            timer.Enabled = true;
+            controller.ShowExitConfirmation = false;
+            controller.Start(null);
+            timer.Dispose();
+            controller.Dispose();
+            if (failure != null)
+            {
+                throw new Exception("step " + step, failure);
+            }
+            Assert.True(step == steps.Length, "stopped at step " + step);
+        }
+
+        /// <summary>
+        /// The window is activated as the device's window manager does when it shows (a bare X
+        /// server has none to do it).
+        /// </summary>
+        static bool Activate(Form view)
+        {
+            view.BeginInvoke(new MethodInvoker(delegate
+            {
+                typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { EventArgs.Empty });
+            }));
+            return true;
+        }
+
+        static string Resource(string name)
+        {
+            return ObjectStore.GetString("Document Imaging", name);
+        }
+
+        static Form[] OtherForms(Form view)
+        {
+            return Application.OpenForms.Cast<Form>().Where(f => f != view && f.Visible && f.IsHandleCreated).ToArray();
+        }
+
+        /// <summary>
+        /// Closes the message box that shows the text; false until it shows.
+        /// </summary>
+        static bool CloseMessage(Form view, string text)
+        {
+            foreach (Form box in OtherForms(view))
+            {
+                if (box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Any(f => text.Equals(f.GetValue(box))))
+                {
+                    box.BeginInvoke(new MethodInvoker(box.Close));
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        static T Field<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        /// <summary>
+        /// Clicks the menu item after the current step, as a modal form it opens blocks.
+        /// </summary>
+        static bool Click(Form form, string item)
+        {
+            form.BeginInvoke(new MethodInvoker(Field<MenuItem>(form, item).PerformClick));
+            return true;
+        }
+
+        static bool Put(string folder, string name)
+        {
+            using (Bitmap image = new Bitmap(40, 30))
+            {
+                image.Save(Path.Combine(folder, name), ImageFormat.Png);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// True once the preview shows the file.
+        /// </summary>
+        static bool Previewing(DocumentCaptureForm view, string file)
+        {
+            return Field<Control>(view, "imageViewerSnapshot").Visible && file.Equals(Field<string>(view, "documentPathAndFileName"));
+        }
+
+        static IndexingSettingsForm IndexForm(Form view)
+        {
+            return OtherForms(view).OfType<IndexingSettingsForm>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Types the customer into the index form and saves it.
+        /// </summary>
+        static bool EnterIndex(Form view, string customer)
+        {
+            IndexingSettingsForm form = IndexForm(view);
+            if (form == null)
+            {
+                return false;
+            }
+            Field<Control>(form, "_field1").Text = customer;
+            Field<Control>(form, "_field2").Text = "42";
+            return Click(form, "menuItemSave");
+        }
+
+        /// <summary>
+        /// Calls one of the form's own handlers, as its control would.
+        /// </summary>
+        static bool Handler(Form form, string name, EventArgs args)
+        {
+            form.BeginInvoke(new MethodInvoker(delegate
+            {
+                form.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, args });
+            }));
+            return true;
+        }
+
+        /// <summary>
+        /// Presses and releases the key on the form.
+        /// </summary>
+        static bool Press(Form form, Keys key)
+        {
+            form.BeginInvoke(new MethodInvoker(delegate
+            {
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
+                typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
+            }));
+            return true;
+        }
+
+        static bool Offered(Form view, string item)
+        {
+            MenuItem options = Field<MenuItem>(view, "menuItemOptions");
+            MenuItem wanted = Field<MenuItem>(view, item);
+            return options.MenuItems.Contains(wanted) || view.Menu.MenuItems.Contains(wanted);
+        }
+
+        string Captured(string name)
+        {
+            return captures + name;
+        }
+
+        #endregion
+
+        [Fact]
+        public void TwoCapturesLandAsNumberedDocumentsWithTheirIndexFiles()
+        {
+            DORDAVANController controller = new DORDAVANController { XmlSettingsFilePath = Config("Required") };
+            Run(controller,
+                Activate,
+                v => EnterIndex(v, "ACME"),
+                v => IndexForm(v) == null && Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.jpg")) && Put(images, "b.png"),
+                v => Previewing(v, Captured("doc_2.jpg")));
+
+            Assert.Equal(new[] { "doc_1.jpg", "doc_1.txt", "doc_2.jpg", "doc_2.txt" },
+                Directory.GetFiles(captures).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
+            Assert.Equal(new[] { "\"Customer\",\"ACME\"", "\"Invoice\",\"42\"" }, File.ReadAllLines(Captured("doc_2.txt")));
+            Assert.Equal(ImageFormat.Jpeg.Guid, Image.FromStream(new MemoryStream(File.ReadAllBytes(Captured("doc_1.jpg")))).RawFormat.Guid);
+        }
+
+        [Fact]
+        public void ARequiredEmptyIndexFieldIsRefused()
+        {
+            Run(new DORDAVANController { XmlSettingsFilePath = Config("Required") },
+                Activate,
+                v => EnterIndex(v, string.Empty),
+                v => CloseMessage(v, Resource("IndexSettingsForm_MessageBox_InvalidEntry")),
+                v => IndexForm(v) != null && EnterIndex(v, "ACME"),
+                v => IndexForm(v) == null);
+        }
+
+        [Fact]
+        public void FieldValuesFillTheTemplate()
+        {
+            Run(new DORDAVANController { XmlSettingsFilePath = Config("Required", "$(field1)_$(num)") },
+                Activate,
+                v => EnterIndex(v, "ACME"),
+                v => IndexForm(v) == null && Put(images, "a.png"),
+                v => Previewing(v, Captured("ACME_1.jpg")));
+        }
+
+        [Fact]
+        public void ADiscardRemovesTheCaptureAndItsIndexFileAndStepsTheNumberBack()
+        {
+            bool gone = false;
+            Run(new DORDAVANController { XmlSettingsFilePath = Config("Optional") },
+                v => Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.jpg")) && File.Exists(Captured("doc_1.txt")) && Handler(v, "imageButtonDiscard_Click", EventArgs.Empty),
+                v => !Field<Control>(v, "imageViewerSnapshot").Visible,
+                v => { gone = !File.Exists(Captured("doc_1.jpg")) && !File.Exists(Captured("doc_1.txt")); return Put(images, "b.png"); },
+                v => Previewing(v, Captured("doc_1.jpg")));
+            Assert.True(gone);
+        }
+
+        [Fact]
+        public void EnterTakesASnapshotNamedFromItsTemplate()
+        {
+            Run(new DORDAVANController { XmlSettingsFilePath = Config("Optional") },
+                Activate,
+                v => Press(v, Keys.Enter),
+                v => !Field<DocumentCapture>(v, "documentCapture").GetTriggerEnable() && Put(images, "a.png"),
+                v => Previewing(v, Captured("snap_1.jpg")));
+            Assert.False(File.Exists(Captured("doc_1.jpg")));
+        }
+
+        [Fact]
+        public void TheSettingsFormAppliesAFileFormatThatSurvivesARestart()
+        {
+            string config = Config("Disabled");
+            Run(new DORDAVANController { XmlSettingsFilePath = config },
+                v => Click(v, "menuItemSettings"),
+                v =>
+                {
+                    DocumentCaptureSettingsForm form = OtherForms(v).OfType<DocumentCaptureSettingsForm>().FirstOrDefault();
+                    if (form == null)
+                    {
+                        return false;
+                    }
+                    Field<ComboBox>(form, "comboBoxFileFormat").SelectedIndex = 0;
+                    return Click(form, "menuItemSaveAndExit");
+                },
+                v => OtherForms(v).Length == 0);
+
+            Run(new DORDAVANController { XmlSettingsFilePath = config },
+                v => Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.bmp")));
+        }
+
+        [Fact]
+        public void FileTransferOpensBatchFileTransferOnTheCaptureFolder()
+        {
+            string[] listed = null;
+            Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
+                v => Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.jpg")) && Offered(v, "menuItemFileTransfer") && Click(v, "menuItemFileTransfer"),
+                v =>
+                {
+                    Form transfer = OtherForms(v).FirstOrDefault(f => f.GetType().Name == "FileTransferForm");
+                    if (transfer == null)
+                    {
+                        return false;
+                    }
+                    listed = ((ListView)transfer.Controls["listViewFiles"]).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    transfer.BeginInvoke(new MethodInvoker(transfer.Close));
+                    return true;
+                },
+                v => OtherForms(v).Length == 0);
+            Assert.Equal(new[] { "doc_1.jpg" }, listed);
+        }
+
+        [Fact]
+        public void SendToServerLandsTheCaptureOnTheServer()
+        {
+            string received = Path.Combine(root, "received");
+            using (Server server = new Server(received, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                Environment.SetEnvironmentVariable("NETWORKIO_SERVER", "127.0.0.1:" + server.Port);
+                try
+                {
+                    Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
+                        v => Put(images, "a.png"),
+                        v => Previewing(v, Captured("doc_1.jpg")) && Offered(v, "miToServer") && Click(v, "miToServer"),
+                        v => File.Exists(Path.Combine(received, "doc_1.jpg")));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("NETWORKIO_SERVER", null);
+                }
+            }
+            Assert.Equal(File.ReadAllBytes(Captured("doc_1.jpg")), File.ReadAllBytes(Path.Combine(received, "doc_1.jpg")));
+        }
+
+        [Fact]
+        public void WithoutTheLicenceKeyTheAppIsUnlicensed()
+        {
+            Assert.Null(Registry.LocalMachine.OpenSubKey(@"Software\Intermec\Dataserver"));
+            Assert.False(LicensingCheck.IsLicensed);
+            Assert.Equal(0, LicensingCheck.DemoLicenseDaysRemaining);
+        }
+    }
+}
