@@ -398,6 +398,7 @@ namespace PrintingComponent
                 DebugLog.Write(DebugLog.LOGLEVEL.COMM, "Opened socket " + receiveSocket.Handle.ToString());
                 receiveSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, Convert.ToInt32(true));
 
+                bool queried = false;
                 try
                 {
                     while (receiveSocket.Connected && !shuttingDown)
@@ -416,6 +417,7 @@ namespace PrintingComponent
                             }
                             DebugLog.Write(DebugLog.LOGLEVEL.COMM, "Recieved Query: " + query);
                             this.ProcessQuery(query);
+                            queried = true;
 
                         }
                         else if (null != responseQueue && 0 < responseQueue.Count)
@@ -428,8 +430,8 @@ namespace PrintingComponent
                             Thread.Sleep(5);
 
                             // This flag is shared, so the new connection's own loop can also see
-                            // it and close its own socket.
-                            if (abortOldConnection)
+                            // it and close its own socket, once its query has come and been answered.
+                            if (abortOldConnection && queried)
                             {
                                 DebugLog.Write(DebugLog.LOGLEVEL.COMM, "Closing socket " + receiveSocket.Handle.ToString() + "\r\n\r\n");
                                 receiveSocket.Shutdown(SocketShutdown.Both);
