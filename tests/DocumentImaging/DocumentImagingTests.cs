@@ -88,13 +88,17 @@ namespace FeaturesDemo.Tests.DocumentImaging
         /// <summary>
         /// Starts the controller (the view made by it) and runs the steps on its form's thread, the
         /// next step once the previous one answers true; the view closes after the last step. The
-        /// first step always waits for the no-licence warning and closes it.
+        /// first steps always wait for the no-licence warning and close it.
         /// </summary>
         static void Run(DORDAVANController controller, params Func<DocumentCaptureForm, bool>[] steps)
         {
             DocumentCaptureForm view = new DocumentCaptureForm();
             controller.View = view;
-            steps = new Func<DocumentCaptureForm, bool>[] { v => CloseMessage(v, Resource("DocumentCaptureForm_MessageBox_NoLicense")) }.Concat(steps).ToArray();
+            steps = new Func<DocumentCaptureForm, bool>[]
+            {
+                v => CloseMessage(v, Resource("DocumentCaptureForm_MessageBox_NoLicense")),
+                v => OtherForms(v).Length == 0,
+            }.Concat(steps).ToArray();
             int step = 0;
             Exception failure = null;
             DateTime deadline = DateTime.Now.AddSeconds(15);
@@ -105,7 +109,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
                 timer.Enabled = false;
                 try
                 {
-                    while (step < steps.Length && steps[step](view))
+                    while (step < steps.Length && failure == null && DateTime.Now < deadline && steps[step](view))
                     {
                         step++;
                     }
@@ -114,18 +118,23 @@ namespace FeaturesDemo.Tests.DocumentImaging
                 {
                     failure = ex;
                 }
-                if (step == steps.Length || failure != null || DateTime.Now > deadline)
+                if (step == steps.Length || failure != null || DateTime.Now >= deadline)
                 {
+                    // Cancels whatever is open over the view, then exits it, on each tick until it
+                    // has closed.
                     foreach (Form box in OtherForms(view))
                     {
-                        box.BeginInvoke(new MethodInvoker(box.Close));
+                        box.BeginInvoke(new MethodInvoker(delegate { box.DialogResult = DialogResult.Cancel; box.Close(); }));
                     }
-                    view.BeginInvoke(new MethodInvoker(delegate { Click(view, "menuItemExit"); }));
+                    if (OtherForms(view).Length == 0)
+                    {
+                        // Mono leaves the view disabled once a message box has shown over a
+                        // dialog over it, and a disabled window does not close.
+                        view.Enabled = true;
+                        Handler(view, "menuItemExit_Click", EventArgs.Empty);
+                    }
                 }
-                else
-                {
-                    timer.Enabled = true;
-                }
+                timer.Enabled = !view.IsDisposed;
             };
             timer.Enabled = true;
             controller.ShowExitConfirmation = false;
