@@ -9,8 +9,8 @@
 // it). Each capture is written into CapturedDocumentLocation, named by its template ($(num): the
 // next file number) and stored as the output compression says (BMP, JPEG at its quality, TIFF),
 // in gray unless the colour mode is colour, turned by ImageRotation; the events come on the
-// thread that created the object. Above the FolderMemoryLimit (MB; 0: none) a capture is rejected
-// (ExceedStorageLimit), above 80% of it the capture is kept with a LimitStorageWarning. Without
+// thread that created the object. A folder at its FolderMemoryLimit (MB; 0: none) rejects a capture
+// (ExceedStorageLimit); one above 80% of it after a capture gives a LimitStorageWarning. Without
 // the folder nothing is captured. The settings and file numbers belong to the device and are kept
 // in the registry, HKLM\Software\Intermec\DocumentCapture. The camera ("Camera") has a focus; it
 // is present only when CAMERA_IMAGES_DIR names a folder (the camera's, Intermec.Multimedia), which
@@ -339,6 +339,11 @@ namespace Intermec.DataCollection
         private string Take(string source, string template, string counter, OutputCompressionValue format, int quality,
             ColorModeValue colorMode, ColorConversionValue conversion)
         {
+            if (FolderMemoryLimit > 0 && FolderSize() >= FolderMemoryLimit * 1048576L)
+            {
+                RaiseError(new ErrorEventArgs(false, false, false, false, true, false, false, string.Empty));
+                return null;
+            }
             int number = Convert.ToInt32(Get(counter, 1));
             string extension = format == OutputCompressionValue.BMP ? ".bmp" : format == OutputCompressionValue.TIFF ? ".tiff" : ".jpg";
             string file = CapturedDocumentLocation + template.Replace("$(num)", number.ToString()) + extension;
@@ -368,22 +373,18 @@ namespace Intermec.DataCollection
                 return null;
             }
             Put(counter, number + 1);
-            if (FolderMemoryLimit > 0)
-            {
-                long size = 0;
+            if (FolderMemoryLimit > 0 && FolderSize() > FolderMemoryLimit * 1048576L * 8 / 10)
+                RaiseError(new ErrorEventArgs(false, false, false, true, false, false, false, string.Empty));
+            return file;
+        }
+
+        private long FolderSize()
+        {
+            long size = 0;
+            if (Directory.Exists(CapturedDocumentLocation))
                 foreach (string f in Directory.GetFiles(CapturedDocumentLocation))
                     size += new FileInfo(f).Length;
-                if (size > FolderMemoryLimit * 1048576L)
-                {
-                    File.Delete(file);
-                    Put(counter, number);
-                    RaiseError(new ErrorEventArgs(false, false, false, false, true, false, false, string.Empty));
-                    return null;
-                }
-                if (size > FolderMemoryLimit * 1048576L * 8 / 10)
-                    RaiseError(new ErrorEventArgs(false, false, false, true, false, false, false, string.Empty));
-            }
-            return file;
+            return size;
         }
 
         private void RaiseError(ErrorEventArgs args)

@@ -407,6 +407,30 @@ namespace FeaturesDemo.Tests.DocumentImaging
         }
 
         [Fact]
+        public void TheSelfTestPasses()
+        {
+            // A page large enough that three captures fill the self-test's 5 MB folder limit.
+            using (Bitmap page = new Bitmap(1000, 700))
+            {
+                page.Save(Path.Combine(images, "page.bmp"), ImageFormat.Bmp);
+            }
+            DORDAVANController controller = new DORDAVANController { XmlSettingsFilePath = Config("Disabled") };
+            bool passed = false;
+            controller.TestComplete += (sender, result, info) => passed = result;
+
+            controller.RunTest();
+            Form view = (Form)controller.View;
+            Handler(view, "menuItemExit_Click", EventArgs.Empty);
+            // The view closes on the self-test's own thread, which releases the imager as it ends.
+            for (int i = 0; i < 100 && view.Visible; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+
+            Assert.True(passed);
+        }
+
+        [Fact]
         public void WithoutTheLicenceKeyTheAppIsUnlicensed()
         {
             Assert.Null(Registry.LocalMachine.OpenSubKey(@"Software\Intermec\Dataserver"));

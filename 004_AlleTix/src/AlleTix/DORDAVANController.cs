@@ -629,9 +629,8 @@ namespace AlleTix
 
         private void SnapshotSuccess(object sender, DocumentSnapshotCaptureEventArgs SnapshotCaptureEventArgs)
         {
-            // The waiter is released first. The result is then recorded and the file deleted, so
-            // test captures do not build up in the folder.
-            captureDone.Set();
+            // The result is recorded and the file deleted, so test captures do not build up in
+            // the folder; the waiter is released last, once the result can be read.
             if (File.Exists(SnapshotCaptureEventArgs.SnapshotFile))
             {
                 if (testLog != null)
@@ -662,6 +661,7 @@ namespace AlleTix
             }
             else
                 AddErrorToTestLog(captureTestCaseName, "File not created!");
+            captureDone.Set();
         }
 
         #region View and Settings
