@@ -312,7 +312,7 @@ namespace FeaturesDemo.Tests.SignatureCapture
                 Assert.Equal("SIG0001.jpg", Capture(view, "Code128,SIG2"));
                 Click(view, "menuItemExit");
                 Assert.True(WaitFor(() => !Reviewing(view)));
-                Assert.True(On(view, () => view.Visible));
+                Assert.True(WaitFor(() => On(view, () => view.Visible)));
             });
 
             Assert.Equal(new[] { "SIG0001.gps", "SIG0001.jpg" }, Directory.GetFiles(gallery).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
