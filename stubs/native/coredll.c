@@ -467,3 +467,26 @@ int CeFindCloseRegChange(RegChange *watch)
     watch->closed = 1;
     return 1;
 }
+
+/* Low-level keyboard hook (004's LowLevelKeyboard): this machine has no keyboard below its
+   windows, so a hook is accepted and never called, keys reach the windows as usual, and no key is
+   reported down. */
+int SetWindowsHookEx(int idHook, void *proc, void *instance, unsigned int threadId)
+{
+    return proc != NULL ? idHook : 0;
+}
+
+int UnhookWindowsHookEx(int hook)
+{
+    return hook != 0;
+}
+
+int CallNextHookEx(int hook, int code, void *wParam, void *lParam)
+{
+    return 0;
+}
+
+short GetAsyncKeyState(int key)
+{
+    return 0;
+}

@@ -431,6 +431,47 @@ namespace FeaturesDemo.Tests.DocumentImaging
         }
 
         [Fact]
+        public void UpAndFocusLockSwitchTheCameraToManualFocus()
+        {
+            // The camera: its folder, and the driver version the controller reads when it opens.
+            const string VersionKey = @"Software\Intermec\Version";
+            bool versionKept = Registry.LocalMachine.OpenSubKey(VersionKey) != null;
+            Environment.SetEnvironmentVariable("CAMERA_IMAGES_DIR", images);
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(VersionKey))
+            {
+                if (key.GetValue("DCEDrivers") == null)
+                {
+                    key.SetValue("DCEDrivers", "1.06.00.0175");
+                }
+            }
+            DocumentCapture camera = null;
+            short level = 0;
+            try
+            {
+                Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
+                    Activate,
+                    v =>
+                    {
+                        camera = Field<DocumentCapture>(v, "documentCapture");
+                        level = camera.ManualFocusSetting;
+                        return camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Press(v, Keys.Up);
+                    },
+                    v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual && camera.ManualFocusSetting == level + 5,
+                    v => Handler(v, "menuItemFocusLock_Click", EventArgs.Empty),
+                    v => camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Handler(v, "menuItemFocusLock_Click", EventArgs.Empty),
+                    v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CAMERA_IMAGES_DIR", null);
+                if (!versionKept)
+                {
+                    Registry.LocalMachine.DeleteSubKeyTree(VersionKey, false);
+                }
+            }
+        }
+
+        [Fact]
         public void WithoutTheLicenceKeyTheAppIsUnlicensed()
         {
             Assert.Null(Registry.LocalMachine.OpenSubKey(@"Software\Intermec\Dataserver"));
