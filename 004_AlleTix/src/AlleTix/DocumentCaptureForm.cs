@@ -761,6 +761,12 @@ namespace AlleTix
             volumeButtonTimer.Tick += new System.EventHandler(volumeButtonTimer_Tick);
             volumeButtonTimer.Enabled = false;
 
+            // The viewer made its window before the form's (its resize asks for its handle); a
+            // hidden one is never put into the form's window on the desktop (Mono), so it is added
+            // again, at the back where EndDocumentSnapshot leaves it, now that the form's window exists.
+            Controls.Remove(imageViewerSnapshot);
+            Controls.Add(imageViewerSnapshot);
+
             UpdateSendFileOption();
         }
 
