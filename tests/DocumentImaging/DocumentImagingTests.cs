@@ -218,6 +218,21 @@ namespace FeaturesDemo.Tests.DocumentImaging
             return Field<Control>(view, "imageViewerSnapshot").Visible && file.Equals(Field<string>(view, "documentPathAndFileName"));
         }
 
+        /// <summary>
+        /// True once the screen shows the (black) capture in the middle of the preview rather
+        /// than the form behind it.
+        /// </summary>
+        static bool Shown(DocumentCaptureForm view)
+        {
+            Control viewer = Field<Control>(view, "imageViewerSnapshot");
+            using (Bitmap pixel = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(pixel))
+            {
+                graphics.CopyFromScreen(viewer.PointToScreen(new Point(viewer.Width / 2, viewer.Height / 2)), Point.Empty, new Size(1, 1));
+                return pixel.GetPixel(0, 0).GetBrightness() < 0.5;
+            }
+        }
+
         static IndexingSettingsForm IndexForm(Form view)
         {
             return OtherForms(view).OfType<IndexingSettingsForm>().FirstOrDefault();
@@ -285,7 +300,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
                 Activate,
                 v => EnterIndex(v, "ACME"),
                 v => IndexForm(v) == null && Put(images, "a.png"),
-                v => Previewing(v, Captured("doc_1.jpg")) && Put(images, "b.png"),
+                v => Previewing(v, Captured("doc_1.jpg")) && Shown(v) && Put(images, "b.png"),
                 v => Previewing(v, Captured("doc_2.jpg")));
 
             Assert.Equal(new[] { "doc_1.jpg", "doc_1.txt", "doc_2.jpg", "doc_2.txt" },
