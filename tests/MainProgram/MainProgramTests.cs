@@ -287,14 +287,22 @@ namespace FeaturesDemo.Tests.MainProgram
             string fixes = Path.Combine(Folder("GPSComponent.exe"), "fixes.txt");
             File.WriteAllText(fixes, "2024-07-03T14:05:09,54.2095,-97.5,3D,230.5,7,1.2,3:40 7:35\n");
             Environment.SetEnvironmentVariable("GPS_POSITIONS_FILE", fixes);
-            Run(null, view =>
+            try
             {
-                Assert.Equal(new List<string> { "GPS Off" }, Names(view));
-                ToggleGps(view, "GPS Off", "Disconnect");
-                Assert.Equal(new List<string> { "GPS On" }, Names(view));
-                ToggleGps(view, "GPS On", "Connect");
-                Assert.Equal(new List<string> { "GPS Off" }, Names(view));
-            });
+                Run(null, view =>
+                {
+                    Assert.Equal(new List<string> { "GPS Off" }, Names(view));
+                    ToggleGps(view, "GPS Off", "Disconnect");
+                    Assert.Equal(new List<string> { "GPS On" }, Names(view));
+                    ToggleGps(view, "GPS On", "Connect");
+                    Assert.Equal(new List<string> { "GPS Off" }, Names(view));
+                });
+            }
+            finally
+            {
+                // Other parts' GPS would read the fixes too
+                Environment.SetEnvironmentVariable("GPS_POSITIONS_FILE", null);
+            }
         }
 
         [Fact]

@@ -255,6 +255,7 @@ namespace FeaturesDemo.Tests.Sensor
             finally
             {
                 FeaturesDemoComponents.GPSSystem.Settings.GpsDevice.Close();
+                Environment.SetEnvironmentVariable("GPS_POSITIONS_FILE", null);
             }
             Assert.Null(early);
             Assert.Equal("Theft alarm! The device was moved. Last known position: -97.5000°, 54.2095° at " + new DateTime(2024, 7, 3, 14, 5, 9) + ".", alarm);
