@@ -26,7 +26,7 @@ namespace Intermec.Components
         // Names that callers use for the states above
         Ready = Started,
         Running = Started,
-        Transitioning = Starting,
+        Transitioning = Stopped,
         Complete = Stopped,
         Completed = Stopped,
         Done = Stopped,

@@ -5,6 +5,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using DocumentImaging::AlleTix;
@@ -419,6 +422,34 @@ namespace FeaturesDemo.Tests.DocumentImaging
                 }
             }
             Assert.Equal(File.ReadAllBytes(Captured("doc_1.jpg")), File.ReadAllBytes(Path.Combine(received, "doc_1.jpg")));
+        }
+
+        [Fact]
+        public void SendToAnotherAddressWithTheServerDownShowsTheFailure()
+        {
+            // This machine's own address other than loopback: the controller sends in the background
+            IPAddress address = NetworkInterface.GetAllNetworkInterfaces()
+                .SelectMany(i => i.GetIPProperties().UnicastAddresses).Select(a => a.Address)
+                .First(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
+            string received = Path.Combine(root, "received");
+            Server server = new Server(received, new IPEndPoint(address, 0));
+            int port = server.Port;
+            server.Dispose();
+            Environment.SetEnvironmentVariable("NETWORKIO_SERVER", address + ":" + port);
+            Form failure = null;
+            try
+            {
+                Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
+                    v => Put(images, "a.png"),
+                    v => Previewing(v, Captured("doc_1.jpg")) && Click(v, "miToServer"),
+                    v => (failure = OtherForms(v).FirstOrDefault(f => f.Text == Resource("DocumentCaptureForm_MessageBox_Warning"))) != null,
+                    v => CloseMessage(v, failure.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Select(f => f.GetValue(failure)).OfType<string>().First(t => t.StartsWith(typeof(SocketException).FullName))));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NETWORKIO_SERVER", null);
+            }
+            Assert.False(File.Exists(Path.Combine(received, "doc_1.jpg")));
         }
 
         [Fact]
