@@ -35,6 +35,8 @@ namespace Intermec.Components.UI
         private int rows = 4;
         private int columns = 3;
         private Bitmap fullBitmap;
+        // The background draws that have not ended; the buffer they draw into is not disposed.
+        private int drawingThreads;
         private Point bitmapOffset = new Point();
         private Point ptMouseDown = new Point();
         private int lastCenteredIndex = -1;
@@ -347,7 +349,9 @@ namespace Intermec.Components.UI
                 // stale bitmap in GetFullBitmapSize.
                 if (fullBitmap != null)
                 {
-                    fullBitmap.Dispose();
+                    // A background draw may still draw into it; the collector frees it then.
+                    if (drawingThreads == 0)
+                        fullBitmap.Dispose();
                     fullBitmap = null;
                 }
                 if (imageFiles.Count > 0)
@@ -456,7 +460,8 @@ namespace Intermec.Components.UI
         private void ThreadedFileDraw()
         {
             DrawThumbnails();
-            new Thread(new ThreadStart(this.DrawThumbnails)) { IsBackground = true, Name = "Intermec.Components.UI.SelectThumbnail.DrawThumbnails" }.Start();
+            Interlocked.Increment(ref drawingThreads);
+            new Thread(delegate() { try { DrawThumbnails(); } finally { Interlocked.Decrement(ref drawingThreads); } }) { IsBackground = true, Name = "Intermec.Components.UI.SelectThumbnail.DrawThumbnails" }.Start();
         }
 
         private void DrawThumbnails()
@@ -520,7 +525,8 @@ namespace Intermec.Components.UI
                     fullBitmap = new Bitmap(fullsize.Width, fullsize.Height);
                     redrawBG = true;
                 }
-                Graphics g = Graphics.FromImage(fullBitmap);
+                Bitmap buffer = fullBitmap;
+                Graphics g = Graphics.FromImage(buffer);
                 if (imageFiles.Count == 0) //draw empty control
                 {
                     if (redrawBG)
@@ -530,7 +536,7 @@ namespace Intermec.Components.UI
                 {
                     if (redrawBG)
                         g.Clear(foreColor);
-                    if (size.Height >= fullBitmap.Height) // fix cropped images
+                    if (size.Height >= buffer.Height) // fix cropped images
                     {
                         GetControl parent = delegate { return this.Parent; };
                         if ((Control)this.Invoke(parent) != null)
@@ -538,7 +544,7 @@ namespace Intermec.Components.UI
                             GetColor parBack = delegate { return this.Parent.BackColor; };
                             if ((Color)this.Invoke(parBack) != backColor)
                                 g.FillRectangle(new SolidBrush((Color)this.Invoke(new GetColor(delegate { return this.Parent.BackColor; }))),
-                                    new Rectangle(0, fullBitmap.Height - size.Height % Rows, fullBitmap.Width, size.Height % Rows));
+                                    new Rectangle(0, buffer.Height - size.Height % Rows, buffer.Width, size.Height % Rows));
                         }
                     }
                     Size itemSize = new Size(size.Width / columns, size.Height / rows);
@@ -617,8 +623,8 @@ namespace Intermec.Components.UI
                         Rectangle fillRemaining = new Rectangle(
                                             toPaint.Right + margin + 1,
                                             toPaint.Top - margin,
-                                            fullBitmap.Width - (toPaint.Right + margin),
-                                            fullBitmap.Height - (toPaint.Top - margin));
+                                            buffer.Width - (toPaint.Right + margin),
+                                            buffer.Height - (toPaint.Top - margin));
                         g.FillRectangle(new SolidBrush(backColor), fillRemaining);
                     }
                     if (toPaint.Bottom < size.Height)
@@ -626,12 +632,13 @@ namespace Intermec.Components.UI
                         Rectangle fillRemaining2 = new Rectangle(
                                             horizontalMovement,
                                             toPaint.Bottom + margin,
-                                            fullBitmap.Width, fullBitmap.Height - (toPaint.Bottom + margin));
+                                            buffer.Width, buffer.Height - (toPaint.Bottom + margin));
                         g.FillRectangle(new SolidBrush(backColor), fillRemaining2);
                     }
                 }
                 g.Dispose();
                 g = null;
+                GC.KeepAlive(buffer);
             }
             catch (ThreadAbortException) { }
             catch (ObjectDisposedException) { }
@@ -761,7 +768,9 @@ namespace Intermec.Components.UI
             {
                 if (fullBitmap != null)
                 {
-                    fullBitmap.Dispose();
+                    // A background draw may still draw into it; the collector frees it then.
+                    if (drawingThreads == 0)
+                        fullBitmap.Dispose();
                     fullBitmap = null;
                 }
                 Invalidate();
@@ -1035,7 +1044,8 @@ namespace Intermec.Components.UI
             // Only the buffer is freed here. The added images are not disposed by this method.
             if (fullBitmap != null)
             {
-                fullBitmap.Dispose();
+                if (drawingThreads == 0)
+                    fullBitmap.Dispose();
                 fullBitmap = null;
             }
             base.Dispose(disposing);

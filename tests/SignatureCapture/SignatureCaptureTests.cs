@@ -5,6 +5,8 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -362,6 +364,34 @@ namespace FeaturesDemo.Tests.SignatureCapture
         }
 
         [Fact]
+        public void SendToAnotherAddressWithTheServerDownShowsTheFailure()
+        {
+            // This machine's own address other than loopback: the controller sends in the background
+            IPAddress address = NetworkInterface.GetAllNetworkInterfaces()
+                .SelectMany(i => i.GetIPProperties().UnicastAddresses).Select(a => a.Address)
+                .First(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
+            string received = Path.Combine(root, "received");
+            Server server = new Server(received, new IPEndPoint(address, 0));
+            int port = server.Port;
+            server.Dispose();
+            Environment.SetEnvironmentVariable("NETWORKIO_SERVER", address + ":" + port);
+            string failure = null;
+
+            Run(new SignatureCaptureController(), view =>
+            {
+                Capture(view, "Code128,SIG1");
+                Click(view, "miSendToServer");
+                failure = Message(DialogResult.OK);
+                // The message box of the send's thread gives the form back as it goes
+                Assert.True(WaitFor(() => On(view, () => view.Enabled)));
+                Press(view, 1);
+            });
+
+            Assert.StartsWith(typeof(SocketException).FullName, failure);
+            Assert.Empty(Directory.GetFiles(received));
+        }
+
+        [Fact]
         public void TheMainProgramFindsTheComponentBesideItWithItsIcon()
         {
             string exe = Path.Combine(ReflectionHelper.GetCurrentDirectory(false), "SignatureCaptureComponent.exe");
@@ -386,9 +416,10 @@ namespace FeaturesDemo.Tests.SignatureCapture
 
             controller.RunTest();
 
-            // The form may show only after the self-test has closed it
+            // The form may show only after the self-test has closed it; once closed, its thread may
+            // have ended, so nothing waits on it
             Assert.True(shown.WaitOne(10000));
-            try { view.Invoke(new MethodInvoker(() => { if (view.Visible) { view.Close(); } })); }
+            try { view.BeginInvoke(new MethodInvoker(() => { if (view.Visible) { view.Close(); } })); }
             catch (InvalidOperationException) { } // closed by the self-test
             Assert.True(WaitFor(() => !view.Visible));
             Assert.True(success);

@@ -59,8 +59,17 @@ namespace SensorComponent.Pedometer
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            // The readings arrive on the sensor's thread, so the graph draws a copy of them.
-            PointD[] data = points.ToArray();
+            // The readings arrive on the sensor's thread, so the graph draws a copy of them; when
+            // one comes in during the copy, this paint is skipped (the form's clock paints again).
+            PointD[] data;
+            try
+            {
+                data = points.ToArray();
+            }
+            catch (ArgumentException)
+            {
+                return;
+            }
             if (data.Length > 1 && data[data.Length - 1].X > data[0].X)
             {
                 double yMin = double.MaxValue;
