@@ -407,10 +407,12 @@ namespace FeaturesDemo.Tests.SignatureCapture
         [Fact]
         public void TheSelfTestFindsTheFormsElementsAndTheCaptureSetUp()
         {
+            // The controller first: it names the resources the form reads
+            SignatureCaptureController controller = new SignatureCaptureController();
             SignatureCaptureForm view = new SignatureCaptureForm();
             ManualResetEvent shown = new ManualResetEvent(false);
             view.Shown += delegate { shown.Set(); };
-            SignatureCaptureController controller = new SignatureCaptureController { View = view };
+            controller.View = view;
             bool? success = null;
             controller.TestComplete += (sender, ok, message) => success = ok;
 

@@ -423,7 +423,10 @@ namespace SignatureCaptureComponent
         private void menuItemExit_Click(object sender, EventArgs e)
         {
             DialogResult = DialogResult.OK;
-            Close();
+            // Under Mono setting DialogResult already raises Closing; a close cancelled there (a
+            // capture under review is saved instead) leaves it None and the form up
+            if (DialogResult != DialogResult.None)
+                Close();
         }
 
         private void miSendToServer_Click(object sender, EventArgs e)
@@ -728,7 +731,9 @@ namespace SignatureCaptureComponent
         /// </summary>
         public new void Dispose()
         {
-            if (InvokeRequired == true)
+            // Under Mono InvokeRequired stays true once the handle is gone (the form's thread has
+            // closed it), and there is then no thread to invoke on.
+            if (InvokeRequired == true && IsHandleCreated)
             {
                 if (IsDisposed == false)
                 {
