@@ -178,14 +178,13 @@ namespace FeaturesDemo.Tests.MagstripeReader
 
                     // Off: the printer's reader, and this machine has no Bluetooth printer
                     Click(form, Attached(form));
-                    Assert.True(WaitFor(() => Shows(form, "pnlNoReader") && On(form, () => Attached(form).Enabled)));
-                    Assert.False(On(form, () => Attached(form).Checked));
+                    // The panel shows before the toggle is set
+                    Assert.True(WaitFor(() => Shows(form, "pnlNoReader") && On(form, () => Attached(form).Enabled && !Attached(form).Checked)));
                     Assert.False(On(form, () => Swipe(form).Enabled));
                     Assert.Contains(AttachedSetting + "=0", File.ReadAllText(settings));
 
                     Click(form, Attached(form));
-                    Assert.True(WaitFor(() => Shows(form, "pnlReady") && On(form, () => Swipe(form).Enabled)));
-                    Assert.True(On(form, () => Attached(form).Checked));
+                    Assert.True(WaitFor(() => Shows(form, "pnlReady") && On(form, () => Swipe(form).Enabled && Attached(form).Checked)));
                     Assert.Contains(AttachedSetting + "=1", File.ReadAllText(settings));
                     SwipeCard(form);
                     Assert.True(WaitFor(() => Shows(form, "pnlCreditCard")));

@@ -79,10 +79,11 @@ namespace FeaturesDemo.Tests.SignatureCapture
         {
             SignatureCaptureForm view = new SignatureCaptureForm();
             Exception failure = null;
+            Thread driver = null;
             controller.View = view;
             view.Shown += delegate
             {
-                Thread driver = new Thread(delegate()
+                driver = new Thread(delegate()
                 {
                     try { script(view); }
                     catch (Exception e) { failure = e; }
@@ -103,6 +104,12 @@ namespace FeaturesDemo.Tests.SignatureCapture
                 driver.Start();
             };
             controller.Start(null);
+            // A script that outlived its form would answer the message boxes of the tests after it
+            if (driver != null && !driver.Join(15000))
+            {
+                driver.Abort();
+                failure = failure ?? new TimeoutException("The script outlived the form");
+            }
             controller.Dispose();
             if (failure != null)
             {

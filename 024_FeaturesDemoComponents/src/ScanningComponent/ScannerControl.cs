@@ -561,7 +561,8 @@ namespace ScanningComponent
 
 				// Control.Invoke runs the delegate on the thread that owns the form and waits for
 				// it to finish.
-				if (View is Form)
+				// The form's thread may not have made its handle yet; then there is nothing to invoke on
+				if (View is Form && (View as Form).IsHandleCreated)
 				{
 					(View as Form).Invoke(enable93);
 				}
