@@ -99,12 +99,16 @@ namespace FeaturesDemo.Tests.BarcodeScanning
                 {
                     try { drive(form); }
                     catch (Exception e) { failure = e; }
-                    form.BeginInvoke(new Action(delegate
+                    try
                     {
-                        Form settings = ctrl.SettingsView as Form;
-                        if (settings != null && settings.Visible) settings.DialogResult = DialogResult.Abort;
-                        form.DialogResult = DialogResult.OK;
-                    }));
+                        form.BeginInvoke(new Action(delegate
+                        {
+                            Form settings = ctrl.SettingsView as Form;
+                            if (settings != null && settings.Visible) settings.DialogResult = DialogResult.Abort;
+                            form.DialogResult = DialogResult.OK;
+                        }));
+                    }
+                    catch (InvalidOperationException) { } // the view has gone already
                 });
                 driver.IsBackground = true;
                 driver.Start();

@@ -141,14 +141,18 @@ namespace FeaturesDemo.Tests.Bluetooth
                 {
                     try { drive(view); }
                     catch (Exception e) { failure = e; }
-                    view.BeginInvoke(new Action(delegate
+                    try
                     {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != view && f.Modal).ToList())
+                        view.BeginInvoke(new Action(delegate
                         {
-                            open.DialogResult = DialogResult.Cancel;
-                        }
-                        Field<MenuItem>(view, "menuItemExit").PerformClick();
-                    }));
+                            foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != view && f.Modal).ToList())
+                            {
+                                open.DialogResult = DialogResult.Cancel;
+                            }
+                            Field<MenuItem>(view, "menuItemExit").PerformClick();
+                        }));
+                    }
+                    catch (InvalidOperationException) { } // the view has gone already
                 });
                 driver.IsBackground = true;
                 driver.Start();

@@ -65,14 +65,18 @@ namespace FeaturesDemo.Tests.GPS
                 {
                     try { drive(form); }
                     catch (Exception e) { failure = e; }
-                    form.BeginInvoke(new Action(delegate
+                    try
                     {
-                        foreach (Form open in new Form[] { ctrl.SatellitesView as Form, ctrl.SettingsView as Form })
+                        form.BeginInvoke(new Action(delegate
                         {
-                            if (open != null && open.Visible) open.DialogResult = DialogResult.Cancel;
-                        }
-                        form.DialogResult = DialogResult.OK;
-                    }));
+                            foreach (Form open in new Form[] { ctrl.SatellitesView as Form, ctrl.SettingsView as Form })
+                            {
+                                if (open != null && open.Visible) open.DialogResult = DialogResult.Cancel;
+                            }
+                            form.DialogResult = DialogResult.OK;
+                        }));
+                    }
+                    catch (InvalidOperationException) { } // the view has gone already
                 });
                 driver.IsBackground = true;
                 driver.Start();

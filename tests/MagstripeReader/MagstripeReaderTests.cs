@@ -119,7 +119,8 @@ namespace FeaturesDemo.Tests.MagstripeReader
                 {
                     try { drive(view); }
                     catch (Exception e) { failure = e; }
-                    view.BeginInvoke(new Action(() => view.DialogResult = DialogResult.OK));
+                    try { view.BeginInvoke(new Action(() => view.DialogResult = DialogResult.OK)); }
+                    catch (InvalidOperationException) { } // the view has gone already
                 });
                 driver.IsBackground = true;
                 driver.Start();

@@ -88,11 +88,14 @@ namespace FeaturesDemo.Tests.MainProgram
                     {
                         try { drive(view); }
                         catch (Exception e) { failure = e; }
-                        foreach (Form form in Forms())
+                        // A form may go between the look and the call
+                        List<Form> open = new List<Form>(Array.FindAll(Forms(), f => f != view && f.Visible));
+                        open.Add(view);
+                        foreach (Form form in open)
                         {
-                            if (form != view && form.Visible) form.BeginInvoke(new Action(form.Close));
+                            try { form.BeginInvoke(new Action(form.Close)); }
+                            catch (InvalidOperationException) { }
                         }
-                        view.BeginInvoke(new Action(view.Close));
                     });
                     driver.IsBackground = true;
                     driver.Start();
