@@ -75,8 +75,9 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
             timer.Interval = 100;
             timer.Tick += delegate
             {
-                FileTransferForm form = Application.OpenForms.OfType<FileTransferForm>().FirstOrDefault();
-                if (form == null || !form.Visible)
+                // The one showing: the form of an earlier run may still be listed, hidden
+                FileTransferForm form = Application.OpenForms.OfType<FileTransferForm>().FirstOrDefault(f => f.Visible);
+                if (form == null)
                 {
                     return;
                 }
