@@ -242,7 +242,8 @@ namespace FeaturesDemo.Tests.SignatureCapture
 
                 Click(view, "menuItemExit");
                 asked[0] = Message(DialogResult.No);
-                Assert.True(WaitFor(() => On(view, () => view.Visible)));
+                // The box gives the form back as it goes
+                Assert.True(WaitFor(() => On(view, () => view.Visible && view.Enabled)));
                 Click(view, "menuItemExit");
                 asked[1] = Message(DialogResult.Yes);
             });
