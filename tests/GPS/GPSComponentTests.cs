@@ -11,8 +11,18 @@ using Xunit;
 
 namespace FeaturesDemo.Tests.GPS
 {
-    public class GPSComponentTests
+    public class GPSComponentTests : IDisposable
     {
+        // The positions file is left to no other test (a part's GPS would have a fix)
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable(Gps.PositionsFileVariable, null);
+            if (GPSSystem.Settings.GpsDevice.Opened)
+            {
+                GPSSystem.Settings.GpsDevice.Close();
+            }
+        }
+
         const string Fix1 = "2024-07-03T14:05:09,54.2095,-97.5,3D,230.5,7,1.2,3:40 7:35 12:28";
         const string Fix2 = "2024-07-03T14:05:10,54.21,-97.499,3D,231,6,1.3,3:41 7:33 12:27 15:20";
         const string Fix3 = "2024-07-03T14:05:11,54.2105,-97.498,2D,,5,1.4,3:42 7:30";

@@ -8,8 +8,18 @@ using Xunit;
 
 namespace FeaturesDemo.Tests.ScannerGps
 {
-    public class GpsTests
+    public class GpsTests : IDisposable
     {
+        // The positions file is left to no other test (a part's GPS would have a fix)
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable(Gps.PositionsFileVariable, null);
+            if (GPSSystem.Settings.GpsDevice.Opened)
+            {
+                GPSSystem.Settings.GpsDevice.Close();
+            }
+        }
+
         static string PositionsFile(params string[] fixes)
         {
             string file = Path.Combine(Path.GetTempPath(), "positions-" + Guid.NewGuid().ToString("N") + ".txt");
