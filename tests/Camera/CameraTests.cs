@@ -7,8 +7,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -18,6 +16,7 @@ using Intermec.Components;
 using Intermec.Components.UI;
 using Microsoft.Win32;
 using Microsoft.WindowsMobile.Samples.Location;
+using FeaturesDemo.Tests.SendToServer;
 using NetworkIOServer;
 using Xunit;
 using Settings = CameraComponent::Intermec.Components.Camera.Settings;
@@ -281,9 +280,7 @@ namespace FeaturesDemo.Tests.Camera
         public void SendToAnotherAddressTellsWhetherThePhotoWasSent(bool serverUp)
         {
             // This machine's own address other than loopback: the controller sends in the background
-            IPAddress address = NetworkInterface.GetAllNetworkInterfaces()
-                .SelectMany(i => i.GetIPProperties().UnicastAddresses).Select(a => a.Address)
-                .First(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
+            IPAddress address = ThisMachine.OtherThanLoopback();
             string received = Path.Combine(root, "received");
             Server server = new Server(received, new IPEndPoint(address, 0));
             int port = server.Port;

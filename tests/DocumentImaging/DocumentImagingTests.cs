@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
@@ -14,6 +13,7 @@ using DocumentImaging::AlleTix;
 using Intermec.Components;
 using Intermec.DataCollection;
 using Microsoft.Win32;
+using FeaturesDemo.Tests.SendToServer;
 using NetworkIOServer;
 using Xunit;
 
@@ -428,9 +428,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
         public void SendToAnotherAddressWithTheServerDownShowsTheFailure()
         {
             // This machine's own address other than loopback: the controller sends in the background
-            IPAddress address = NetworkInterface.GetAllNetworkInterfaces()
-                .SelectMany(i => i.GetIPProperties().UnicastAddresses).Select(a => a.Address)
-                .First(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
+            IPAddress address = ThisMachine.OtherThanLoopback();
             string received = Path.Combine(root, "received");
             Server server = new Server(received, new IPEndPoint(address, 0));
             int port = server.Port;

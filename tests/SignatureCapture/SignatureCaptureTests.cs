@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -14,6 +13,7 @@ using Intermec.Components;
 using Intermec.Components.UI;
 using Intermec.DataCollection;
 using Microsoft.WindowsMobile.Samples.Location;
+using FeaturesDemo.Tests.SendToServer;
 using NetworkIOServer;
 using SignatureCapture::SignatureCaptureComponent;
 using Xunit;
@@ -375,9 +375,7 @@ namespace FeaturesDemo.Tests.SignatureCapture
         public void SendToAnotherAddressWithTheServerDownShowsTheFailure()
         {
             // This machine's own address other than loopback: the controller sends in the background
-            IPAddress address = NetworkInterface.GetAllNetworkInterfaces()
-                .SelectMany(i => i.GetIPProperties().UnicastAddresses).Select(a => a.Address)
-                .First(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
+            IPAddress address = ThisMachine.OtherThanLoopback();
             string received = Path.Combine(root, "received");
             Server server = new Server(received, new IPEndPoint(address, 0));
             int port = server.Port;
