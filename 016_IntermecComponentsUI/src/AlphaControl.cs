@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using Intermec.Components.UI.Controls;
 
 namespace Intermec.Components.UI
 {

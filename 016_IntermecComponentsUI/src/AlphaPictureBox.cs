@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 
 using System.Windows.Forms;
-using Intermec.Components.UI.Controls;
 
 namespace Intermec.Components.UI
 {

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using Intermec.Components.UI.AdvancedGraphics;
-using Intermec.Components.UI.Controls;
 
 namespace Intermec.Components.UI
 {

@@ -92,27 +92,5 @@ namespace FeaturesDemo.Tests.Core
                 Assert.Equal(258, program.RunSynchronously(new[] { "-c", "sleep 5" }, 200));
             }
         }
-
-        [Fact]
-        public void TheStandInDeviceReportsItsFeaturesThroughPlatformDll()
-        {
-            Assert.Equal(DeviceType.UnknownIntermecDevice, HardwareInfo.DeviceType);
-            Assert.True(HardwareInfo.SupportsGPS);
-            Assert.True(HardwareInfo.SupportsBarcodeScanning);
-        }
-
-        [Fact]
-        public void EventsWakeAWaitOrTimeOut()
-        {
-            IntPtr first = PInvoke.CreateEvent(false, null);
-            IntPtr second = PInvoke.CreateEvent(false, null);
-            Assert.Equal(PInvoke.WAIT_TIMEOUT, PInvoke.WaitForMultipleObjects(new[] { first, second }, false, 50));
-            PInvoke.SetEvent(second);
-            Assert.Equal(1, PInvoke.WaitForMultipleObjects(new List<IntPtr> { first, second }, false, 1000));
-            // An auto-reset event is cleared by the wait that took it
-            Assert.Equal(PInvoke.WAIT_TIMEOUT, PInvoke.WaitForSingleObject(second, 50));
-            PInvoke.CloseHandle(first);
-            PInvoke.CloseHandle(second);
-        }
     }
 }

@@ -150,7 +150,7 @@ namespace FeaturesDemo.Tests.ImageCapture
         [Fact]
         public void SnapshotsAreSavedInTurnAndADiscardedOneLeavesNoFile()
         {
-            ImageCaptureController controller = new ImageCaptureController { UseDefaultSettings = true };
+            ImageCaptureController controller = new ImageCaptureController();
             Run(controller, view =>
             {
                 Snapshot(view, "menuItemSave");
@@ -175,7 +175,7 @@ namespace FeaturesDemo.Tests.ImageCapture
             File.WriteAllText(Picture("Image_0007.bmp"), string.Empty);
             File.WriteAllText(Picture("Image_0003.gps"), string.Empty);
 
-            Run(new ImageCaptureController { UseDefaultSettings = true }, view => Snapshot(view, "menuItemSave"));
+            Run(new ImageCaptureController(), view => Snapshot(view, "menuItemSave"));
 
             Assert.True(File.Exists(Picture("Image_0008.jpg")));
         }
@@ -187,7 +187,7 @@ namespace FeaturesDemo.Tests.ImageCapture
         {
             Positions(fixType);
 
-            Run(new ImageCaptureController { UseDefaultSettings = true }, view => Snapshot(view, "menuItemSave"));
+            Run(new ImageCaptureController(), view => Snapshot(view, "menuItemSave"));
 
             Assert.True(File.Exists(Picture("Image_0001.jpg")));
             if (line == null)
@@ -203,7 +203,7 @@ namespace FeaturesDemo.Tests.ImageCapture
         [Fact]
         public void ChangedSettingsNameTheNextImageAndAreBackOnTheNextStart()
         {
-            ImageCaptureController first = new ImageCaptureController { UseDefaultSettings = true };
+            ImageCaptureController first = new ImageCaptureController();
             ImageCaptureSettingsForm settings = new ImageCaptureSettingsForm();
             first.SettingsView = settings;
             settings.Shown += delegate
@@ -223,7 +223,7 @@ namespace FeaturesDemo.Tests.ImageCapture
             // A new process starts with the built-in names
             Settings.FileName = "Image_";
             Settings.Directory = @"\My Documents\ImageCapture";
-            Run(new ImageCaptureController(), view => Snapshot(view, "menuItemSave"));
+            Run(new ImageCaptureController { UseDefaultSettings = false }, view => Snapshot(view, "menuItemSave"));
 
             Assert.Equal(ImageFormat.Bmp, FormatOf(Picture("Pic_0002.bmp")));
         }
@@ -250,7 +250,7 @@ namespace FeaturesDemo.Tests.ImageCapture
         public void GalleryAndAboutOpenByNameFromTheView()
         {
             string[] opened = new string[2];
-            Run(new ImageCaptureController { UseDefaultSettings = true }, view =>
+            Run(new ImageCaptureController(), view =>
             {
                 Snapshot(view, "menuItemSave");
                 Assert.True(Field<MenuItem>(view, "menuItemGallery").Visible);

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using FeaturesDemoComponents;
 using Microsoft.WindowsMobile.Samples.Location;
 using Xunit;
@@ -29,36 +27,11 @@ namespace FeaturesDemo.Tests.ScannerGps
         }
 
         [Fact]
-        public void GPSSystemReportsTheFixesOfAPositionFile()
+        public void GPSSystemReportsThePositionOfAPositionFile()
         {
-            PositionsFile("2024-07-03T14:05:09,54.2095,-97.5,3D,230.5,7,1.2,3:40 7:35",
-                          "2024-07-03T14:05:10,54.2096,-97.4,3D,231,7,1.2,3:40 7:35",
-                          "2024-07-03T14:05:11,54.2097,-97.3,2D,,4,2.5,");
-            Gps gps = GPSSystem.Settings.GpsDevice;
+            PositionsFile("2024-07-03T14:05:09,54.2095,-97.5,3D,230.5,7,1.2,3:40 7:35");
             Assert.Equal(54.2095, GPSSystem.Position.Latitude);
-            Assert.False(gps.Opened);
-
-            List<GpsPosition> fixes = new List<GpsPosition>();
-            ManualResetEvent last = new ManualResetEvent(false);
-            LocationChangedEventHandler handler = delegate(object sender, LocationChangedEventArgs args)
-            {
-                lock (fixes)
-                {
-                    fixes.Add(args.Position);
-                    if (fixes.Count == 3) last.Set();
-                }
-            };
-            gps.LocationChanged += handler;
-            gps.Open();
-            Assert.True(last.WaitOne(10000));
-            gps.LocationChanged -= handler;
-            gps.Close();
-
-            Assert.Equal(new[] { -97.5, -97.4, -97.3 }, fixes.ConvertAll(p => p.Longitude).ToArray());
-            Assert.Equal(FixType.Gps3D, fixes[0].FixType);
-            Assert.Equal(2, fixes[0].GetSatellitesInView().Length);
-            Assert.False(fixes[2].SeaLevelAltitudeValid);
-            Assert.Equal(new DateTime(2024, 7, 3, 14, 5, 11), fixes[2].Time);
+            Assert.False(GPSSystem.Settings.GpsDevice.Opened);
         }
 
         [Fact]

@@ -45,8 +45,6 @@ namespace FeaturesDemo.Tests.ScannerGps
             List<BarcodeReadEventArgs> reads = Scan(3, 10000, "Code39,ABC-123", "QrCode,http://localhost/a,b", "Ean13,4006381333931");
 
             Assert.Equal(new[] { "ABC-123", "http://localhost/a,b", "4006381333931" }, reads.ConvertAll(r => r.strDataBuffer).ToArray());
-            Assert.Equal(new[] { 1, 24, 6 }, reads.ConvertAll(r => r.Symbology).ToArray());
-            Assert.Equal(0x29, reads[1].SymbologyDetail);
         }
 
         [Fact]

@@ -43,10 +43,9 @@ namespace ImageCaptureComponent
 
         /// <summary>
         /// When true, Start overwrites the imager conditioning with ApplyDefaultSettings before the
-        /// view opens. The main program sets it on the first start in its process; otherwise the
-        /// imager keeps the conditioning last set.
+        /// view opens.
         /// </summary>
-        private bool useDefaultSettings;
+        private bool useDefaultSettings = true;
 
         private IImageCaptureView view;
         private IImageCaptureSettingsView settingsView;

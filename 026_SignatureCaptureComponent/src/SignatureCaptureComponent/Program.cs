@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Intermec.Components;
-using Intermec.Components.UI.Controls;
 using Intermec.DataCollection;
 using System.Runtime.CompilerServices;
 

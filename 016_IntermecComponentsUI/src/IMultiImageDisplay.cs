@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace Intermec.Components.UI.Controls
+namespace Intermec.Components.UI
 {
     /// <summary>
     /// A control that shows several images, added as images or as image files.

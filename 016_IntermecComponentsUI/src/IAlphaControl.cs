@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Intermec.Components.UI.Controls
+namespace Intermec.Components.UI
 {
     /// <summary>
     /// A control that an alpha-aware parent draws into its own Graphics, together with its alpha
