@@ -100,7 +100,8 @@ namespace CN50Calibration
         /// </summary>
         ~Compass()
         {
-            if (SensorWrapper.SensorClose(Handle) == SensorWrapper.BOOL.FALSE)
+            // A compass whose open failed has no handle to close
+            if (Handle != IntPtr.Zero && SensorWrapper.SensorClose(Handle) == SensorWrapper.BOOL.FALSE)
                 throw new SystemException("Error Closing Sensor");
         } // destructor
 

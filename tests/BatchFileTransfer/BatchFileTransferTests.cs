@@ -217,6 +217,25 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
         }
 
         [Fact]
+        public void SendWhileNotConnectedFreesTheFormAndTheStatusFollowsAgain()
+        {
+            FileTransferForm form = new FileTransferForm();
+            BatchFileTransferContoller controller = new BatchFileTransferContoller();
+            controller.FileTransferView = form;
+            Label status = Find<Label>(form, "labelSendStatus");
+
+            Run(() => controller.Start(source, @"\Incoming"),
+                () => status.Text == "Ready",
+                () => { Click(form, "buttonSelectAll"); SetServerIP(null); return true; },
+                () => status.Text == "Not connected",
+                () => { Click(form, "buttonSend"); SetServerIP("127.0.0.1"); return true; },
+                () => status.Text == "Ready");
+            controller.Dispose();
+
+            Assert.False(Directory.Exists(Path.Combine(server, "Incoming")));
+        }
+
+        [Fact]
         public void StartedByNameItShowsTheSourceFilesAndTheDestinationItWasGiven()
         {
             FileTransferForm form = null;

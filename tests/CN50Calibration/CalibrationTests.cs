@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using CN50Calibration;
+using FeaturesDemo.Tests.Installers;
 using Microsoft.Win32;
 using Xunit;
 
@@ -28,6 +30,32 @@ namespace FeaturesDemo.Tests.CN50Calibration
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CompassKey))
             {
                 return key == null ? null : (byte[])key.GetValue("CalibrationData");
+            }
+        }
+
+        [Fact]
+        public void WithoutASensorTheToolExitsCleanly()
+        {
+            using (Process tool = MonoProcess.Start(Path.Combine(MonoProcess.Bin, "CN50Calibration.exe"), "", "ITC_SENSOR_FILE="))
+            {
+                string window = string.Empty;
+                for (int i = 0; i < 40 && window.Length == 0; i++)
+                {
+                    Thread.Sleep(250);
+                    window = XmlFixUpTests.Xdotool("search --name \"^Compass Calibration$\"").Trim();
+                }
+                // Exit, the first item of the menu bar, as a user clicks it
+                XmlFixUpTests.Xdotool("mousemove --window " + window.Split('\n')[0] + " 15 8");
+                Thread.Sleep(500);
+                XmlFixUpTests.Xdotool("click 1");
+                bool exited = tool.WaitForExit(10000);
+                if (!exited)
+                {
+                    tool.Kill();
+                }
+                Assert.True(exited);
+                // The half-made compass's finalizer does not throw at the exit
+                Assert.Equal(0, tool.ExitCode);
             }
         }
 

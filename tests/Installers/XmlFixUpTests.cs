@@ -162,7 +162,7 @@ namespace FeaturesDemo.Tests.Installers
             Assert.Equal(smartSystems + "\\", File.ReadAllText(Path.Combine(app, "SS_Info.xml")).Trim());
         }
 
-        private static string Xdotool(string arguments)
+        internal static string Xdotool(string arguments)
         {
             ProcessStartInfo info = new ProcessStartInfo("xdotool", arguments);
             info.UseShellExecute = false;

@@ -533,6 +533,31 @@ namespace FeaturesDemo.Tests.Sensor
         }
 
         [Fact]
+        public void AModeChosenIsAppliedToTheDeviceAsItLies()
+        {
+            // Lying still: Motion switches the backlight off 3 s after it is chosen, then Dock (not
+            // docked) on again at once
+            Readings(0, Level);
+            long docked = 0;
+            List<Backlight.BacklightState> states = BacklightStates(delegate(ScreenBlankingForm form, long ms)
+            {
+                ComboBox mode = Find<ComboBox>(form, "cmbOrientation");
+                if (mode.SelectedIndex == 0)
+                {
+                    mode.SelectedIndex = 3;
+                }
+                else if (docked == 0 && Backlight.GetState() == Backlight.BacklightState.Off)
+                {
+                    mode.SelectedIndex = 4;
+                    docked = ms;
+                }
+                return docked == 0 ? ms < 6000 : ms < docked + 1000;
+            });
+            Assert.Equal(new[] { Backlight.BacklightState.Full, Backlight.BacklightState.Off, Backlight.BacklightState.Full },
+                states.SkipWhile(state => state != Backlight.BacklightState.Full).ToArray());
+        }
+
+        [Fact]
         public void AnOrientationTakesEffectOnlyWhenNoneOfTheLastReadingsDisagree()
         {
             // Readings that change a little every 100 ms, so each of them reaches the demo

@@ -320,6 +320,8 @@ namespace BatchFileTransferComponent
                 if (!FileTransfer.Connected)
                 {
                     FileTransferView.ShowConnectionStatus(FileTransfer.Connected);
+                    // The form locked itself for the send: free it as a failed transfer does
+                    FileTransferView.ShowTransferFailed(null);
                     return;
                 }
 

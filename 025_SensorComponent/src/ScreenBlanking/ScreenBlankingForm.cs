@@ -370,6 +370,10 @@ namespace SensorComponent.ScreenBlanking
                 if (desired != value)
                 {
                     desired = value;          
+                    // The last report told of the old mode: the next one is applied afresh, and
+                    // Motion counts its still time from now
+                    lastInDesired = null;
+                    lastChange = Environment.TickCount;
                     if (desiredModeChanged != null)    
                         desiredModeChanged();
                 }
