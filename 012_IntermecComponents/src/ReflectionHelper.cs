@@ -70,7 +70,7 @@ namespace Intermec.Components
 
         /// <summary>
         /// The types in the given assembly files that implement any of the interfaces. A file
-        /// that is no .NET assembly, or does not load, is skipped.
+        /// that is no .NET assembly, or does not load, is skipped, and so is a type that does not load.
         /// </summary>
         public static List<TypeInfo> GetTypes(string[] files, Type[] interfaceTypes)
         {
@@ -100,13 +100,22 @@ namespace Intermec.Components
                 }
                 foreach (Type t in types)
                 {
-                    foreach (Type interfaceType in interfaceTypes)
+                    try
                     {
-                        if (t != null && t.ImplementsInterface(interfaceType))
+                        foreach (Type interfaceType in interfaceTypes)
                         {
-                            result.Add(interfaceType == typeof(IComponent) ? new ComponentTypeInfo(t) : new TypeInfo(t));
-                            break;
+                            if (t != null && t.ImplementsInterface(interfaceType))
+                            {
+                                result.Add(interfaceType == typeof(IComponent) ? new ComponentTypeInfo(t) : new TypeInfo(t));
+                                break;
+                            }
                         }
+                    }
+                    catch (TypeLoadException ex)
+                    {
+                        // A type that cannot load (it needs an assembly no longer beside it) is skipped, as an
+                        // assembly that cannot load is
+                        DebugLog.Write(DebugLog.LOGLEVEL.LogDebug, "Skipped " + t.FullName + ": " + ex.Message);
                     }
                 }
             }

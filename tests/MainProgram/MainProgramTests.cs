@@ -1,10 +1,12 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using FeaturesDemo.Tests.Installers;
 using FeaturesDemoComponents;
 using Intermec.Components;
 using Intermec.Components.Test;
@@ -217,6 +219,38 @@ namespace FeaturesDemo.Tests.MainProgram
             Assert.DoesNotContain("Unsupported Feature", saved);
             Assert.DoesNotContain("Batch File Transfer", saved);
             Assert.DoesNotContain("Features Demo", saved);
+        }
+
+        [Fact]
+        public void WithAComponentExeRemovedTheProgramStillStartsAndListsTheOthers()
+        {
+            // A copy of the program's folder less GPS, to which the tests' own assembly there refers
+            string copy = MonoProcess.TempFolder("program");
+            foreach (string file in Directory.GetFiles(Bin))
+            {
+                if (Path.GetFileName(file) != "GPSComponent.exe" && Path.GetFileName(file) != "FeaturesInfo.xml")
+                {
+                    File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+                }
+            }
+            string saved = Path.Combine(copy, "FeaturesInfo.xml");
+            using (Process program = MonoProcess.Start(Path.Combine(copy, "FeaturesDemo.exe"), ""))
+            {
+                for (int i = 0; i < 120 && !File.Exists(saved); i++)
+                {
+                    Thread.Sleep(250);
+                }
+                // The list opens once it is saved: the program is still up a while later
+                Thread.Sleep(2000);
+                bool running = !program.HasExited;
+                if (running)
+                {
+                    program.Kill();
+                }
+                Assert.True(running);
+            }
+            Assert.Contains("<string>Ink Capture</string>", File.ReadAllText(saved));
+            Assert.DoesNotContain("<string>GPS</string>", File.ReadAllText(saved));
         }
 
         [Fact]
