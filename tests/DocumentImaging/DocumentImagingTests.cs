@@ -11,6 +11,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DocumentImaging::AlleTix;
 using Intermec.Components;
+using Intermec.Components.UI;
 using Intermec.DataCollection;
 using Microsoft.Win32;
 using FeaturesDemo.Tests.SendToServer;
@@ -281,6 +282,25 @@ namespace FeaturesDemo.Tests.DocumentImaging
             return true;
         }
 
+        /// <summary>
+        /// Presses and releases the viewer's button (0 Focus Lock, 1 Discard, 2 Zoom out, 3 Zoom
+        /// in, 4 Gallery) with the mouse at its middle: the viewer hands the press to the button there.
+        /// </summary>
+        static bool Tap(DocumentCaptureForm view, int button)
+        {
+            view.BeginInvoke(new MethodInvoker(delegate
+            {
+                Control viewer = Field<Control>(view, "imageViewerSnapshot");
+                Control b = viewer.Controls.OfType<ImageButton>().ToArray()[button];
+                MouseEventArgs at = new MouseEventArgs(MouseButtons.Left, 1, b.Left + b.Width / 2, b.Top + b.Height / 2, 0);
+                foreach (string method in new[] { "OnMouseDown", "OnMouseUp" })
+                {
+                    typeof(AlphaControl).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(viewer, new object[] { at });
+                }
+            }));
+            return true;
+        }
+
         static bool Offered(Form view, string item)
         {
             MenuItem options = Field<MenuItem>(view, "menuItemOptions");
@@ -339,7 +359,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
             bool gone = false;
             Run(new DORDAVANController { XmlSettingsFilePath = Config("Optional") },
                 v => Put(images, "a.png"),
-                v => Previewing(v, Captured("doc_1.jpg")) && File.Exists(Captured("doc_1.txt")) && Handler(v, "imageButtonDiscard_Click", EventArgs.Empty),
+                v => Previewing(v, Captured("doc_1.jpg")) && File.Exists(Captured("doc_1.txt")) && Tap(v, 1),
                 v => !Field<Control>(v, "imageViewerSnapshot").Visible,
                 v => { gone = !File.Exists(Captured("doc_1.jpg")) && !File.Exists(Captured("doc_1.txt")); return Put(images, "b.png"); },
                 v => Previewing(v, Captured("doc_1.jpg")));

@@ -497,6 +497,7 @@ namespace AlleTix
 
             // One viewer button for each member of Button, in its order.
             imageViewerSnapshot.ButtonCount = Enum.GetValues(typeof(Button)).Length;
+            imageViewerSnapshot.ButtonSize = new Size(42, 42);
             imageViewerSnapshot.ZoomInButtonIndex = (int)Button.ZoomIn;
             imageViewerSnapshot.ZoomOutButtonIndex = (int)Button.ZoomOut;
             imageViewerSnapshot.SetAlphaIconImage((int)Button.FocusLock, focusUnlockedImg);
