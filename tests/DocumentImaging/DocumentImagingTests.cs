@@ -270,14 +270,23 @@ namespace FeaturesDemo.Tests.DocumentImaging
         }
 
         /// <summary>
-        /// Presses and releases the key on the form.
+        /// Presses and releases the key as the message loop hands it to the window with the focus:
+        /// the form's key processing first (ProcessCmdKey, ProcessDialogKey), then the window,
+        /// unless that processing took the key.
         /// </summary>
         static bool Press(Form form, Keys key)
         {
             form.BeginInvoke(new MethodInvoker(delegate
             {
-                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
-                typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
+                Control focused = form.ActiveControl ?? form;
+                foreach (int message in new[] { 0x100, 0x101 })
+                {
+                    Message m = Message.Create(focused.Handle, message, (IntPtr)key, IntPtr.Zero);
+                    if (!focused.PreProcessMessage(ref m))
+                    {
+                        typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(focused, new object[] { m });
+                    }
+                }
             }));
             return true;
         }
@@ -494,10 +503,12 @@ namespace FeaturesDemo.Tests.DocumentImaging
             Assert.True(passed);
         }
 
-        [Fact]
-        public void UpAndFocusLockSwitchTheCameraToManualFocus()
+        /// <summary>
+        /// Runs the controller on the camera: its folder (the imager's), and the driver version the
+        /// controller reads when it opens.
+        /// </summary>
+        void RunOnTheCamera(params Func<DocumentCaptureForm, bool>[] steps)
         {
-            // The camera: its folder, and the driver version the controller reads when it opens.
             const string VersionKey = @"Software\Intermec\Version";
             bool versionKept = Registry.LocalMachine.OpenSubKey(VersionKey) != null;
             Environment.SetEnvironmentVariable("CAMERA_IMAGES_DIR", images);
@@ -508,22 +519,9 @@ namespace FeaturesDemo.Tests.DocumentImaging
                     key.SetValue("DCEDrivers", "1.06.00.0175");
                 }
             }
-            DocumentCapture camera = null;
-            short level = 0;
             try
             {
-                Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
-                    Activate,
-                    v =>
-                    {
-                        camera = Field<DocumentCapture>(v, "documentCapture");
-                        level = camera.ManualFocusSetting;
-                        return camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Press(v, Keys.Up);
-                    },
-                    v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual && camera.ManualFocusSetting == level + 5,
-                    v => Handler(v, "menuItemFocusLock_Click", EventArgs.Empty),
-                    v => camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Handler(v, "menuItemFocusLock_Click", EventArgs.Empty),
-                    v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual);
+                Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") }, steps);
             }
             finally
             {
@@ -533,6 +531,39 @@ namespace FeaturesDemo.Tests.DocumentImaging
                     Registry.LocalMachine.DeleteSubKeyTree(VersionKey, false);
                 }
             }
+        }
+
+        [Fact]
+        public void UpAndDownStepTheCamerasManualFocus()
+        {
+            DocumentCapture camera = null;
+            short level = 0;
+            RunOnTheCamera(
+                Activate,
+                v =>
+                {
+                    camera = Field<DocumentCapture>(v, "documentCapture");
+                    level = camera.ManualFocusSetting;
+                    return camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Press(v, Keys.Up);
+                },
+                v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual && camera.ManualFocusSetting == level + 5 && Press(v, Keys.Down),
+                v => camera.ManualFocusSetting == level);
+        }
+
+        [Fact]
+        public void FocusLockSwitchesTheCamerasManualFocusOnAndOff()
+        {
+            DocumentCapture camera = null;
+            RunOnTheCamera(
+                v =>
+                {
+                    camera = Field<DocumentCapture>(v, "documentCapture");
+                    return camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Click(v, "menuItemFocusLock");
+                },
+                v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual && Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.jpg")) && Tap(v, 0),
+                v => camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Tap(v, 0),
+                v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual);
         }
 
         [Fact]

@@ -830,6 +830,20 @@ namespace AlleTix
 
         }
 
+        /// <summary>
+        /// Up and Down go to DocumentCaptureForm_KeyDown, as on the device, instead of moving the
+        /// focus between the controls.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (keyData == Keys.Up || keyData == Keys.Down)
+            {
+                return false;
+            }
+
+            return base.ProcessDialogKey(keyData);
+        }
+
         private void DocumentCaptureForm_Closing(object sender, CancelEventArgs e)
         {
             //if the preview is showing, get input and return
