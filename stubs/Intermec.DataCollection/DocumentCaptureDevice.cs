@@ -11,10 +11,10 @@
 // in gray unless the colour mode is colour, turned by ImageRotation; the events come on the
 // thread that created the object. A folder at its FolderMemoryLimit (MB; 0: none) rejects a capture
 // (ExceedStorageLimit); one above 80% of it after a capture gives a LimitStorageWarning. Without
-// the folder nothing is captured. The settings and file numbers belong to the device and are kept
-// in the registry, HKLM\Software\Intermec\DocumentCapture. The camera ("Camera") has a focus; it
-// is present only when CAMERA_IMAGES_DIR names a folder (the camera's, Intermec.Multimedia), which
-// then stands in for IMAGER_IMAGES_DIR.
+// the folder nothing is captured. The settings, file numbers and the documents captured belong to
+// the device and are kept in the registry, HKLM\Software\Intermec\DocumentCapture. The camera
+// ("Camera") has a focus; it is present only when CAMERA_IMAGES_DIR names a folder (the camera's,
+// Intermec.Multimedia), which then stands in for IMAGER_IMAGES_DIR.
 namespace Intermec.DataCollection
 {
     using System;
@@ -158,7 +158,6 @@ namespace Intermec.DataCollection
 
         private readonly string folder;
         private readonly bool camera;
-        private readonly List<string> captured = new List<string>();
         private readonly System.Windows.Forms.Timer trigger = new System.Windows.Forms.Timer();
         private int nextSnapshot;
         private bool snapshotPending;
@@ -292,6 +291,7 @@ namespace Intermec.DataCollection
         {
             trigger.Interval = 1000;
             List<string> images = Images();
+            List<string> captured = new List<string>((string[])Get("Captured", new string[0]));
             if (snapshotPending)
             {
                 snapshotPending = false;
@@ -299,6 +299,7 @@ namespace Intermec.DataCollection
                 {
                     // The document under the imager has been taken: the trigger leaves it.
                     captured.Add(images[nextSnapshot % images.Count]);
+                    Put("Captured", captured.ToArray());
                     string file = Take(images[nextSnapshot++ % images.Count], SnapShotFileNameTemplate, "SnapShotNextFileNumber",
                         SnapShotOutputCompression, SnapShotOutputCompressionQuality, SnapShotColorMode, SnapShotColorConversion);
                     if (file != null && SnapshotCapture != null)
@@ -313,6 +314,7 @@ namespace Intermec.DataCollection
                 if (captured.Contains(image))
                     continue;
                 captured.Add(image);
+                Put("Captured", captured.ToArray());
                 if (Capture != null)
                     Capture(this, new DocumentCaptureEventArgs(true, null));
                 string file = Take(image, FileNameTemplate, "NextFileNumber", OutputCompression, OutputCompressionQuality, ColorMode, DocumentColorConversion);

@@ -431,26 +431,50 @@ namespace FeaturesDemo.Tests.DocumentImaging
             Assert.Equal(new[] { "doc_1.jpg" }, listed);
         }
 
-        [Fact]
-        public void SendToServerLandsTheCaptureOnTheServer()
+        /// <summary>
+        /// Runs the controller with the send-to-server stand-in on loopback, which keeps what it
+        /// receives in the folder.
+        /// </summary>
+        static void RunWithTheServer(string received, DORDAVANController controller, params Func<DocumentCaptureForm, bool>[] steps)
         {
-            string received = Path.Combine(root, "received");
             using (Server server = new Server(received, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
             {
                 Environment.SetEnvironmentVariable("NETWORKIO_SERVER", "127.0.0.1:" + server.Port);
                 try
                 {
-                    Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
-                        v => Put(images, "a.png"),
-                        v => Previewing(v, Captured("doc_1.jpg")) && Offered(v, "miToServer") && Click(v, "miToServer"),
-                        v => File.Exists(Path.Combine(received, "doc_1.jpg")));
+                    Run(controller, steps);
                 }
                 finally
                 {
                     Environment.SetEnvironmentVariable("NETWORKIO_SERVER", null);
                 }
             }
+        }
+
+        [Fact]
+        public void SendToServerLandsTheCaptureOnTheServer()
+        {
+            string received = Path.Combine(root, "received");
+            RunWithTheServer(received, new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
+                v => Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.jpg")) && Offered(v, "miToServer") && Click(v, "miToServer"),
+                v => File.Exists(Path.Combine(received, "doc_1.jpg")));
             Assert.Equal(File.ReadAllBytes(Captured("doc_1.jpg")), File.ReadAllBytes(Path.Combine(received, "doc_1.jpg")));
+        }
+
+        [Fact]
+        public void AfterASendTheNextDocumentIsOneCaptureNamedWithTheFieldValues()
+        {
+            string received = Path.Combine(root, "received");
+            RunWithTheServer(received, new DORDAVANController { XmlSettingsFilePath = Config("Required", "$(field1)_$(num)") },
+                Activate,
+                v => EnterIndex(v, "ACME"),
+                v => IndexForm(v) == null && Put(images, "a.png"),
+                v => Previewing(v, Captured("ACME_1.jpg")) && Click(v, "miToServer"),
+                v => File.Exists(Path.Combine(received, "ACME_1.jpg")) && Put(images, "b.png"),
+                v => Previewing(v, Captured("ACME_2.jpg")));
+            Assert.Equal(new[] { "ACME_1.jpg", "ACME_1.txt", "ACME_2.jpg", "ACME_2.txt" },
+                Directory.GetFiles(captures).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
         }
 
         [Fact]

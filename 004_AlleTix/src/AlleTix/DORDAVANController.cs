@@ -907,6 +907,9 @@ namespace AlleTix
             if (localhost)//We need to redo what we dismantled.
             {
                 InitializeDocumentCapture();
+                // RestoreInitialSettings left the templates without their index values; they are
+                // filled in again, as after the index settings.
+                ApplicationConfiguration.DocumentCaptureSettings.ApplySettings(View.DocumentImagingObject, ApplicationConfiguration.FileIndexInformation);
                 networkIO.StateChange += new AsyncStateChange(networkIO_StateChange);
                 View.HideWaitIndicator();
             }
