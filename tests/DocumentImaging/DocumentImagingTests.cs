@@ -11,6 +11,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DocumentImaging::AlleTix;
 using Intermec.Components;
+using Intermec.Components.UI;
 using Intermec.DataCollection;
 using Microsoft.Win32;
 using FeaturesDemo.Tests.SendToServer;
@@ -269,14 +270,42 @@ namespace FeaturesDemo.Tests.DocumentImaging
         }
 
         /// <summary>
-        /// Presses and releases the key on the form.
+        /// Presses and releases the key as the message loop hands it to the window with the focus:
+        /// the form's key processing first (ProcessCmdKey, ProcessDialogKey), then the window,
+        /// unless that processing took the key.
         /// </summary>
         static bool Press(Form form, Keys key)
         {
             form.BeginInvoke(new MethodInvoker(delegate
             {
-                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
-                typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
+                Control focused = form.ActiveControl ?? form;
+                foreach (int message in new[] { 0x100, 0x101 })
+                {
+                    Message m = Message.Create(focused.Handle, message, (IntPtr)key, IntPtr.Zero);
+                    if (!focused.PreProcessMessage(ref m))
+                    {
+                        typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(focused, new object[] { m });
+                    }
+                }
+            }));
+            return true;
+        }
+
+        /// <summary>
+        /// Presses and releases the viewer's button (0 Focus Lock, 1 Discard, 2 Zoom out, 3 Zoom
+        /// in, 4 Gallery) with the mouse at its middle: the viewer hands the press to the button there.
+        /// </summary>
+        static bool Tap(DocumentCaptureForm view, int button)
+        {
+            view.BeginInvoke(new MethodInvoker(delegate
+            {
+                Control viewer = Field<Control>(view, "imageViewerSnapshot");
+                Control b = viewer.Controls.OfType<ImageButton>().ToArray()[button];
+                MouseEventArgs at = new MouseEventArgs(MouseButtons.Left, 1, b.Left + b.Width / 2, b.Top + b.Height / 2, 0);
+                foreach (string method in new[] { "OnMouseDown", "OnMouseUp" })
+                {
+                    typeof(AlphaControl).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(viewer, new object[] { at });
+                }
             }));
             return true;
         }
@@ -339,7 +368,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
             bool gone = false;
             Run(new DORDAVANController { XmlSettingsFilePath = Config("Optional") },
                 v => Put(images, "a.png"),
-                v => Previewing(v, Captured("doc_1.jpg")) && File.Exists(Captured("doc_1.txt")) && Handler(v, "imageButtonDiscard_Click", EventArgs.Empty),
+                v => Previewing(v, Captured("doc_1.jpg")) && File.Exists(Captured("doc_1.txt")) && Tap(v, 1),
                 v => !Field<Control>(v, "imageViewerSnapshot").Visible,
                 v => { gone = !File.Exists(Captured("doc_1.jpg")) && !File.Exists(Captured("doc_1.txt")); return Put(images, "b.png"); },
                 v => Previewing(v, Captured("doc_1.jpg")));
@@ -402,26 +431,50 @@ namespace FeaturesDemo.Tests.DocumentImaging
             Assert.Equal(new[] { "doc_1.jpg" }, listed);
         }
 
-        [Fact]
-        public void SendToServerLandsTheCaptureOnTheServer()
+        /// <summary>
+        /// Runs the controller with the send-to-server stand-in on loopback, which keeps what it
+        /// receives in the folder.
+        /// </summary>
+        static void RunWithTheServer(string received, DORDAVANController controller, params Func<DocumentCaptureForm, bool>[] steps)
         {
-            string received = Path.Combine(root, "received");
             using (Server server = new Server(received, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
             {
                 Environment.SetEnvironmentVariable("NETWORKIO_SERVER", "127.0.0.1:" + server.Port);
                 try
                 {
-                    Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
-                        v => Put(images, "a.png"),
-                        v => Previewing(v, Captured("doc_1.jpg")) && Offered(v, "miToServer") && Click(v, "miToServer"),
-                        v => File.Exists(Path.Combine(received, "doc_1.jpg")));
+                    Run(controller, steps);
                 }
                 finally
                 {
                     Environment.SetEnvironmentVariable("NETWORKIO_SERVER", null);
                 }
             }
+        }
+
+        [Fact]
+        public void SendToServerLandsTheCaptureOnTheServer()
+        {
+            string received = Path.Combine(root, "received");
+            RunWithTheServer(received, new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
+                v => Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.jpg")) && Offered(v, "miToServer") && Click(v, "miToServer"),
+                v => File.Exists(Path.Combine(received, "doc_1.jpg")));
             Assert.Equal(File.ReadAllBytes(Captured("doc_1.jpg")), File.ReadAllBytes(Path.Combine(received, "doc_1.jpg")));
+        }
+
+        [Fact]
+        public void AfterASendTheNextDocumentIsOneCaptureNamedWithTheFieldValues()
+        {
+            string received = Path.Combine(root, "received");
+            RunWithTheServer(received, new DORDAVANController { XmlSettingsFilePath = Config("Required", "$(field1)_$(num)") },
+                Activate,
+                v => EnterIndex(v, "ACME"),
+                v => IndexForm(v) == null && Put(images, "a.png"),
+                v => Previewing(v, Captured("ACME_1.jpg")) && Click(v, "miToServer"),
+                v => File.Exists(Path.Combine(received, "ACME_1.jpg")) && Put(images, "b.png"),
+                v => Previewing(v, Captured("ACME_2.jpg")));
+            Assert.Equal(new[] { "ACME_1.jpg", "ACME_1.txt", "ACME_2.jpg", "ACME_2.txt" },
+                Directory.GetFiles(captures).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
         }
 
         [Fact]
@@ -474,10 +527,12 @@ namespace FeaturesDemo.Tests.DocumentImaging
             Assert.True(passed);
         }
 
-        [Fact]
-        public void UpAndFocusLockSwitchTheCameraToManualFocus()
+        /// <summary>
+        /// Runs the controller on the camera: its folder (the imager's), and the driver version the
+        /// controller reads when it opens.
+        /// </summary>
+        void RunOnTheCamera(params Func<DocumentCaptureForm, bool>[] steps)
         {
-            // The camera: its folder, and the driver version the controller reads when it opens.
             const string VersionKey = @"Software\Intermec\Version";
             bool versionKept = Registry.LocalMachine.OpenSubKey(VersionKey) != null;
             Environment.SetEnvironmentVariable("CAMERA_IMAGES_DIR", images);
@@ -488,22 +543,9 @@ namespace FeaturesDemo.Tests.DocumentImaging
                     key.SetValue("DCEDrivers", "1.06.00.0175");
                 }
             }
-            DocumentCapture camera = null;
-            short level = 0;
             try
             {
-                Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") },
-                    Activate,
-                    v =>
-                    {
-                        camera = Field<DocumentCapture>(v, "documentCapture");
-                        level = camera.ManualFocusSetting;
-                        return camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Press(v, Keys.Up);
-                    },
-                    v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual && camera.ManualFocusSetting == level + 5,
-                    v => Handler(v, "menuItemFocusLock_Click", EventArgs.Empty),
-                    v => camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Handler(v, "menuItemFocusLock_Click", EventArgs.Empty),
-                    v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual);
+                Run(new DORDAVANController { XmlSettingsFilePath = Config("Disabled") }, steps);
             }
             finally
             {
@@ -513,6 +555,39 @@ namespace FeaturesDemo.Tests.DocumentImaging
                     Registry.LocalMachine.DeleteSubKeyTree(VersionKey, false);
                 }
             }
+        }
+
+        [Fact]
+        public void UpAndDownStepTheCamerasManualFocus()
+        {
+            DocumentCapture camera = null;
+            short level = 0;
+            RunOnTheCamera(
+                Activate,
+                v =>
+                {
+                    camera = Field<DocumentCapture>(v, "documentCapture");
+                    level = camera.ManualFocusSetting;
+                    return camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Press(v, Keys.Up);
+                },
+                v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual && camera.ManualFocusSetting == level + 5 && Press(v, Keys.Down),
+                v => camera.ManualFocusSetting == level);
+        }
+
+        [Fact]
+        public void FocusLockSwitchesTheCamerasManualFocusOnAndOff()
+        {
+            DocumentCapture camera = null;
+            RunOnTheCamera(
+                v =>
+                {
+                    camera = Field<DocumentCapture>(v, "documentCapture");
+                    return camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Click(v, "menuItemFocusLock");
+                },
+                v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual && Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.jpg")) && Tap(v, 0),
+                v => camera.FocusMethod != DocumentCapture.FocusMethodType.Manual && Tap(v, 0),
+                v => camera.FocusMethod == DocumentCapture.FocusMethodType.Manual);
         }
 
         [Fact]

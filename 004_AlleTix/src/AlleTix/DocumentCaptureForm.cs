@@ -497,6 +497,7 @@ namespace AlleTix
 
             // One viewer button for each member of Button, in its order.
             imageViewerSnapshot.ButtonCount = Enum.GetValues(typeof(Button)).Length;
+            imageViewerSnapshot.ButtonSize = new Size(42, 42);
             imageViewerSnapshot.ZoomInButtonIndex = (int)Button.ZoomIn;
             imageViewerSnapshot.ZoomOutButtonIndex = (int)Button.ZoomOut;
             imageViewerSnapshot.SetAlphaIconImage((int)Button.FocusLock, focusUnlockedImg);
@@ -827,6 +828,20 @@ namespace AlleTix
                 }
             }
 
+        }
+
+        /// <summary>
+        /// Up and Down go to DocumentCaptureForm_KeyDown, as on the device, instead of moving the
+        /// focus between the controls.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (keyData == Keys.Up || keyData == Keys.Down)
+            {
+                return false;
+            }
+
+            return base.ProcessDialogKey(keyData);
         }
 
         private void DocumentCaptureForm_Closing(object sender, CancelEventArgs e)
