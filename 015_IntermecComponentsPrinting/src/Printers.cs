@@ -802,7 +802,8 @@ namespace Intermec.Components.Printing
             {
                 if (IsBluetooth && !this.usingBT_Sockets)
                 {
-                    bytesReceived = this.printerPort.Read(buffer, offset, length);
+                    // Only what is queued: a Read on an empty port waits ReadTimeout and throws.
+                    if (this.printerPort.BytesToRead > 0) bytesReceived = this.printerPort.Read(buffer, offset, length);
                 }
                 else
                 {

@@ -119,7 +119,8 @@ namespace Intermec.Components.UI
 
         /// <summary>
         /// Measures a sample string to get one line height for the label font. For example, a
-        /// 16-pixel line and a 21-pixel text box give a 37-pixel form.
+        /// 16-pixel line and a 21-pixel text box give a 37-pixel client area (the desktop's menu bar
+        /// comes on top of it).
         /// </summary>
         protected override void AutoScaleForm()
         {
@@ -129,7 +130,7 @@ namespace Intermec.Components.UI
             currentGraphics.Dispose();
             currentGraphics = null;
             lblInstructions.Height = (int)result.Height;
-            this.Height = lblInstructions.Height + txtInput.Height;
+            this.ClientSize = new Size(this.ClientSize.Width, lblInstructions.Height + txtInput.Height);
         }
 
         #region Functions
