@@ -11,14 +11,19 @@
 // The devices in range come only from the file that the environment variable
 // BLUETOOTH_DEVICES_FILE names, one a line as "<type>,<address>,<name>,<passkey>"
 // (e.g. "Printer,0010C6123456,PB31 Office,1234"; an empty passkey is one the device takes when
-// none is given). Each discovery and each bond reads the file again. A device in range answers to
-// its name or its address. Without the file no device is in range.
+// none is given), a printer with its virtual serial port as a fifth field
+// ("Printer,0010C6123456,PB31 Office,1234,COM6"). Each discovery and each bond reads the file
+// again. A device in range answers to its name or its address. Without the file no device is in
+// range. When a printer in range becomes the default, the stack names it for wireless printing
+// in HKLM\Software\Intermec\Network\Bluetooth\Wireless Printing: RemoteDeviceAddress its
+// address, WPort its virtual serial port ("COM6:"; none: no WPort).
 namespace Intermec.Communication.Bluetooth
 {
     using System;
     using System.Collections.Generic;
     using System.IO;
     using System.Xml;
+    using Microsoft.Win32;
 
     public class DeviceUtilityException : Exception
     {
@@ -49,6 +54,7 @@ namespace Intermec.Communication.Bluetooth
 
         private const int ConnectionRefused = 10061;
         private const int TimedOut = 10060;
+        private const string WirelessPrinting = @"Software\Intermec\Network\Bluetooth\Wireless Printing";
 
         private XmlDocument configuration;
         private string fileName;
@@ -70,6 +76,23 @@ namespace Intermec.Communication.Bluetooth
         public void SetDefaultDevice(string type, string subtype, string name)
         {
             Set("Default", type, subtype, name);
+            foreach (string[] device in DevicesInRange())
+            {
+                if (type == "Printer" && device[0] == type && (device[1] == name || device[2] == name))
+                {
+                    RegistryKey printing = Registry.LocalMachine.CreateSubKey(WirelessPrinting);
+                    printing.SetValue("RemoteDeviceAddress", device[1]);
+                    if (device.Length > 4)
+                    {
+                        printing.SetValue("WPort", device[4] + ":");
+                    }
+                    else
+                    {
+                        printing.DeleteValue("WPort", false);
+                    }
+                    printing.Close();
+                }
+            }
         }
 
         public void SetActiveDevice(string type, string subtype, string name)
@@ -185,7 +208,7 @@ namespace Intermec.Communication.Bluetooth
         }
 
         /// <summary>
-        /// The lines of the radio's file with their four fields.
+        /// The lines of the radio's file with their four fields (five: a printer's serial port).
         /// </summary>
         private static List<string[]> DevicesInRange()
         {
@@ -196,7 +219,7 @@ namespace Intermec.Communication.Bluetooth
                 foreach (string line in File.ReadAllLines(file))
                 {
                     string[] fields = line.Split(',');
-                    if (fields.Length == 4)
+                    if (fields.Length == 4 || fields.Length == 5)
                     {
                         devices.Add(fields);
                     }

@@ -1,7 +1,8 @@
 // Stand-in for a network printer, the device Intermec.Components.Printing.Printer talks to by
 // TCP: listens on this machine, answers the queries Printer sends to learn the printer's model,
 // language, name and address (in the printer language it is set to, and through HCD when it
-// speaks HCD), and appends everything else it receives (the documents) to a file.
+// speaks HCD), and appends everything else it receives (the documents) to a file. A handheld's
+// Bluetooth serial port reaches it through a link that stays connected (socat, see the README).
 //   mono NetworkPrinter.exe <file for what it receives>
 // It listens on NETWORK_PRINTER ("address:port"), 127.0.0.1:9100 when that is not set. What it
 // reports comes from the file NETWORK_PRINTER_INFO names, "Name=Value" lines with the names of
@@ -16,7 +17,9 @@
 // Its magnetic stripe reader reads only the swipes in the file NETWORK_PRINTER_SWIPES names, one
 // a line as the printer sends the card's tracks (e.g. for ESC/P
 // ";4111111111111111=2507101?+B4111111111111111^DOE/J^2507101?"): a connection that asks nothing
-// for a moment is a reader waiting for a card, and it is sent the next line not yet swiped.
+// for a moment is a reader waiting for a card, and it is sent the next line not yet swiped; a
+// connection that stays open is sent each line appended to the file while it is open (a card
+// swiped then).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -135,8 +138,8 @@ namespace NetworkPrinter
         }
 
         /// <summary>
-        /// Answers each query as it completes; what is not a query is written to the file when the
-        /// connection closes.
+        /// Answers each query as it completes; what is not a query is written to the file once the
+        /// connection has been quiet for a moment, or when it closes.
         /// </summary>
         private void Serve(TcpClient client)
         {
@@ -151,10 +154,26 @@ namespace NetworkPrinter
                         byte[] swipe = bytes.GetBytes(NextSwipe());
                         stream.Write(swipe, 0, swipe.Length);
                     }
+                    int swiped = Swipes().Length;
                     byte[] buffer = new byte[8192];
                     int read;
-                    while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    while (true)
                     {
+                        if (!client.Client.Poll(100000, SelectMode.SelectRead))
+                        {
+                            Write(data);
+                            string[] lines = Swipes();
+                            for (; swiped < lines.Length; swiped++)
+                            {
+                                byte[] swipe = bytes.GetBytes(lines[swiped]);
+                                stream.Write(swipe, 0, swipe.Length);
+                            }
+                            continue;
+                        }
+                        if ((read = stream.Read(buffer, 0, buffer.Length)) <= 0)
+                        {
+                            break;
+                        }
                         data.Write(buffer, 0, read);
                         string text = bytes.GetString(data.GetBuffer(), 0, (int)data.Length);
                         if (Array.IndexOf(queries, text) >= 0)
@@ -169,6 +188,14 @@ namespace NetworkPrinter
             catch (IOException)
             {
             }
+            Write(data);
+        }
+
+        /// <summary>
+        /// Appends what was received to the file and empties it.
+        /// </summary>
+        private void Write(MemoryStream data)
+        {
             if (data.Length > 0)
             {
                 lock (fileLock)
@@ -179,7 +206,17 @@ namespace NetworkPrinter
                     }
                 }
                 Console.WriteLine("Received {0} bytes", data.Length);
+                data.SetLength(0);
             }
+        }
+
+        /// <summary>
+        /// The lines of the swipes file, none when there is no file.
+        /// </summary>
+        private static string[] Swipes()
+        {
+            string file = Environment.GetEnvironmentVariable("NETWORK_PRINTER_SWIPES");
+            return (string.IsNullOrEmpty(file) || !File.Exists(file)) ? new string[0] : File.ReadAllLines(file);
         }
 
         /// <summary>
@@ -188,13 +225,9 @@ namespace NetworkPrinter
         private string NextSwipe()
         {
             string file = Environment.GetEnvironmentVariable("NETWORK_PRINTER_SWIPES");
-            if (string.IsNullOrEmpty(file) || !File.Exists(file))
-            {
-                return string.Empty;
-            }
             lock (fileLock)
             {
-                string[] lines = File.ReadAllLines(file);
+                string[] lines = Swipes();
                 // Another file, or the file written anew: its swipes start from its first line.
                 if (file != swipedFile || lines.Length < swipedLines)
                 {
