@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -9,6 +11,7 @@ using System.Windows.Forms;
 using System.Xml;
 using BluetoothComponent;
 using Intermec.Components;
+using Microsoft.Win32;
 using Xunit;
 
 namespace FeaturesDemo.Tests.Bluetooth
@@ -62,6 +65,8 @@ namespace FeaturesDemo.Tests.Bluetooth
         public void Dispose()
         {
             answer.Dispose();
+            // The Bluetooth stack names the default printer here
+            Registry.LocalMachine.DeleteSubKeyTree(@"Software\Intermec\Network\Bluetooth\Wireless Printing", false);
             Environment.SetEnvironmentVariable("BLUETOOTH_DEVICES_FILE", radio);
             Environment.SetEnvironmentVariable("SCANNER_BARCODES_FILE", scanner);
             Directory.Delete(folder, true);
@@ -257,6 +262,37 @@ namespace FeaturesDemo.Tests.Bluetooth
         }
 
         [Fact]
+        public void TestPrintsTheSelfTestPageOnThePickedPrinterThroughItsBluetoothSerialPort()
+        {
+            string info = Path.Combine(folder, "printer.txt");
+            File.WriteAllText(info, "ModelName=PB31\nCommandLanguage=ESCP\nPrinterName=" + Office + "\nBluetoothMACAddress=" + OfficeAddress + "\n");
+            File.WriteAllText(Environment.GetEnvironmentVariable("BLUETOOTH_DEVICES_FILE"), "Printer," + OfficeAddress + "," + Office + ",1234," + SerialPortLink.Port + "\n");
+            string printed = Path.Combine(folder, "printed.prn");
+            BluetoothController controller = new BluetoothController();
+            BTDiscovery discovery = new BTDiscovery();
+            controller.BTView = discovery;
+            using (NetworkPrinter.NetworkPrinter printer = new NetworkPrinter.NetworkPrinter(info, printed, new IPEndPoint(IPAddress.Loopback, 0)))
+            using (new SerialPortLink(printer.Port))
+            {
+                Run(controller, xml, view =>
+                {
+                    Click(Field<Control>(view, "imageButtonDiscover"));
+                    Control select = Field<Control>(discovery, "imageButtonSelect");
+                    Assert.True(WaitFor(() => discovery.IsHandleCreated && On(discovery, () => select.Enabled)));
+                    On(discovery, () => discovery.Device = Office);
+                    Click(select);
+
+                    // The printer's language is known: Test shows
+                    Control test = Field<Control>(view, "imageButtonTest");
+                    Assert.True(WaitFor(() => Messages == 1 && On(view, () => test.Visible)));
+                    Click(test);
+                    Assert.True(WaitFor(() => File.Exists(printed) && File.ReadAllText(printed).StartsWith("\u001BEZ{TP}{LP}\r\n")));
+                });
+            }
+            Assert.Equal(new[] { Resource("MessageBox_PairingSuccess") }, messages);
+        }
+
+        [Fact]
         public void TestingThePrinterAsksForOneFirst()
         {
             Run(new BluetoothController(), xml, view =>
@@ -309,6 +345,35 @@ namespace FeaturesDemo.Tests.Bluetooth
             {
                 File.WriteAllText(shipped, kept);
             }
+        }
+    }
+
+    /// <summary>
+    /// The handheld's Bluetooth serial port COM9, which a program opens in its current folder: a
+    /// pseudo-terminal that socat links to the stand-in printer, as the README starts it. Disposing
+    /// ends socat and removes the link.
+    /// </summary>
+    public sealed class SerialPortLink : IDisposable
+    {
+        public const string Port = "COM9";
+        readonly string link = Path.Combine(Environment.CurrentDirectory, Port);
+        readonly Process socat;
+
+        public SerialPortLink(int printerPort)
+        {
+            socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + link + " tcp:127.0.0.1:" + printerPort) { UseShellExecute = false });
+            for (int i = 0; i < 100 && !File.Exists(link); i++)
+            {
+                Thread.Sleep(50);
+            }
+        }
+
+        public void Dispose()
+        {
+            socat.Kill();
+            socat.WaitForExit();
+            socat.Dispose();
+            File.Delete(link);
         }
     }
 }

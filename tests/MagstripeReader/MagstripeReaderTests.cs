@@ -8,7 +8,9 @@ using System.Windows.Forms;
 using Intermec.Components;
 using Intermec.Components.Printing;
 using Intermec.DataCollection;
+using FeaturesDemo.Tests.Bluetooth;
 using MagStripeComponent;
+using Microsoft.Win32;
 using Xunit;
 
 namespace FeaturesDemo.Tests.MagstripeReader
@@ -16,7 +18,8 @@ namespace FeaturesDemo.Tests.MagstripeReader
     /// <summary>
     /// Magstripe Reader as Program.Main joins it: the Controller with its MagStripeView over the
     /// attached reader's stand-in (a swipes file) and the SmartSystems stand-in (a settings file);
-    /// the printer's reader over TCP to the stand-in printer and through the self-test's FakePrinter.
+    /// the printer's reader over TCP and through the Bluetooth serial port to the stand-in printer,
+    /// and through the self-test's FakePrinter.
     /// </summary>
     public class MagstripeReaderTests : IDisposable
     {
@@ -25,6 +28,7 @@ namespace FeaturesDemo.Tests.MagstripeReader
         const string Card = "%B4111111111111111^DOE/JOHN^2507101?|;4111111111111111=2507101?|";
         const string License = "%CASACRAMENTO^DOE$JOHN$^123 MAIN ST$^?|;6360141234567=250719800101=?|+2095814      C               M072      HAZ?";
         const string NotACard = "THIS IS NOT A CARD||";
+        const string WirelessPrinting = @"Software\Intermec\Network\Bluetooth\Wireless Printing";
 
         readonly string folder = Path.Combine(Path.GetTempPath(), "Magstripe" + Guid.NewGuid().ToString("N"));
         string settings;
@@ -39,6 +43,7 @@ namespace FeaturesDemo.Tests.MagstripeReader
             Environment.SetEnvironmentVariable(SettingsVariable, null);
             Environment.SetEnvironmentVariable(MagneticStripe.SwipesFileVariable, null);
             Environment.SetEnvironmentVariable("NETWORK_PRINTER_SWIPES", null);
+            Registry.LocalMachine.DeleteSubKeyTree(WirelessPrinting, false);
             Directory.Delete(folder, true);
         }
 
@@ -262,6 +267,36 @@ namespace FeaturesDemo.Tests.MagstripeReader
                 DriversLicenseData license = Assert.IsType<DriversLicenseData>(reads[1]);
                 Assert.Equal("DOE JOHN", license.Name);
                 Assert.Equal("1234567", license.IdNumber);
+            }
+        }
+
+        [Fact]
+        public void WithTheAttachedReaderOffSwipeReadsTheBluetoothPrintersReaderThroughItsSerialPort()
+        {
+            Device(false);
+            string info = Path.Combine(folder, "printer.txt");
+            File.WriteAllText(info, "ModelName=PW50\nCommandLanguage=ESCP\n");
+            string swipes = Path.Combine(folder, "printer-swipes.txt");
+            File.WriteAllText(swipes, string.Empty);
+            Environment.SetEnvironmentVariable("NETWORK_PRINTER_SWIPES", swipes);
+            // The Bluetooth stack's default printer, on the serial port
+            Registry.LocalMachine.CreateSubKey(WirelessPrinting).SetValue("WPort", SerialPortLink.Port + ":");
+            using (NetworkPrinter.NetworkPrinter standIn = new NetworkPrinter.NetworkPrinter(info, Path.Combine(folder, "received.prn"), new IPEndPoint(IPAddress.Loopback, 0)))
+            using (new SerialPortLink(standIn.Port))
+            using (Controller ctrl = new Controller())
+            {
+                Run(ctrl, new MagStripeView(), form =>
+                {
+                    Assert.True(WaitFor(() => Text(form, "lblReady") == Resource("OtherPrinterReader_Instructions")));
+
+                    // A card swiped through the printer's reader, then Swipe
+                    File.AppendAllText(swipes, ";4111111111111111=2507101?+B4111111111111111^DOE/J^2507101?\n");
+                    Thread.Sleep(500);
+                    SwipeCard(form);
+                    Assert.True(WaitFor(() => Shows(form, "pnlCreditCard")));
+                    Assert.Equal("************1111", Text(form, "lblCCAccountData"));
+                    Assert.Equal("DOE/J", Text(form, "lblCCNameData"));
+                });
             }
         }
 
