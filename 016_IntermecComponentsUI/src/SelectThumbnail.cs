@@ -36,6 +36,9 @@ namespace Intermec.Components.UI
         private Bitmap fullBitmap;
         // The background draws that have not ended; the buffer they draw into is not disposed.
         private int drawingThreads;
+        // Held by a background draw throughout, and by a paint while it copies the buffer: under
+        // Mono the drawing library frees the buffer's surface that another thread still reads.
+        private readonly object surfaceLock = new object();
         private Point bitmapOffset = new Point();
         private Point ptMouseDown = new Point();
         private int lastCenteredIndex = -1;
@@ -460,7 +463,7 @@ namespace Intermec.Components.UI
         {
             DrawThumbnails();
             Interlocked.Increment(ref drawingThreads);
-            new Thread(delegate() { try { DrawThumbnails(); } finally { Interlocked.Decrement(ref drawingThreads); } }) { IsBackground = true, Name = "Intermec.Components.UI.SelectThumbnail.DrawThumbnails" }.Start();
+            new Thread(delegate() { try { lock (surfaceLock) DrawThumbnails(); } finally { Interlocked.Decrement(ref drawingThreads); } }) { IsBackground = true, Name = "Intermec.Components.UI.SelectThumbnail.DrawThumbnails" }.Start();
         }
 
         private void DrawThumbnails()
@@ -830,6 +833,12 @@ namespace Intermec.Components.UI
             // a control of a form never shown when it is invalidated.
             if (fullBitmap == null)
                 return;
+            // While a background draw holds the buffer the paint comes again.
+            if (!Monitor.TryEnter(surfaceLock, 50))
+            {
+                Invalidate();
+                return;
+            }
             if (!HasAlphaChildern)
                 e.Graphics.DrawImage(fullBitmap, 0, 0, new Rectangle(-bitmapOffset.X, -bitmapOffset.Y, this.Width, this.Height), GraphicsUnit.Pixel);
             else
@@ -846,6 +855,7 @@ namespace Intermec.Components.UI
                 b.Dispose();
                 b = null;
             }
+            Monitor.Exit(surfaceLock);
         }
 
 

@@ -26,7 +26,7 @@ namespace FeaturesDemo.Tests.Installers
 
         private int Install(string package)
         {
-            string msiExec = Path.GetFullPath(Path.Combine(MonoProcess.Bin, "..", "stubs", "MSIexec"));
+            string msiExec = Path.GetFullPath(Path.Combine(MonoProcess.Bin, "..", "..", "stubs", "MSIexec"));
             return MonoProcess.Run(exe, "\"" + package + "\"", "PATH=" + msiExec + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         }
 

@@ -611,6 +611,12 @@ namespace FeaturesDemoComponents
                     // Gives Start up to 20 seconds to reach ShowDialog before any test runs.
                     if (aboutToCallShowDialog.WaitOne(20000, false))
                     {
+                        // The list's window is made by ShowDialog; until then a call from this
+                        // thread would not go to the list's thread.
+                        while (View is Control && !((Control)View).IsHandleCreated)
+                        {
+                            Thread.Sleep(50);
+                        }
                         bool quickTest = false;
                         if (testParameters != null && testParameters.Length > 0)
                         {
