@@ -309,6 +309,11 @@ namespace SensorComponent
 				// DefaultUITest inspects it. Any exception counts as a failure and is logged with
 				// its text.
 				Form form = (Form)Activator.CreateInstance(formType);
+				// On the desktop the menu bar takes its height from the client area, so a form
+				// made for the device's screen would scroll a control into view when shown; under
+				// Mono such a scroll from this thread blocks while another thread runs a message
+				// loop. The checks below do not depend on scrolling.
+				form.AutoScroll = false;
 				form.Show();
 				testCaseInfo = DefaultUITest.TestForm(form);
 				why = "UI is missing elements";

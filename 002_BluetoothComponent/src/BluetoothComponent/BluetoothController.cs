@@ -311,6 +311,10 @@ namespace BluetoothComponent
             {
                 Model = new BluetoothModel();
             }
+            // Dispose, called from another thread while the dialog is open, clears PrintView and
+            // Model; the handlers are removed from the objects they were added to.
+            IPrinterSetupView printView = PrintView;
+            IBluetoothModel startedModel = Model;
 
             // Subscribed before Initialize so errors raised during initialization also reach
             // model_Error. The handler is removed at the end on both paths.
@@ -338,10 +342,10 @@ namespace BluetoothComponent
                 PrintView.ShowDialog();
 
                 // Clean up event handlers
-                PrintView.DiscoverDevice -= new EventHandler(DiscoverDevice);
-                PrintView.TestDevice -= new EventHandler(printView_TestDevice);
-                PrintView.ViewClosing -= new CancelEventHandler(printView_ViewClosing);
-                PrintView.RequestedPairing -= new RequestPairing(AttemptPairing);
+                printView.DiscoverDevice -= new EventHandler(DiscoverDevice);
+                printView.TestDevice -= new EventHandler(printView_TestDevice);
+                printView.ViewClosing -= new CancelEventHandler(printView_ViewClosing);
+                printView.RequestedPairing -= new RequestPairing(AttemptPairing);
             }
             else
             {
@@ -349,7 +353,7 @@ namespace BluetoothComponent
                 initializeComplete.Set();
             }
 
-            Model.Error -= new Set(model_Error);
+            startedModel.Error -= new Set(model_Error);
 
             return null;
         }
@@ -399,6 +403,11 @@ namespace BluetoothComponent
             {
                 if (PrintView != null && PrintView is Form)
                 {
+                    // Waits for ShowDialog to make the window, so the check runs on its thread.
+                    while (!((Form)PrintView).IsHandleCreated)
+                    {
+                        Thread.Sleep(50);
+                    }
                     bool passed = DefaultUITest.TestForm((Form)PrintView);
                     testPassed &= passed;
                     testLog.AddTestResult("Printer UI Validation", passed, "Printer UI is missing elements. See log for details.");

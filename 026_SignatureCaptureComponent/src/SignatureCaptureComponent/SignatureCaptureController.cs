@@ -175,6 +175,12 @@ namespace SignatureCaptureComponent
             }
             else if (View != null && View is Form)
             {
+                // Waits for ShowDialog to make the window, so the check runs on its thread and
+                // the form is not closed before ShowDialog shows it.
+                while (!((Form)View).IsHandleCreated)
+                {
+                    Thread.Sleep(50);
+                }
                 r = DefaultUITest.TestForm((Form)View);
                 result &= r;
                 testLog.AddTestResult("UI elements check", r, "UI is missing some elements");
