@@ -539,7 +539,12 @@ namespace BluetoothComponent
 
         private void printView_ViewClosing(object sender, CancelEventArgs e)
         {
-            Model.Close();
+            // Dispose, called from another thread, may have cleared Model before the view closes.
+            IBluetoothModel closingModel = Model;
+            if (closingModel != null)
+            {
+                closingModel.Close();
+            }
         }
 
         /// <summary>

@@ -948,6 +948,9 @@ namespace Intermec.Components.Camera
                         }
                     }
                 });
+            // A background thread, as the other components' test UI threads are, so a dialog
+            // left open does not keep the process alive.
+            uiThread.IsBackground = true;
 
             uiThread.Start();
 

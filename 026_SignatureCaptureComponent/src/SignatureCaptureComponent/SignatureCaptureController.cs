@@ -206,8 +206,10 @@ namespace SignatureCaptureComponent
             if (View != null)
             {
                 // Closing the form ends ShowDialog on the test UI thread. Start then removes its
-                // handlers and restores the settings there.
+                // handlers and restores the settings there; this waits for it, because the main
+                // program disposes the component once RunTest returns.
                 View.Close();
+                thread.Join();
             }
 
             if (testHandlers != null)
