@@ -280,7 +280,7 @@ namespace FeaturesDemo.Tests.MainProgram
                 Assert.False(view.Visible);
 
                 Close(Open("Capture_FF_View")[0]);
-                Assert.True(WaitFor(() => !FeatureInfo.AnyFeatureIsRunning && view.Visible));
+                Assert.True(WaitFor(() => !FeatureInfo.AnyFeatureIsRunning && view.Visible && view.IsHandleCreated));
                 Assert.Equal(new List<string> { "Ink Capture" }, Names(view));
             });
         }
