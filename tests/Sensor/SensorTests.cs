@@ -638,15 +638,6 @@ namespace FeaturesDemo.Tests.Sensor
             Readings(0, Level);
             bool passed = false;
             string message = null;
-            // The main program runs it while its list's message loop runs on another thread
-            Form list = new Form();
-            System.Threading.Thread listThread = new System.Threading.Thread(() => Application.Run(list));
-            listThread.IsBackground = true;
-            listThread.Start();
-            while (!list.IsHandleCreated)
-            {
-                System.Threading.Thread.Sleep(50);
-            }
             using (Controller controller = new Controller())
             {
                 controller.TestComplete += delegate(Intermec.Components.Test.ITest sender, bool success, string text)
@@ -656,7 +647,6 @@ namespace FeaturesDemo.Tests.Sensor
                 };
                 controller.RunTest();
             }
-            list.Invoke(new MethodInvoker(list.Close));
             Assert.True(passed, message);
         }
     }
