@@ -839,23 +839,29 @@ namespace Intermec.Components.UI
                 Invalidate();
                 return;
             }
-            if (!HasAlphaChildern)
-                e.Graphics.DrawImage(fullBitmap, 0, 0, new Rectangle(-bitmapOffset.X, -bitmapOffset.Y, this.Width, this.Height), GraphicsUnit.Pixel);
-            else
+            try
             {
-                // With alpha children the frame is composed in an off-screen bitmap first, so
-                // children are blended over the thumbnails before one blit to the screen.
-                Bitmap b = new Bitmap(Width, Height);
-                Graphics g = Graphics.FromImage(b);
-                g.DrawImage(fullBitmap, 0, 0, new Rectangle(-bitmapOffset.X, -bitmapOffset.Y, this.Width, this.Height), GraphicsUnit.Pixel);
-                DrawAlphaChildern(g);
-                e.Graphics.DrawImage(b, 0, 0);
-                g.Dispose();
-                g = null;
-                b.Dispose();
-                b = null;
+                if (!HasAlphaChildern)
+                    e.Graphics.DrawImage(fullBitmap, 0, 0, new Rectangle(-bitmapOffset.X, -bitmapOffset.Y, this.Width, this.Height), GraphicsUnit.Pixel);
+                else
+                {
+                    // With alpha children the frame is composed in an off-screen bitmap first, so
+                    // children are blended over the thumbnails before one blit to the screen.
+                    Bitmap b = new Bitmap(Width, Height);
+                    Graphics g = Graphics.FromImage(b);
+                    g.DrawImage(fullBitmap, 0, 0, new Rectangle(-bitmapOffset.X, -bitmapOffset.Y, this.Width, this.Height), GraphicsUnit.Pixel);
+                    DrawAlphaChildern(g);
+                    e.Graphics.DrawImage(b, 0, 0);
+                    g.Dispose();
+                    g = null;
+                    b.Dispose();
+                    b = null;
+                }
             }
-            Monitor.Exit(surfaceLock);
+            finally
+            {
+                Monitor.Exit(surfaceLock);
+            }
         }
 
 
