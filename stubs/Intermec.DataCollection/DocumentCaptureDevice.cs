@@ -1,20 +1,19 @@
 // Stand-in for the device's document imager (Intermec.DataCollection.DocumentCapture; 004), with
 // its event arguments, handler delegates and exceptions. The enums ButtonActionType and
-// EnableDocumentCaptureValue stand in 005's DocumentCapture.cs (the other part of this class).
-// The documents come from the folder that the environment variable IMAGER_IMAGES_DIR names (the
-// imager that Imager.cs stands in for): each image file there (.bmp, .gif, .jpg, .jpeg, .png,
-// .tif, .tiff), by name, is one document put under the imager and is captured once in the
-// process, one a second while document capture and the trigger are enabled; a file added later
-// is captured then. A
+// EnableDocumentCaptureValue stand in 005's DocumentCapture.cs (the other part of this class). The
+// documents come from the folder that the environment variable IMAGER_IMAGES_DIR names (the imager
+// that Imager.cs stands in for): each image file there (.bmp, .gif, .jpg, .jpeg, .png, .tif,
+// .tiff), by name, is one document put under the imager and is captured once in the process, one a
+// second while document capture and the trigger are enabled; a file added later is captured then. A
 // snapshot is the next image file by name, starting over after the last (the trigger then leaves
 // it). Each capture is written into CapturedDocumentLocation, named by its template ($(num): the
-// next file number) and stored as the output compression says (BMP, JPEG at its quality, TIFF),
-// in gray unless the colour mode is colour, turned by ImageRotation; the events come on the
-// thread that created the object. A folder at its FolderMemoryLimit (MB; 0: none) rejects a capture
+// next file number) and stored as the output compression says (BMP, JPEG at its quality, TIFF), in
+// gray unless the colour mode is colour, turned by ImageRotation; the events come on the thread
+// that created the object. A folder at its FolderMemoryLimit (MB; 0: none) rejects a capture
 // (ExceedStorageLimit); one above 80% of it after a capture gives a LimitStorageWarning. Without
 // the folder nothing is captured. The settings and file numbers belong to the device and are kept
-// in the registry, HKLM\Software\Intermec\DocumentCapture. The camera ("Camera") has a focus; it
-// is present only when CAMERA_IMAGES_DIR names a folder (the camera's, Intermec.Multimedia), which
+// in the registry, HKLM\Software\Intermec\DocumentCapture. The camera ("Camera") has a focus; it is
+// present only when CAMERA_IMAGES_DIR names a folder (the camera's, Intermec.Multimedia), which
 // then stands in for IMAGER_IMAGES_DIR.
 namespace Intermec.DataCollection
 {
