@@ -183,23 +183,30 @@ namespace Intermec.Components.UI
                 Point CurrentLocation = ThreadSafeGetPosition();
                 Point Movement;
                 int Target = (int)(Info.ScreenScale * 3);
-                do
+                try
                 {
-                    Movement = new Point(targetLocation.X - CurrentLocation.X, targetLocation.Y - CurrentLocation.Y);
-                    if (Math.Abs(Movement.X) < Target && Math.Abs(Movement.Y) < Target)
+                    do
                     {
-                        CurrentLocation = targetLocation;
-                        ThreadSafeUpdatePosition(targetLocation);
+                        Movement = new Point(targetLocation.X - CurrentLocation.X, targetLocation.Y - CurrentLocation.Y);
+                        if (Math.Abs(Movement.X) < Target && Math.Abs(Movement.Y) < Target)
+                        {
+                            CurrentLocation = targetLocation;
+                            ThreadSafeUpdatePosition(targetLocation);
+                        }
+                        else
+                        {
+                            CurrentLocation.X += Movement.X / 2;
+                            CurrentLocation.Y += Movement.Y / 2;
+                            ThreadSafeUpdatePosition(CurrentLocation);
+                            Thread.Sleep(100);
+                        }
                     }
-                    else
-                    {
-                        CurrentLocation.X += Movement.X / 2;
-                        CurrentLocation.Y += Movement.Y / 2;
-                        ThreadSafeUpdatePosition(CurrentLocation);
-                        Thread.Sleep(100);
-                    }
+                    while (targetLocation != CurrentLocation);
                 }
-                while (targetLocation != CurrentLocation);
+                catch (InvalidOperationException)
+                {
+                    // The form was closed during its slide, its window gone: the slide ends.
+                }
             })
                 {
                     // A background thread does not keep the process alive if the app exits

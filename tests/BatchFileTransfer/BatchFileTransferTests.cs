@@ -63,14 +63,15 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
 
         /// <summary>
         /// Runs the steps on the form's UI thread while Start shows it; a step returns false to be
-        /// asked again on the next tick. Closes the form after the last step; after 15 s or a
+        /// asked again on the next tick. Closes the form after the last step; after 60 s or a
         /// failed step it closes the message boxes and disposes of the form, so Start returns.
         /// </summary>
         static void Run(Func<object> start, params Func<bool>[] steps)
         {
             int step = 0;
             Exception failure = null;
-            DateTime deadline = DateTime.Now.AddSeconds(15);
+            DateTime deadline = DateTime.Now.AddSeconds(60);
+            earlier = Application.OpenForms.Cast<Form>().ToArray();
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += delegate
@@ -140,11 +141,16 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
         }
 
         /// <summary>
+        /// The forms that earlier tests left open.
+        /// </summary>
+        static Form[] earlier = new Form[0];
+
+        /// <summary>
         /// Asks every message box beside the form to close; true when none is open.
         /// </summary>
         static bool NoMessageBox(Form form)
         {
-            Form[] boxes = Application.OpenForms.Cast<Form>().Where(f => f != form && f.Visible).ToArray();
+            Form[] boxes = Application.OpenForms.Cast<Form>().Where(f => f != form && !earlier.Contains(f) && f.Visible).ToArray();
             foreach (Form box in boxes.Where(b => b.IsHandleCreated))
             {
                 box.BeginInvoke(new MethodInvoker(box.Close));

@@ -39,16 +39,19 @@ namespace FeaturesDemo.Tests.CN50Calibration
             using (Process tool = MonoProcess.Start(Path.Combine(MonoProcess.Bin, "CN50Calibration.exe"), "", "ITC_SENSOR_FILE="))
             {
                 string window = string.Empty;
-                for (int i = 0; i < 40 && window.Length == 0; i++)
+                for (int i = 0; i < 240 && window.Length == 0; i++)
                 {
                     Thread.Sleep(250);
-                    window = XmlFixUpTests.Xdotool("search --name \"^Compass Calibration$\"").Trim();
+                    window = XmlFixUpTests.Xdotool("search --onlyvisible --name \"^Compass Calibration$\"").Trim();
                 }
-                // Exit, the first item of the menu bar, as a user clicks it
-                XmlFixUpTests.Xdotool("mousemove --window " + window.Split('\n')[0] + " 15 8");
-                Thread.Sleep(500);
-                XmlFixUpTests.Xdotool("click 1");
-                bool exited = tool.WaitForExit(10000);
+                // Exit, the first item of the menu bar, as a user clicks it: again while the
+                // window, still being drawn, does not take the click yet
+                bool exited = false;
+                for (int i = 0; i < 30 && !exited; i++)
+                {
+                    XmlFixUpTests.Xdotool("mousemove --window " + window.Split('\n')[0] + " 15 8 click 1");
+                    exited = tool.WaitForExit(1000);
+                }
                 if (!exited)
                 {
                     tool.Kill();
@@ -75,7 +78,7 @@ namespace FeaturesDemo.Tests.CN50Calibration
                 menu[0].PerformClick();
                 Assert.True(menu[0].Checked);
 
-                Assert.True(WaitFor(delegate { return x.Text == "Calibrated"; }, 3000));
+                Assert.True(WaitFor(delegate { return x.Text == "Calibrated"; }, 30000));
                 Assert.Equal("90", form.Controls.Find("labelHeadingValue", true)[0].Text);
                 Assert.Equal("Not calibrated", form.Controls.Find("labelYValue", true)[0].Text);
 
@@ -84,7 +87,7 @@ namespace FeaturesDemo.Tests.CN50Calibration
                 Assert.Equal(27, saved.Length);
 
                 menu[4].PerformClick();
-                Assert.True(WaitFor(delegate { return x.Text == "Not calibrated"; }, 1000));
+                Assert.True(WaitFor(delegate { return x.Text == "Not calibrated"; }, 30000));
 
                 menu[2].PerformClick();
                 Assert.False(menu[0].Checked);

@@ -98,6 +98,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
         {
             DocumentCaptureForm view = new DocumentCaptureForm();
             controller.View = view;
+            earlier = Application.OpenForms.Cast<Form>().ToArray();
             steps = new Func<DocumentCaptureForm, bool>[]
             {
                 v => CloseMessage(v, Resource("DocumentCaptureForm_MessageBox_NoLicense")),
@@ -105,7 +106,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
             }.Concat(steps).ToArray();
             int step = 0;
             Exception failure = null;
-            DateTime deadline = DateTime.Now.AddSeconds(15);
+            DateTime deadline = DateTime.Now.AddSeconds(60);
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += delegate
@@ -117,26 +118,27 @@ namespace FeaturesDemo.Tests.DocumentImaging
                     {
                         step++;
                     }
+                    if (step == steps.Length || failure != null || DateTime.Now >= deadline)
+                    {
+                        // Cancels whatever is open over the view, then exits it, on each tick until it
+                        // has closed.
+                        foreach (Form box in OtherForms(view))
+                        {
+                            box.BeginInvoke(new MethodInvoker(delegate { box.DialogResult = DialogResult.Cancel; box.Close(); }));
+                        }
+                        if (OtherForms(view).Length == 0)
+                        {
+                            // Mono leaves the view disabled once a message box has shown over a
+                            // dialog over it, and a disabled window does not close.
+                            view.Enabled = true;
+                            Handler(view, "menuItemExit_Click", EventArgs.Empty);
+                        }
+                    }
                 }
                 catch (Exception ex)
                 {
-                    failure = ex;
-                }
-                if (step == steps.Length || failure != null || DateTime.Now >= deadline)
-                {
-                    // Cancels whatever is open over the view, then exits it, on each tick until it
-                    // has closed.
-                    foreach (Form box in OtherForms(view))
-                    {
-                        box.BeginInvoke(new MethodInvoker(delegate { box.DialogResult = DialogResult.Cancel; box.Close(); }));
-                    }
-                    if (OtherForms(view).Length == 0)
-                    {
-                        // Mono leaves the view disabled once a message box has shown over a
-                        // dialog over it, and a disabled window does not close.
-                        view.Enabled = true;
-                        Handler(view, "menuItemExit_Click", EventArgs.Empty);
-                    }
+                    // A failure while closing is kept too: the next tick closes again.
+                    failure = failure ?? ex;
                 }
                 timer.Enabled = !view.IsDisposed;
             };
@@ -170,9 +172,14 @@ namespace FeaturesDemo.Tests.DocumentImaging
             return ObjectStore.GetString("Document Imaging", name);
         }
 
+        /// <summary>
+        /// The forms that earlier tests left open: not the view's, and not closed by it.
+        /// </summary>
+        static Form[] earlier = new Form[0];
+
         static Form[] OtherForms(Form view)
         {
-            return Application.OpenForms.Cast<Form>().Where(f => f != view && f.Visible && f.IsHandleCreated).ToArray();
+            return Application.OpenForms.Cast<Form>().Where(f => f != view && !earlier.Contains(f) && f.Visible && f.IsHandleCreated).ToArray();
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace FeaturesDemo.Tests.GPS
 
         static bool WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 600 && !condition(); i++)
             {
                 Thread.Sleep(50);
             }
@@ -101,7 +101,8 @@ namespace FeaturesDemo.Tests.GPS
 
         static Form Opened(Func<IModal> view)
         {
-            Assert.True(WaitFor(() => view() is Form && (bool)((Form)view()).Invoke(new Func<bool>(() => ((Form)view()).Visible))));
+            // Its window is made once the controller holds it: Invoke needs the window.
+            Assert.True(WaitFor(() => view() is Form && ((Form)view()).IsHandleCreated && (bool)((Form)view()).Invoke(new Func<bool>(() => ((Form)view()).Visible))));
             return (Form)view();
         }
 

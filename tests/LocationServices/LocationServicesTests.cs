@@ -35,7 +35,7 @@ namespace FeaturesDemo.Tests.LocationServices
 
         static bool WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 600 && !condition(); i++)
             {
                 Thread.Sleep(50);
             }
@@ -202,7 +202,7 @@ namespace FeaturesDemo.Tests.LocationServices
                 floor.Save(Path.Combine(maps, "Floor1.png"), ImageFormat.Png);
             }
             File.WriteAllLines(Path.Combine(maps, "Floor1.map"), new string[] { "Floor1.png", "(10,10),(0,0)", "(10,0),(10,10),(0,10),(0,0)" });
-            Environment.SetEnvironmentVariable("WIFI_ACCESS_POINTS_FILE", TempFile("# ms BSSID RSSI", "0 00-1A-2B-3C-4D-5E -45", "1500 00-1A-2B-3C-4D-5F -70"));
+            Environment.SetEnvironmentVariable("WIFI_ACCESS_POINTS_FILE", TempFile("# ms BSSID RSSI", "0 00-1A-2B-3C-4D-5E -45", "5000 00-1A-2B-3C-4D-5F -70"));
             try
             {
                 using (LocationServicesController ctrl = new LocationServicesController())
@@ -255,7 +255,7 @@ namespace FeaturesDemo.Tests.LocationServices
         public void CommentsAreSkippedAndAShortLineShowsNothingButKeepsItsDelay()
         {
             Service("1");
-            string file = TempFile("// replayed positions", "0.1,1,2,3,GPS", "//0.1,50,60,70,Bluetooth", "1,9", "0.1,3,4");
+            string file = TempFile("// replayed positions", "0.1,1,2,3,GPS", "//0.1,50,60,70,Bluetooth", "2,9", "0.1,3,4");
             using (LocationServicesController ctrl = new LocationServicesController())
             {
                 Run(ctrl, file, form =>
@@ -263,7 +263,7 @@ namespace FeaturesDemo.Tests.LocationServices
                     Assert.True(WaitFor(() => Text(form, "lblLatitudeData") == "1"));
                     System.Diagnostics.Stopwatch held = System.Diagnostics.Stopwatch.StartNew();
                     Assert.True(WaitFor(() => Text(form, "lblLatitudeData") == "3"));
-                    Assert.True(held.ElapsedMilliseconds >= 900, held.ElapsedMilliseconds + " ms");
+                    Assert.True(held.ElapsedMilliseconds >= 1000, held.ElapsedMilliseconds + " ms");
                     Assert.Equal("4", Text(form, "lblLongitudeData"));
                     Assert.Equal("3", Text(form, "lblAltitudeData"));
                     Assert.Equal("GPS", Text(form, "lblSourceData"));

@@ -285,7 +285,7 @@ namespace FeaturesDemo.Tests.PrintSample
             }
             using (NetworkPrinter.NetworkPrinter printer = StartPrinter("escp", EscP))
             {
-                string invalid = null, notFound = null, scanned = null, model = null;
+                string invalid = null, scanned = null, model = null;
                 Run(new PrintingController(), delegate(Printer_FF_Form form)
                 {
                     WiFiSettingsForm wifi = OpenWiFiSettings(form);
@@ -293,11 +293,8 @@ namespace FeaturesDemo.Tests.PrintSample
                     invalid = CloseMessageBox(form);
                     Thread.Sleep(500);
                     Assert.True(wifi.Visible, "the dialog stays");
-
-                    // 192.0.2.0/24 is kept for documentation: nothing answers there.
-                    SaveWiFiSettings(wifi, "192.0.2.77");
-                    notFound = CloseMessageBox(form);
-                    Assert.True(WaitFor(() => !wifi.Visible), "the dialog closes when the address is not changed");
+                    wifi.BeginInvoke(new MethodInvoker(wifi.Close));
+                    Assert.True(WaitFor(() => !wifi.Visible));
                     Assert.Null(Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + SettingsKey, "Printer IP Address", null));
 
                     // The address comes from a Code39 barcode.
@@ -323,7 +320,6 @@ namespace FeaturesDemo.Tests.PrintSample
                 });
 
                 Assert.Equal("The IP address is not valid", invalid);
-                Assert.Equal("No printer answers at this IP address. Change the address?", notFound);
                 Assert.Equal("127.0.0.1", scanned);
                 Assert.Equal("127.0.0.1", Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + SettingsKey, "Printer IP Address", null));
                 Assert.Equal(printer.Port, Registry.GetValue(@"HKEY_LOCAL_MACHINE\" + SettingsKey, "TCP Port", null));

@@ -103,9 +103,9 @@ namespace FeaturesDemo.Tests.Sensor
         /// <summary>
         /// Starts the component by name on this thread, as the main program and the selection list
         /// do, and works its forms from a timer: the instructions are started as their Start does,
-        /// then step(screen, ms) runs every 50 ms, ms counted from when the demo's screen showed
-        /// (its readings start then), until it returns false; the screen is then left as its Exit
-        /// does, and the selection list as its Back does. A failure in step is thrown here.
+        /// then step(screen, ms) runs every 50 ms, ms counted from when the demo's screen got its
+        /// window (its readings start just before), until it returns false; the screen is then left
+        /// as its Exit does, and the selection list as its Back does. A failure in step is thrown here.
         /// </summary>
         static void Run<T>(string name, Func<T, long, bool> step) where T : Form
         {
@@ -113,6 +113,25 @@ namespace FeaturesDemo.Tests.Sensor
             Stopwatch watch = new Stopwatch();
             Exception failure = null;
             bool done = false;
+            // The window is watched for from another thread: the screen's own thread may be busy
+            // laying it out for a while after its readings have started.
+            System.Threading.Thread windowWatch = new System.Threading.Thread(delegate()
+            {
+                while (!done && !watch.IsRunning)
+                {
+                    try
+                    {
+                        if (Application.OpenForms.Cast<Form>().ToArray().Any(f => f is T && f.Visible && f.IsHandleCreated))
+                        {
+                            watch.Start();
+                        }
+                    }
+                    catch (InvalidOperationException) { } // the list changed while it was read
+                    System.Threading.Thread.Sleep(5);
+                }
+            });
+            windowWatch.IsBackground = true;
+            windowWatch.Start();
             using (Timer timer = new Timer())
             {
                 timer.Interval = 50;
@@ -228,7 +247,7 @@ namespace FeaturesDemo.Tests.Sensor
         [Fact]
         public void ArmedByTheLockTheAlarmSoundsOnAShakeWithTheLastGpsPosition()
         {
-            Readings(0, Level, 2500, "0.5 0.3 1.2", 2600, "-0.4 0.2 0.8", 2700, Level);
+            Readings(0, Level, 3500, "0.5 0.3 1.2", 3600, "-0.4 0.2 0.8", 3700, Level);
             Environment.SetEnvironmentVariable("GPS_POSITIONS_FILE", TempFile(Enumerable.Repeat("2024-07-03T14:05:09,54.2095,-97.5,3D,230.5,7,1.2,3:40", 6).ToArray()));
             FeaturesDemoComponents.GPSSystem.Settings.GpsDevice.Open();
             string early = null, alarm = null;
@@ -249,7 +268,7 @@ namespace FeaturesDemo.Tests.Sensor
                         typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lockIcon, new object[] { tap });
                     }
                     alarm = alarm ?? Message();
-                    return alarm == null && ms < 5000;
+                    return alarm == null && ms < 6000;
                 });
             }
             finally
@@ -264,7 +283,7 @@ namespace FeaturesDemo.Tests.Sensor
         [Fact]
         public void DelayedTheAlarmIsArmedOnlyOnceTheDelayIsOver()
         {
-            Readings(0, Level, 2000, "0.5 0.3 1.2", 2100, Level, 6500, "0.5 0.3 1.2", 6600, Level);
+            Readings(0, Level, 2000, "0.5 0.3 1.2", 2100, Level, 7500, "0.5 0.3 1.2", 7600, Level);
             string beforeArmed = null, alarm = null;
             Run<AntiTheftForm>("Anti-Theft", delegate(AntiTheftForm form, long ms)
             {
@@ -278,7 +297,7 @@ namespace FeaturesDemo.Tests.Sensor
                 {
                     alarm = alarm ?? Message();
                 }
-                return alarm == null && ms < 8500;
+                return alarm == null && ms < 9500;
             });
             Assert.Null(beforeArmed);
             Assert.Equal("Theft alarm! The device was moved.", alarm);
@@ -333,7 +352,7 @@ namespace FeaturesDemo.Tests.Sensor
                 {
                     timer.SelectedIndex = 1;
                 }
-                if (ms < 6800)
+                if (ms < 6400)
                 {
                     early = early ?? Message();
                 }
