@@ -68,9 +68,14 @@ namespace SensorComponent
 					if (lastMomentChange == 0 || playback[momentIndex].TimeIndex == 0 || 
 						(Environment.TickCount - lastMomentChange) > playback[momentIndex].TimeIndex)
 					{
-						if (newReading != null)
+						// A reader is removed only between readings (see NewReading), so it may be
+						// disposed once it has been removed.
+						lock (this)
 						{
-							newReading.Invoke(playback[momentIndex].X, playback[momentIndex].Y, playback[momentIndex].Z);
+							if (newReading != null)
+							{
+								newReading.Invoke(playback[momentIndex].X, playback[momentIndex].Y, playback[momentIndex].Z);
+							}
 						}
 						lastMomentChange = Environment.TickCount;
 						momentIndex++;
@@ -116,7 +121,7 @@ namespace SensorComponent
 		public event AccelerometerReading NewReading
 		{
 			add { newReading += value; }
-			remove { newReading -= value; }
+			remove { lock (this) { newReading -= value; } }
 		}
 
 		public double G_Force_X

@@ -25,7 +25,7 @@ namespace ValidateComponents
          static string currentDirectory = string.Empty;
          static string linkString = @"\Windows\Start Menu\Programs\*.lnk";
          static string CE_linkString = @"\Windows\Programs\*.lnk";
-         static string componentsInfo = "ComponentsInfo.xml";
+         static string componentsInfo = "FeaturesInfo.xml";
          /// <summary>
          /// Holds upper-cased file names from the command line, and later full paths of supported
          /// components and their resources; both forms are checked with case-sensitive Contains.

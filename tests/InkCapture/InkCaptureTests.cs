@@ -292,13 +292,10 @@ namespace FeaturesDemo.Tests.InkCapture
             controller.TestComplete += (sender, ok, message) => success = ok;
             controller.RunTest();
 
-            // The capture view stays open on the test's own thread until it is exited
-            Form view = (Form)controller.View;
-            for (int i = 0; i < 100 && !view.IsHandleCreated; i++)
-            {
-                System.Threading.Thread.Sleep(50);
-            }
-            view.Invoke(new MethodInvoker(() => view.DialogResult = DialogResult.OK));
+            // The capture view has closed and gone on the test's own thread before RunTest returns,
+            // as the main program disposes the component then
+            Assert.True(((Form)controller.View).IsDisposed);
+            controller.Dispose();
             Assert.True(success);
             Assert.False(controller.TestRunning);
             string log = Path.Combine(ReflectionHelper.GetCurrentDirectory(), "Ink Capture Test.xml");

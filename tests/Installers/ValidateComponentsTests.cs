@@ -50,13 +50,13 @@ namespace FeaturesDemo.Tests.Installers
         }
 
         [Fact]
-        public void DeletesUnsupportedComponentsWithTheirResourcesAndTheComponentsInfo()
+        public void DeletesUnsupportedComponentsWithTheirResourcesAndTheSavedList()
         {
-            File.WriteAllText(Path.Combine(folder, "ComponentsInfo.xml"), "<ComponentInfo />");
+            File.WriteAllText(Path.Combine(folder, "FeaturesInfo.xml"), "<ArrayOfFeatureInfo />");
 
             Assert.Equal(0, MonoProcess.Run(Path.Combine(folder, "ValidateComponents.exe"), "/S Third.exe"));
 
-            foreach (string name in new[] { "First.exe", "First Feature.resources", "First Feature.de.resources", "Second.exe", "ComponentsInfo.xml", "deletefiles.txt" })
+            foreach (string name in new[] { "First.exe", "First Feature.resources", "First Feature.de.resources", "Second.exe", "FeaturesInfo.xml", "deletefiles.txt" })
             {
                 Assert.False(Exists(name), name);
             }

@@ -52,16 +52,17 @@ namespace FeaturesDemo.Tests.MainProgram
         }
 
         /// <summary>
-        /// A component exe of the given name, supported or not, whose Start runs the given code.
+        /// A component exe of the given name, supported as the given expression says, whose Start
+        /// runs the given code.
         /// </summary>
-        static void Component(string dir, string name, bool supported, string start)
+        static void Component(string dir, string name, string supported, string start)
         {
             CompilerParameters options = new CompilerParameters(new[] { "System.dll", "System.Windows.Forms.dll", typeof(IComponent).Assembly.Location }, Path.Combine(dir, name + ".exe"));
             options.GenerateExecutable = true;
             CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options,
                 "namespace Made { public class Component : Intermec.Components.IComponent {"
                 + " public object Start(params object[] p) { " + start + " return null; } public string Name { get { return \"" + name + "\"; } }"
-                + " public string ResourceRoot { get { return Name; } } public bool Supported { get { return " + (supported ? "true" : "false") + "; } }"
+                + " public string ResourceRoot { get { return Name; } } public bool Supported { get { return " + supported + "; } }"
                 + " public void Dispose() { } static void Main() { } } }");
             Assert.Empty(results.Errors);
         }
@@ -204,7 +205,7 @@ namespace FeaturesDemo.Tests.MainProgram
         public void StartListsEachSupportedComponentBesideItWithItsIconAndSavesTheList()
         {
             string dir = Folder("InkCaptureComponent.exe", "BatchFileTransferComponent.exe", "FeaturesDemo.exe");
-            Component(dir, "Unsupported Feature", false, "");
+            Component(dir, "Unsupported Feature", "false", "");
 
             Run(null, view =>
             {
@@ -221,22 +222,32 @@ namespace FeaturesDemo.Tests.MainProgram
             Assert.DoesNotContain("Features Demo", saved);
         }
 
-        [Fact]
-        public void WithAComponentExeRemovedTheProgramStillStartsAndListsTheOthers()
+        /// <summary>
+        /// A copy of the program's folder less the named file and the saved list.
+        /// </summary>
+        static string CopyOfBinWithout(string left)
         {
-            // A copy of the program's folder less GPS, to which the tests' own assembly there refers
             string copy = MonoProcess.TempFolder("program");
             foreach (string file in Directory.GetFiles(Bin))
             {
-                if (Path.GetFileName(file) != "GPSComponent.exe" && Path.GetFileName(file) != "FeaturesInfo.xml")
+                if (Path.GetFileName(file) != left && Path.GetFileName(file) != "FeaturesInfo.xml")
                 {
                     File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
                 }
             }
-            string saved = Path.Combine(copy, "FeaturesInfo.xml");
-            using (Process program = MonoProcess.Start(Path.Combine(copy, "FeaturesDemo.exe"), ""))
+            return copy;
+        }
+
+        /// <summary>
+        /// Starts the program in the folder until its list is there (it is saved as the list
+        /// opens), then ends it; false when it had exited by then.
+        /// </summary>
+        static bool ListOpens(string folder)
+        {
+            string saved = Path.Combine(folder, "FeaturesInfo.xml");
+            using (Process program = MonoProcess.Start(Path.Combine(folder, "FeaturesDemo.exe"), ""))
             {
-                for (int i = 0; i < 120 && !File.Exists(saved); i++)
+                for (int i = 0; i < 240 && !File.Exists(saved) && !program.HasExited; i++)
                 {
                     Thread.Sleep(250);
                 }
@@ -247,10 +258,36 @@ namespace FeaturesDemo.Tests.MainProgram
                 {
                     program.Kill();
                 }
-                Assert.True(running);
+                return running;
             }
+        }
+
+        [Fact]
+        public void WithAComponentExeRemovedTheProgramStillStartsAndListsTheOthers()
+        {
+            // Less GPS, to which the tests' own assembly there refers
+            string copy = CopyOfBinWithout("GPSComponent.exe");
+            Assert.True(ListOpens(copy));
+            string saved = Path.Combine(copy, "FeaturesInfo.xml");
             Assert.Contains("<string>Ink Capture</string>", File.ReadAllText(saved));
             Assert.DoesNotContain("<string>GPS</string>", File.ReadAllText(saved));
+        }
+
+        [Fact]
+        public void AListedComponentThatValidateComponentsDeletesIsNotListedAtTheNextStart()
+        {
+            // A component that the device no longer supports when the installer validates them
+            string copy = CopyOfBinWithout(null);
+            Component(copy, "Withdrawn", "System.Environment.GetEnvironmentVariable(\"WITHDRAWN\") == null", "");
+            string saved = Path.Combine(copy, "FeaturesInfo.xml");
+            Assert.True(ListOpens(copy));
+            Assert.Contains("<string>Withdrawn</string>", File.ReadAllText(saved));
+
+            Assert.Equal(0, MonoProcess.Run(Path.Combine(copy, "ValidateComponents.exe"), "", "WITHDRAWN=1"));
+            Assert.False(File.Exists(Path.Combine(copy, "Withdrawn.exe")));
+            Assert.True(ListOpens(copy));
+            Assert.Contains("<string>Ink Capture</string>", File.ReadAllText(saved));
+            Assert.DoesNotContain("<string>Withdrawn</string>", File.ReadAllText(saved));
         }
 
         [Fact]
@@ -261,7 +298,7 @@ namespace FeaturesDemo.Tests.MainProgram
             string saved = File.ReadAllText(Path.Combine(scanned, "FeaturesInfo.xml"));
 
             string dir = Folder();
-            Component(dir, "Not In The List", false, "");
+            Component(dir, "Not In The List", "false", "");
             File.WriteAllText(Path.Combine(dir, "FeaturesInfo.xml"), saved);
             Run(null, view => Assert.Equal(new List<string> { "Ink Capture" }, Names(view)));
             Assert.Equal(saved, File.ReadAllText(Path.Combine(dir, "FeaturesInfo.xml")));
@@ -358,7 +395,7 @@ namespace FeaturesDemo.Tests.MainProgram
         public void TestQuickStartsEachFeatureAndWritesTheSelfTestLog()
         {
             // The self-test leaves each feature up to 10 s, then stops it.
-            Component(Folder(), "Feature With A Form", true, "new System.Windows.Forms.Form().ShowDialog();");
+            Component(Folder(), "Feature With A Form", "true", "new System.Windows.Forms.Form().ShowDialog();");
             string log = Path.Combine(ReflectionHelper.GetCurrentDirectory(), "Features Demo Test.xml");
             File.Delete(log);
             using (MainController ctrl = new MainController())

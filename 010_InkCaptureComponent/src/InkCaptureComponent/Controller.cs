@@ -296,7 +296,8 @@ namespace InkCaptureComponent
 
            // Start runs on a background thread because ShowDialog blocks; TestUI waits on uiReady
            // from this thread instead.
-           Thread t = new Thread(() => { Start(); });
+           // The view is disposed on the thread that made it, as the view requires.
+           Thread t = new Thread(() => { Start(); View.Dispose(); });
            t.IsBackground = true;
            t.Start();
 
@@ -309,6 +310,20 @@ namespace InkCaptureComponent
            
            // The log is written before TestComplete fires, so listeners can read the saved file.
            testLog.Save("Ink Capture Test.xml");
+
+           System.Windows.Forms.Form form = View as System.Windows.Forms.Form;
+           if (form != null)
+           {
+               // Closing the view ends ShowDialog on the test's thread, once ShowDialog has made
+               // its window; Start then removes its handlers there. This waits for it, because the
+               // main program disposes the component once RunTest returns.
+               while (!form.IsHandleCreated)
+               {
+                   Thread.Sleep(50);
+               }
+               form.Invoke(new System.Windows.Forms.MethodInvoker(form.Close));
+               t.Join();
+           }
 
            if (evtTestComplete != null) evtTestComplete(this, retVal, errors);
 
