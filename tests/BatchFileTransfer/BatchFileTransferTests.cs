@@ -71,13 +71,13 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
             int step = 0;
             Exception failure = null;
             DateTime deadline = DateTime.Now.AddSeconds(60);
-            earlier = Application.OpenForms.Cast<Form>().ToArray();
+            earlier = FormsOpen.Now();
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += delegate
             {
                 // The one showing: the form of an earlier run may still be listed, hidden
-                FileTransferForm form = Application.OpenForms.OfType<FileTransferForm>().FirstOrDefault(f => f.Visible);
+                FileTransferForm form = FormsOpen.Now().OfType<FileTransferForm>().FirstOrDefault(f => f.Visible);
                 if (form == null)
                 {
                     return;
@@ -150,7 +150,7 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
         /// </summary>
         static bool NoMessageBox(Form form)
         {
-            Form[] boxes = Application.OpenForms.Cast<Form>().Where(f => f != form && !earlier.Contains(f) && f.Visible).ToArray();
+            Form[] boxes = FormsOpen.Now().Where(f => f != form && !earlier.Contains(f) && f.Visible).ToArray();
             foreach (Form box in boxes.Where(b => b.IsHandleCreated))
             {
                 box.BeginInvoke(new MethodInvoker(box.Close));
@@ -248,7 +248,7 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
             string[] listed = null;
 
             Run(() => ReflectionHelper.RunComponent("Batch File Transfer", source, @"\Incoming", "ignored", 1, 3000, false),
-                () => { form = Application.OpenForms.OfType<FileTransferForm>().First(); listed = Listed(form); return true; });
+                () => { form = FormsOpen.Now().OfType<FileTransferForm>().First(); listed = Listed(form); return true; });
 
             Assert.Equal(Images.OrderBy(n => n).ToArray(), listed);
             Assert.Equal(source + @"\", form.DocumentLocation);

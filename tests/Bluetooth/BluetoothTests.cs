@@ -49,7 +49,7 @@ namespace FeaturesDemo.Tests.Bluetooth
 
             answer.Tick += delegate
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm"
+                foreach (Form box in FormsOpen.Now().Where(f => f.GetType().Name == "MessageBoxForm"
                     && f.Visible && f.DialogResult == DialogResult.None).ToList())
                 {
                     lock (messages)
@@ -150,7 +150,7 @@ namespace FeaturesDemo.Tests.Bluetooth
                     {
                         view.BeginInvoke(new Action(delegate
                         {
-                            foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != view && f.Modal).ToList())
+                            foreach (Form open in FormsOpen.Now().Where(f => f != view && f.Modal).ToList())
                             {
                                 open.DialogResult = DialogResult.Cancel;
                             }

@@ -252,7 +252,7 @@ namespace FeaturesDemo.Tests.Camera
                         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
                         timer.Tick += delegate
                         {
-                            Form shown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != view && f.Visible);
+                            Form shown = FormsOpen.Now().LastOrDefault(f => f != view && f.Visible);
                             if (shown != null)
                             {
                                 opened = shown.GetType().Name;

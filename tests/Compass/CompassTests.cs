@@ -109,7 +109,7 @@ namespace FeaturesDemo.Tests.Compass
                 timer.Interval = 50;
                 timer.Tick += delegate
                 {
-                    foreach (Form form in Application.OpenForms)
+                    foreach (Form form in FormsOpen.Now())
                     {
                         if (form is CompassForm)
                         {

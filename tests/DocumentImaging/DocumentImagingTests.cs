@@ -98,7 +98,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
         {
             DocumentCaptureForm view = new DocumentCaptureForm();
             controller.View = view;
-            earlier = Application.OpenForms.Cast<Form>().ToArray();
+            earlier = FormsOpen.Now();
             steps = new Func<DocumentCaptureForm, bool>[]
             {
                 v => CloseMessage(v, Resource("DocumentCaptureForm_MessageBox_NoLicense")),
@@ -179,7 +179,7 @@ namespace FeaturesDemo.Tests.DocumentImaging
 
         static Form[] OtherForms(Form view)
         {
-            return Application.OpenForms.Cast<Form>().Where(f => f != view && !earlier.Contains(f) && f.Visible && f.IsHandleCreated).ToArray();
+            return FormsOpen.Now().Where(f => f != view && !earlier.Contains(f) && f.Visible && f.IsHandleCreated).ToArray();
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace FeaturesDemo.Tests.Gallery
                     drive(form);
                 }
                 catch (Exception e) { failure = e; }
-                foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray())
+                foreach (Form open in FormsOpen.Now().Where(f => f.Visible).ToArray())
                 {
                     open.BeginInvoke(new Action(() => open.DialogResult = DialogResult.Cancel));
                 }
@@ -98,7 +98,7 @@ namespace FeaturesDemo.Tests.Gallery
         /// </summary>
         static T Open<T>(Func<T, bool> which = null) where T : Form
         {
-            return Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !f.IsDisposed && (which == null || which(f)));
+            return FormsOpen.Now().OfType<T>().FirstOrDefault(f => f.Visible && !f.IsDisposed && (which == null || which(f)));
         }
 
         static T On<T>(Control control, Func<T> get)

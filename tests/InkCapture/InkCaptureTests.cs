@@ -99,7 +99,7 @@ namespace FeaturesDemo.Tests.InkCapture
             Timer timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                Form box = FormsOpen.Now().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
                 if (box != null)
                 {
                     timer.Dispose();

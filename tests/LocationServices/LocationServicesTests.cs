@@ -45,7 +45,7 @@ namespace FeaturesDemo.Tests.LocationServices
         static Form Find(Func<Form, bool> match)
         {
             Form found = null;
-            WaitFor(() => (found = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.IsHandleCreated && match(f))) != null);
+            WaitFor(() => (found = FormsOpen.Now().FirstOrDefault(f => f.IsHandleCreated && match(f))) != null);
             Assert.NotNull(found);
             return found;
         }
@@ -72,7 +72,7 @@ namespace FeaturesDemo.Tests.LocationServices
                 Form form = null;
                 try { form = Find(view); drive(form); }
                 catch (Exception e) { failure = e; }
-                foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                foreach (Form open in FormsOpen.Now())
                 {
                     // A form left disabled under its own dialog would not close.
                     open.BeginInvoke(new MethodInvoker(delegate { open.Enabled = true; open.Close(); }));

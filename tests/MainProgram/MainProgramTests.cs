@@ -170,21 +170,7 @@ namespace FeaturesDemo.Tests.MainProgram
         /// </summary>
         static Form[] Forms()
         {
-            while (true)
-            {
-                try
-                {
-                    List<Form> forms = new List<Form>();
-                    foreach (Form form in Application.OpenForms)
-                    {
-                        forms.Add(form);
-                    }
-                    return forms.ToArray();
-                }
-                catch (InvalidOperationException)
-                {
-                }
-            }
+            return FormsOpen.Now();
         }
 
         static void Close(Form form)

@@ -115,7 +115,7 @@ namespace FeaturesDemo.Tests.PrintSample
 
         static Form[] OpenForms(Form form)
         {
-            return (Form[])form.Invoke(new Func<Form[]>(() => Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray()));
+            return (Form[])form.Invoke(new Func<Form[]>(() => FormsOpen.Now().Where(f => f.Visible).ToArray()));
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace FeaturesDemo.Tests.PrintSample
                 {
                     WaitForReceived("escp", "ABC-123\r\n");
                     Printer_FF_Form form = null;
-                    WaitFor(() => (form = Application.OpenForms.OfType<Printer_FF_Form>().FirstOrDefault()) != null);
+                    WaitFor(() => (form = FormsOpen.Now().OfType<Printer_FF_Form>().FirstOrDefault()) != null);
                     Close(form);
                 });
                 closer.IsBackground = true;

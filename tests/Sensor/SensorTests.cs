@@ -79,7 +79,7 @@ namespace FeaturesDemo.Tests.Sensor
         /// </summary>
         static string Message()
         {
-            Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && !f.IsDisposed && f.Tag == null);
+            Form box = FormsOpen.Now().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && !f.IsDisposed && f.Tag == null);
             if (box == null)
             {
                 return null;
@@ -94,7 +94,7 @@ namespace FeaturesDemo.Tests.Sensor
         /// </summary>
         static void CloseAll()
         {
-            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToArray())
+            foreach (Form form in FormsOpen.Now().Where(f => f.Visible && f.Modal).ToArray())
             {
                 form.BeginInvoke(new MethodInvoker(form.Close));
             }
@@ -119,14 +119,10 @@ namespace FeaturesDemo.Tests.Sensor
             {
                 while (!done && !watch.IsRunning)
                 {
-                    try
+                    if (FormsOpen.Now().Any(f => f is T && f.Visible && f.IsHandleCreated))
                     {
-                        if (Application.OpenForms.Cast<Form>().ToArray().Any(f => f is T && f.Visible && f.IsHandleCreated))
-                        {
-                            watch.Start();
-                        }
+                        watch.Start();
                     }
-                    catch (InvalidOperationException) { } // the list changed while it was read
                     System.Threading.Thread.Sleep(5);
                 }
             });
@@ -142,7 +138,7 @@ namespace FeaturesDemo.Tests.Sensor
                     {
                         CloseAll();
                     }
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    foreach (Form form in FormsOpen.Now())
                     {
                         if (form is BaseInstructionsForm && form.Visible && form.Modal)
                         {
@@ -179,6 +175,8 @@ namespace FeaturesDemo.Tests.Sensor
                 timer.Start();
                 ReflectionHelper.RunComponent(name, null);
             }
+            // The window watch ends too, should the screen not have shown
+            done = true;
             Assert.True(screen != null, name + " showed its screen");
             if (failure != null)
             {
@@ -205,7 +203,7 @@ namespace FeaturesDemo.Tests.Sensor
                     {
                         CloseAll();
                     }
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    foreach (Form form in FormsOpen.Now())
                     {
                         if (form is SelectionForm && form.Visible && form.Modal && waitingFor == null)
                         {
@@ -611,7 +609,7 @@ namespace FeaturesDemo.Tests.Sensor
             bool straight = false;
             Run<QuickScanForm>("Quick Scan", delegate(QuickScanForm form, long ms)
             {
-                straight = !Application.OpenForms.Cast<Form>().Any(f => (f is SelectionForm || f is BaseInstructionsForm) && f.Visible);
+                straight = !FormsOpen.Now().Any(f => (f is SelectionForm || f is BaseInstructionsForm) && f.Visible);
                 return false;
             });
             Assert.True(straight);

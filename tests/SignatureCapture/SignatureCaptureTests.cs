@@ -194,7 +194,7 @@ namespace FeaturesDemo.Tests.SignatureCapture
             Form box = null;
             for (int i = 0; i < 40 && box == null; i++)
             {
-                box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible && f.IsHandleCreated && f.Tag == null);
+                box = FormsOpen.Now().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible && f.IsHandleCreated && f.Tag == null);
                 Thread.Sleep(50);
             }
             if (box == null)
