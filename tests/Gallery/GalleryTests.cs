@@ -68,6 +68,7 @@ namespace FeaturesDemo.Tests.Gallery
         static void Run(Action start, Action<GalleryForm> drive)
         {
             Exception failure = null;
+            earlier = FormsOpen.Now();
             Thread driver = new Thread(delegate()
             {
                 GalleryForm form = null;
@@ -77,7 +78,7 @@ namespace FeaturesDemo.Tests.Gallery
                     drive(form);
                 }
                 catch (Exception e) { failure = e; }
-                foreach (Form open in FormsOpen.Now().Where(f => f.Visible).ToArray())
+                foreach (Form open in FormsOpen.Now().Where(f => f.Visible && !earlier.Contains(f)).ToArray())
                 {
                     open.BeginInvoke(new Action(() => open.DialogResult = DialogResult.Cancel));
                 }
@@ -93,12 +94,16 @@ namespace FeaturesDemo.Tests.Gallery
         }
 
         /// <summary>
-        /// The form shown, read without Invoke: a form another test left behind may have no
-        /// thread that answers.
+        /// The forms open before the run: another test's, left behind, may have no thread that answers.
+        /// </summary>
+        static Form[] earlier = new Form[0];
+
+        /// <summary>
+        /// The form shown by the run, read without Invoke.
         /// </summary>
         static T Open<T>(Func<T, bool> which = null) where T : Form
         {
-            return FormsOpen.Now().OfType<T>().FirstOrDefault(f => f.Visible && !f.IsDisposed && (which == null || which(f)));
+            return FormsOpen.Now().OfType<T>().FirstOrDefault(f => f.Visible && !f.IsDisposed && !earlier.Contains(f) && (which == null || which(f)));
         }
 
         static T On<T>(Control control, Func<T> get)
