@@ -63,7 +63,8 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
 
         /// <summary>
         /// Runs the steps on the form's UI thread while Start shows it; a step returns false to be
-        /// asked again on the next tick. Closes the form after the last step; after 60 s or a
+        /// asked again on the next tick. Closes the form after the last step (again on each tick until
+        /// it has closed); after 60 s or a
         /// failed step it closes the message boxes and disposes of the form, so Start returns.
         /// </summary>
         static void Run(Func<object> start, params Func<bool>[] steps)
@@ -77,7 +78,7 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
             timer.Tick += delegate
             {
                 // The one showing: the form of an earlier run may still be listed, hidden
-                FileTransferForm form = FormsOpen.Now().OfType<FileTransferForm>().FirstOrDefault(f => f.Visible);
+                FileTransferForm form = FormsOpen.Now().OfType<FileTransferForm>().FirstOrDefault(f => f.Visible && !earlier.Contains(f));
                 if (form == null)
                 {
                     return;
@@ -95,7 +96,7 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
                 }
                 if (step == steps.Length)
                 {
-                    timer.Stop();
+                    // The form refuses to close while a transfer winds up: asked again each tick.
                     form.Close();
                 }
                 else if (failure != null || DateTime.Now >= deadline)
