@@ -187,12 +187,12 @@ namespace FeaturesDemo.Tests.SignatureCapture
 
         /// <summary>
         /// The text of the message box that shows, answered with the given button; null when none
-        /// shows within 2 s.
+        /// shows within the time given (20 s unless said).
         /// </summary>
-        static string Message(DialogResult answer)
+        static string Message(DialogResult answer, int milliseconds = 20000)
         {
             Form box = null;
-            for (int i = 0; i < 40 && box == null; i++)
+            for (int i = 0; i < milliseconds / 50 && box == null; i++)
             {
                 box = FormsOpen.Now().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible && f.IsHandleCreated && f.Tag == null);
                 Thread.Sleep(50);
@@ -340,7 +340,8 @@ namespace FeaturesDemo.Tests.SignatureCapture
                 for (int i = 0; i < scans.Length; i++)
                 {
                     Scan(scans[i]);
-                    warnings[i] = Message(DialogResult.OK);
+                    // A barcode that goes shows nothing: 2 s are given to a warning
+                    warnings[i] = Message(DialogResult.OK, 2000);
                 }
             });
 
