@@ -242,8 +242,9 @@ namespace FeaturesDemo.Tests.SignatureCapture
 
                 Click(view, "menuItemExit");
                 asked[0] = Message(DialogResult.No);
-                // The box gives the form back as it goes
-                Assert.True(WaitFor(() => On(view, () => view.Visible && view.Enabled)));
+                // The box gives the form back as it goes, and the refused close is over once the
+                // form's result is back to None (a click before then finds the close under way)
+                Assert.True(WaitFor(() => On(view, () => view.Visible && view.Enabled && view.DialogResult == DialogResult.None)));
                 Click(view, "menuItemExit");
                 asked[1] = Message(DialogResult.Yes);
             });
