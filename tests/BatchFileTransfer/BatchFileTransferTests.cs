@@ -63,9 +63,9 @@ namespace FeaturesDemo.Tests.BatchFileTransfer
 
         /// <summary>
         /// Runs the steps on the form's UI thread while Start shows it; a step returns false to be
-        /// asked again on the next tick. Closes the form after the last step (again on each tick until
-        /// it has closed); after 60 s or a
-        /// failed step it closes the message boxes and disposes of the form, so Start returns.
+        /// asked again on the next tick. Closes the form after the last step (again on each tick
+        /// until it has closed); after 60 s or a failed step it closes the message boxes and
+        /// disposes of the form, so Start returns.
         /// </summary>
         static void Run(Func<object> start, params Func<bool>[] steps)
         {

@@ -92,7 +92,7 @@ namespace FeaturesDemo.Tests.MainProgram
                         try { drive(view); }
                         catch (Exception e) { failure = e; }
                         // A form may go between the look and the call
-                        List<Form> open = new List<Form>(Array.FindAll(Forms(), f => f != view && f.Visible));
+                        List<Form> open = new List<Form>(Array.FindAll(FormsOpen.Now(), f => f != view && f.Visible));
                         open.Add(view);
                         foreach (Form form in open)
                         {
@@ -153,7 +153,7 @@ namespace FeaturesDemo.Tests.MainProgram
         static List<Form> Open(string typeName)
         {
             List<Form> forms = new List<Form>();
-            foreach (Form form in Forms())
+            foreach (Form form in FormsOpen.Now())
             {
                 if (form.GetType().Name == typeName && !form.IsDisposed && form.Visible)
                 {
@@ -161,16 +161,6 @@ namespace FeaturesDemo.Tests.MainProgram
                 }
             }
             return forms;
-        }
-
-        /// <summary>
-        /// The open forms of every thread, read again when another thread opens or closes one
-        /// meanwhile. Their properties are read without Invoke: the form of a feature that has
-        /// ended answers no Invoke.
-        /// </summary>
-        static Form[] Forms()
-        {
-            return FormsOpen.Now();
         }
 
         static void Close(Form form)
@@ -372,8 +362,8 @@ namespace FeaturesDemo.Tests.MainProgram
             Run(null, view =>
             {
                 view.BeginInvoke(new Action(((MenuStrip)view.MainMenuStrip).Items[0].PerformClick));
-                Assert.True(WaitFor(() => Array.Exists(Forms(), f => f.Visible && f.Text == "About Features Demo")));
-                Close(Array.Find(Forms(), f => f.Visible && f.Text == "About Features Demo"));
+                Assert.True(WaitFor(() => Array.Exists(FormsOpen.Now(), f => f.Visible && f.Text == "About Features Demo")));
+                Close(Array.Find(FormsOpen.Now(), f => f.Visible && f.Text == "About Features Demo"));
             });
         }
 
