@@ -383,6 +383,27 @@ namespace FeaturesDemo.Tests.DocumentImaging
         }
 
         [Fact]
+        public void TheViewClosedAfterItsControllerIsDisposedDuringAPreviewDoesNotCallTheController()
+        {
+            DORDAVANController controller = new DORDAVANController { XmlSettingsFilePath = Config("Optional") };
+            bool disposed = false;
+            Exception closing = Record.Exception(() => Run(controller,
+                v => Put(images, "a.png"),
+                v => Previewing(v, Captured("doc_1.jpg")),
+                v =>
+                {
+                    // The main program disposes the controller from its own thread while the
+                    // self-test's view is still up; Mono raises the view's Closing as its dialog ends.
+                    System.Threading.Tasks.Task.Run(new Action(controller.Dispose)).Wait();
+                    return disposed = true;
+                }));
+            Assert.True(disposed);
+            // What the disposed view then does on its own is Mono's doing: the preview's label has
+            // lost its parent with the disposal.
+            Assert.NotEqual(typeof(DORDAVANController), closing == null ? null : closing.TargetSite.DeclaringType);
+        }
+
+        [Fact]
         public void EnterTakesASnapshotNamedFromItsTemplate()
         {
             Run(new DORDAVANController { XmlSettingsFilePath = Config("Optional") },

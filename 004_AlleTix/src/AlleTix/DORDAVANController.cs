@@ -1797,9 +1797,10 @@ namespace AlleTix
 
         public void Dispose()
         {
-            // Capture is released while View is still set, because deinitialising goes through
-            // View.
+            // Capture is released and the view's events detached while View is still set, because
+            // both go through View.
             DeinitializeDocumentCapture();
+            RemoveEventHandlers();
             if (View != null)
             {
                 View.Dispose();
