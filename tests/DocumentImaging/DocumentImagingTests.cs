@@ -387,7 +387,10 @@ namespace FeaturesDemo.Tests.DocumentImaging
         {
             DORDAVANController controller = new DORDAVANController { XmlSettingsFilePath = Config("Optional") };
             bool disposed = false;
-            Exception closing = Record.Exception(() => Run(controller,
+            Exception closing = null;
+            // On a thread of its own: the dialog's loop that the exception leaves stays unfinished
+            // on it.
+            System.Threading.Thread ui = new System.Threading.Thread(() => closing = Record.Exception(() => Run(controller,
                 v => Put(images, "a.png"),
                 v => Previewing(v, Captured("doc_1.jpg")),
                 v =>
@@ -396,7 +399,9 @@ namespace FeaturesDemo.Tests.DocumentImaging
                     // self-test's view is still up; Mono raises the view's Closing as its dialog ends.
                     System.Threading.Tasks.Task.Run(new Action(controller.Dispose)).Wait();
                     return disposed = true;
-                }));
+                })));
+            ui.Start();
+            ui.Join();
             Assert.True(disposed);
             // What the disposed view then does on its own is Mono's doing: the preview's label has
             // lost its parent with the disposal.
