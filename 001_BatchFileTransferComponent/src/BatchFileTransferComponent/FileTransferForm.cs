@@ -288,6 +288,8 @@ namespace BatchFileTransferComponent
         {
             // We can't close the form/exit the app if a send is in progress
             e.Cancel = transferInProgress;
+            if(!e.Cancel)
+                clock.Enabled = false;
         }
 
         /// <summary>
@@ -448,6 +450,8 @@ namespace BatchFileTransferComponent
             buttonSelectAll.DisposeOfImages();
             buttonSelectNone.DisposeOfImages();
             buttonSend.DisposeOfImages();
+            clock.Enabled = false;
+            clock.Dispose();
             // Clean away the non image resources for the form as well
             base.Dispose();
         }
@@ -459,6 +463,7 @@ namespace BatchFileTransferComponent
 
         DialogResult Intermec.Components.IModal.ShowDialog()
         {
+            clock.Enabled = true;
             return base.ShowDialog();
         }
 
