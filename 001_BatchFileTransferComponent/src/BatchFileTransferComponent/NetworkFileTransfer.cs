@@ -103,11 +103,10 @@ namespace BatchFileTransferComponent
 				this.NetIO.MillisecondTimeout = this.timeout;
 
                 this.failCount = 0;
+                sending = files.Count;
 
 				for (int i = 0; i < files.Count; i++)
 				{
-                    sending = files.Count;
-
                     try
                     {
                         this.currentFile = System.IO.Path.GetFileName(files[i]);
