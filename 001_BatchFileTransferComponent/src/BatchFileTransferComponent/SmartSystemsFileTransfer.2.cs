@@ -54,12 +54,16 @@ namespace BatchFileTransferComponent
                 if (Connected == false)
                 {
                     // Stop this transfer ere it ever starts
+                    mutex.ReleaseMutex();
+                    mutex.Close();
                     return;
                 }
                 else
                 {
                     // Go for it!
                     SendFile(fileWriter);
+                    mutex.ReleaseMutex();
+                    mutex.Close();
                 }
             }
             else
