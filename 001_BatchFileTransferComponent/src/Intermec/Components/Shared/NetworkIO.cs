@@ -165,6 +165,7 @@ namespace Intermec.Components.Shared
                 if (fileInfo.Length > defaultTransferSize)
                 {
                     this.MillisecondTimeout = (int)(defaultTimeout * (1 + (fileInfo.Length / defaultTransferSize)));
+                    useDefaultTimeOut = true;
                 }
             }
 
@@ -184,6 +185,7 @@ namespace Intermec.Components.Shared
                 if (fileInfo.Length > defaultTransferSize)
                 {
                     this.MillisecondTimeout = (int)(defaultTimeout * (1 + (fileInfo.Length / defaultTransferSize)));
+                    useDefaultTimeOut = true;
                 }
             }
 
