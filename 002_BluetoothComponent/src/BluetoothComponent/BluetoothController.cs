@@ -24,8 +24,8 @@ namespace BluetoothComponent
         /// <summary>
         /// Runs the self-test: starts the UI on its own thread, waits for initialization, then runs
         /// discovery and device switching only if init succeeded. The log is saved as "Bluetooth
-        /// Test.xml". TestComplete always reports testPassed as true; failures reach the caller
-        /// only through failureMessage.
+        /// Test.xml". TestComplete reports testPassed, which is false when any step failed, and
+        /// failureMessage describes the failures.
         /// </summary>
         public object RunTest(params object[] testParameters)
         {
@@ -50,6 +50,7 @@ namespace BluetoothComponent
 
             if (!InitializationTest())
             {
+                testPassed = false;
                 failureMessage += "Failure in initialization or UI" + Environment.NewLine;
             }
 
@@ -60,6 +61,7 @@ namespace BluetoothComponent
             {
                 if (!BT_Model_Test())
                 {
+                    testPassed = false;
                     failureMessage += "Failure using BT model" + Environment.NewLine;
                 }
             }
@@ -140,7 +142,7 @@ namespace BluetoothComponent
         /// <summary>
         /// Pairs with the first discovered device, then selects the device that was the default
         /// before. With no discovered devices nothing is logged. The selection result is logged
-        /// with testPassed still true; only errorText shows a failure or timeout.
+        /// with testPassed false on a failure or timeout, and errorText describes it.
         /// </summary>
         private void SwitchSelectedDevice()
         {
@@ -163,15 +165,22 @@ namespace BluetoothComponent
                         // SelectDevice can block here waiting for a passkey or for the printer to
                         // answer. Running it on a separate thread lets the test stop waiting after
                         // 30 seconds.
-                        Model.SelectDevice(discoveredDevices[0]);
+                        PairingResult pairResult = Model.SelectDevice(discoveredDevices[0]);
+                        if (pairResult != PairingResult.Successful)
+                        {
+                            testPassed = false;
+                            errorText = discoveredDevices[0] + " did not pair: " + pairResult.ToString();
+                        }
                         pairingComplete.Set();
                     }
                     catch (System.Threading.ThreadAbortException)
                     {
+                        testPassed = false;
                         errorText = discoveredDevices[0] + " did not pair in time allowed.";
                     }
                     catch (Exception e)
                     {
+                        testPassed = false;
                         errorText = e.ToString();
                         DebugLog.Write(e);
                     }
@@ -179,10 +188,13 @@ namespace BluetoothComponent
                 pairingThread.IsBackground = true;
                 pairingThread.Start();
 
-                // Waits up to 30 seconds (30000 ms). The thread is aborted either way, so a stuck
-                // pairing ends up in the ThreadAbortException branch with its timeout message.
-                pairingComplete.WaitOne(30000, false);
-                pairingThread.Abort();
+                // Waits up to 30 seconds (30000 ms). Only a stuck pairing is aborted, so it ends up
+                // in the ThreadAbortException branch with its timeout message.
+                if (!pairingComplete.WaitOne(30000, false))
+                {
+                    testPassed = false;
+                    pairingThread.Abort();
+                }
                 pairingThread = null;
                 // Gives the aborted thread a moment to run its catch block and write errorText
                 // before the result is logged.
@@ -374,8 +386,8 @@ namespace BluetoothComponent
 
         /// <summary>
         /// Waits up to 30 seconds for Start to report initialization. On success it checks that the
-        /// printer and discovery forms have their expected elements. The waited result goes into
-        /// testPassed, and the init entry is logged as passed only when the model also initialized.
+        /// printer and discovery forms have their expected elements. The waited result and the
+        /// model's init result go into testPassed, and the init entry is logged the same way.
         /// </summary>
         private bool InitializationTest()
         {
@@ -395,7 +407,7 @@ namespace BluetoothComponent
                 failureMessage = "BT Model init failed";
             }
 
-            testPassed &= resetEventSuccess;
+            testPassed &= resetEventSuccess && initSuccessful;
             testLog.StartTest("Initialization");
             testLog.AddTestResult("Bluetooth Init", resetEventSuccess && initSuccessful, failureMessage);
 
