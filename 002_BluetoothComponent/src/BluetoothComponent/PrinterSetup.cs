@@ -132,6 +132,10 @@ namespace BluetoothComponent
             }
             catch
             {
+                if (barcodeReader != null)
+                {
+                    barcodeReader.BarcodeRead -= barcodeReader_BarcodeRead;
+                }
                 barcodeReader = null;
             }
             // Read by Dispose to choose between a blocking Invoke and a queued BeginInvoke.
@@ -148,7 +152,11 @@ namespace BluetoothComponent
         {
             // The reader raises BarcodeRead off the UI thread, so the handler re-enters itself
             // through Invoke. The IsDisposed check keeps it from invoking onto a form that is
-            // already gone; a disposed form falls through to the else branch.
+            // already gone; a scan that reaches a disposed form is dropped.
+            if (IsDisposed)
+            {
+                return;
+            }
             if (this.InvokeRequired && !IsDisposed)
             {
                 Invoke(new BarcodeReadEventHandler(barcodeReader_BarcodeRead), 
