@@ -27,17 +27,16 @@ namespace CompassComponent
             {
                 if (this.sensor != null)
                 {
-                    // A new wrapper delegate is built around value.Invoke on every add, and
-                    // removal builds another. Removal therefore relies on delegate equality over
-                    // the same target and method.
-                    this.sensor.CompassEvent += new CompassEventHandler(value.Invoke);
+                    // The caller's delegate is passed straight through, so removal matches on
+                    // delegate equality over the same target and method.
+                    this.sensor.CompassEvent += value;
                 }
             }
             remove
             {
                 if (this.sensor != null)
                 {
-                    this.sensor.CompassEvent -= new CompassEventHandler(value.Invoke);
+                    this.sensor.CompassEvent -= value;
                 }
             }
         }
@@ -48,14 +47,14 @@ namespace CompassComponent
             {
                 if (this.sensor != null)
                 {
-                    this.sensor.OrientationEvent += new OrientationEventHandler(value.Invoke);
+                    this.sensor.OrientationEvent += value;
                 }
             }
             remove
             {
                 if (this.sensor != null)
                 {
-                    this.sensor.OrientationEvent -= new OrientationEventHandler(value.Invoke);
+                    this.sensor.OrientationEvent -= value;
                 }
             }
         }
