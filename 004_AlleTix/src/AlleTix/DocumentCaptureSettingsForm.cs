@@ -1151,6 +1151,9 @@ namespace AlleTix
 						comboBoxImageColorFormat.SelectedItem = grayscale;
 					}
 					break;
+				case AlleTix.Settings.ColorModeEx.Grayscale:
+					comboBoxImageColorFormat.SelectedItem = grayscale;
+					break;
 				case AlleTix.Settings.ColorModeEx.Monochrome_Normal:
 					comboBoxImageColorFormat.SelectedItem = monochrome;
 					break;
@@ -1832,24 +1835,20 @@ namespace AlleTix
 		}
 
 		/// <summary>
-		/// Fixed indices 3, 4 and 5 are used here, while the preset entries are added at 5, 6 and
-		/// 7. Outside Manual mode, or for other indices, defaultValue is returned.
+		/// Preset entries are found by their strings, so this works after macro or extended have
+		/// been removed. Outside Manual mode, or for other indices, defaultValue is returned.
 		/// </summary>
 		private short GetFocusLevel(DocumentCapture.FocusMethodType type, int index, short defaultValue)
 		{
 			if (type == DocumentCapture.FocusMethodType.Manual)
 			{
-				switch (index)
-				{
-					case 3:
-						return this.businessCardLevel;
-					case 4:
-						return this.halfPageLevel;
-					case 5:
-						return this.fullPageLevel;
-					default:
-						return defaultValue;
-				}
+				if (index >= 0 && index == cmbFocusMode.Items.IndexOf(businessCard))
+					return this.businessCardLevel;
+				if (index >= 0 && index == cmbFocusMode.Items.IndexOf(halfPage))
+					return this.halfPageLevel;
+				if (index >= 0 && index == cmbFocusMode.Items.IndexOf(fullPage))
+					return this.fullPageLevel;
+				return defaultValue;
 			}
 			return defaultValue;
 		}
