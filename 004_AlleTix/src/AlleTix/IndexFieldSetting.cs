@@ -80,9 +80,9 @@ namespace AlleTix
         {
             get
             {
-                // A field with no display name or with equal minimum and maximum lengths counts as
-                // empty and is written with no attributes or children.
-                return (string.IsNullOrEmpty(DisplayName) || MinLength == MaxLength);
+                // A field with no display name counts as empty and is written with no attributes
+                // or children.
+                return (string.IsNullOrEmpty(DisplayName));
             }
         }
 
@@ -173,6 +173,10 @@ namespace AlleTix
                     catch { }
                 }
             }
+
+            // A self-closing element has no children and no end tag.
+            if (reader.IsEmptyElement)
+                return;
 
             // Get document entry - display name and default value(s) (optional)
             while (reader.Read())
