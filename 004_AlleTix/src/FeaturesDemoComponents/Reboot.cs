@@ -142,15 +142,15 @@ namespace FeaturesDemoComponents
         }
 
         /// <summary>
-        /// Every subscriber uses the same key, the Reboot type's assembly-qualified name, so only
-        /// the first handler added is kept and remove drops whatever is stored.
+        /// Each subscriber is keyed by its handler method's declaring type and name, so a handler
+        /// added again is kept once and remove drops only that handler's entry.
         /// </summary>
         public static event EventHandler Rebooting
         {
             add
             {
-                Type t = new Reboot().GetType();
-                string id = t.AssemblyQualifiedName;
+                Type t = value.Method.DeclaringType;
+                string id = t.AssemblyQualifiedName + "." + value.Method.Name;
                 Dictionary<string, EventHandler> list = (Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject);
 
                 if (!list.ContainsKey(id))
@@ -162,8 +162,8 @@ namespace FeaturesDemoComponents
             remove
             {
                 Dictionary<string, EventHandler> list = (Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject);
-                Type t = new Reboot().GetType();
-                string id = t.AssemblyQualifiedName;
+                Type t = value.Method.DeclaringType;
+                string id = t.AssemblyQualifiedName + "." + value.Method.Name;
 
                 list.Remove(id);
             }
