@@ -110,7 +110,7 @@ namespace FeaturesDemo.Tests.SendToServer
         }
 
         [Fact]
-        public void OnlyTheFirstFileOverTheTransferSizeScalesTheTimeout()
+        public void EachFileOverTheTransferSizeScalesTheTimeout()
         {
             Assert.Equal(10000, networkIO.MillisecondTimeout);
             networkIO.Send(MakeFile("small.bin", 204800));
@@ -120,7 +120,7 @@ namespace FeaturesDemo.Tests.SendToServer
             Assert.Equal(30000, networkIO.MillisecondTimeout);
 
             networkIO.Send(MakeFile("larger.bin", 1000000));
-            Assert.Equal(30000, networkIO.MillisecondTimeout);
+            Assert.Equal(50000, networkIO.MillisecondTimeout);
             Assert.Equal(1000000, new FileInfo(Received("larger.bin")).Length);
         }
     }

@@ -111,8 +111,8 @@ namespace Intermec.Components.Shared
                 if (networkIOComponent != null)
                 {
                     ReflectionHelper.SetProperty(networkIOComponent, timeoutPropertyName, value);
-                    // Any explicit timeout, including the one Send sets for itself, stops later
-                    // sends from rescaling it from the default.
+                    // An explicit timeout from the caller stops later sends from rescaling it
+                    // from the default.
                     useDefaultTimeOut = false;
                 }
             }
@@ -158,8 +158,8 @@ namespace Intermec.Components.Shared
         /// <param name="file">File to transmit.</param>
         public object Send(string file)
         {
-            // Scaling happens only until a timeout has been set, and setting it here clears the
-            // flag, so only the first large file is scaled.
+            // Scaling happens only until the caller has set a timeout; setting it here keeps the
+            // flag, so every large file is scaled.
             if (useDefaultTimeOut)
             {
                 FileInfo fi = new FileInfo(file);
@@ -169,6 +169,7 @@ namespace Intermec.Components.Shared
                     // Integer division gives whole 200KB blocks: with a default of 10000 ms, a
                     // 500000-byte file gives 10000 * (1 + 2) = 30000 ms.
                     this.MillisecondTimeout = (int)(defaultTimeout * (1 + size / defaultTransferSize));
+                    useDefaultTimeOut = true;
                 }
             }
             return this.Start(new object[] { file });
@@ -183,6 +184,7 @@ namespace Intermec.Components.Shared
                 if (size > defaultTransferSize)
                 {
                     this.MillisecondTimeout = (int)(defaultTimeout * (1 + size / defaultTransferSize));
+                    useDefaultTimeOut = true;
                 }
             }
             // Does nothing when the component lacks asynchronous support; no error is raised.
