@@ -550,7 +550,7 @@ namespace FeaturesDemoComponents
                 // When the event is logged, obj must not be null, since obj.Length would throw.
                 Byte[] captionZe = System.Text.Encoding.UTF8.GetBytes(caption + '\0');
                 Byte[] typeZe = System.Text.Encoding.UTF8.GetBytes(type + '\0');
-                ITCLogObject(ev, typeZe, captionZe, obj, obj.Length);
+                ITCLogObject(ev, captionZe, typeZe, obj, obj.Length);
             }
         }
 
