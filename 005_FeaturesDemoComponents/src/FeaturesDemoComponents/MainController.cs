@@ -723,6 +723,7 @@ namespace FeaturesDemoComponents
             foreach (IFeatureInfo info in features.Values)
             {
                 DebugLog.Write(DebugLog.LOGLEVEL.NOTE, "Starting " + info.Name);
+                passed = false;
                 waitStart = Environment.TickCount;
                 StartFeature(info, new EventArgs());
                 // Polls every 500 ms for up to 10 seconds; passed becomes true only if a feature
