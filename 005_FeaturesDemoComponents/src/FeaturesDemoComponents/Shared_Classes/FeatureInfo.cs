@@ -199,7 +199,15 @@ namespace FeaturesDemoComponents.Shared_Classes
         {
             if( features == null )
             {
-                features = new FeatureTypeInfo( XMLFilePath );
+                try
+                {
+                    features = new FeatureTypeInfo( XMLFilePath );
+                }
+                catch( InvalidOperationException exc )
+                {
+                    DebugLog.Write( DebugLog.LOGLEVEL.PROD, exc.ToString() );
+                    features = new FeatureTypeInfo();
+                }
             }
             // An empty list, such as on first run or after an empty file, triggers a rescan of the
             // executables in the current directory, and the result is written back to the XML
@@ -252,7 +260,7 @@ namespace FeaturesDemoComponents.Shared_Classes
                         DebugLog.Write( DebugLog.LOGLEVEL.PROD, exc.ToString() );
                     }
                 }
-                features.Save();
+                features.Save( XMLFilePath );
             }
             else
             {
