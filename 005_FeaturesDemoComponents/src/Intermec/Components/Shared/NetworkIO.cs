@@ -118,7 +118,7 @@ namespace Intermec.Components.Shared
                 {
                     ReflectionHelper.SetProperty(networkIOComponent, timeoutPropertyName, value);
                     // From here on, sends keep this timeout and are no longer scaled by file size.
-                    // This includes a timeout set by Send itself.
+                    // A timeout scaled by Send itself does not go through this setter.
                     useDefaultTimeOut = false;
                 }
 			}
@@ -160,8 +160,8 @@ namespace Intermec.Components.Shared
                 // Integer division on long. A 500,000-byte file gives 500000 / 204800 = 2, so the
                 // timeout becomes three times the default. FileInfo.Length throws
                 // FileNotFoundException for a missing file.
-                if (fi.Length > NetworkIO.defaultTransferSize)
-                    MillisecondTimeout = (int)(defaultTimeout * (1 + (fi.Length / NetworkIO.defaultTransferSize)));
+                if (fi.Length > NetworkIO.defaultTransferSize && networkIOComponent != null)
+                    ReflectionHelper.SetProperty(networkIOComponent, timeoutPropertyName, (int)(defaultTimeout * (1 + (fi.Length / NetworkIO.defaultTransferSize))));
             }
             return this.Start(new object[] { file });
         }
@@ -174,8 +174,8 @@ namespace Intermec.Components.Shared
             if (useDefaultTimeOut)
             {
                 FileInfo fi = new FileInfo(file);
-                if (fi.Length > NetworkIO.defaultTransferSize)
-                    MillisecondTimeout = (int)(defaultTimeout * (1 + (fi.Length / NetworkIO.defaultTransferSize)));
+                if (fi.Length > NetworkIO.defaultTransferSize && networkIOComponent != null)
+                    ReflectionHelper.SetProperty(networkIOComponent, timeoutPropertyName, (int)(defaultTimeout * (1 + (fi.Length / NetworkIO.defaultTransferSize))));
             }
             this.StartAsync(new object[] { file });
         }
