@@ -149,7 +149,7 @@ namespace FeaturesDemoComponents
             // An unknown name does nothing.
             if (found)
             {
-                if (fi is FeatureGroup)
+                if (fi is FeatureGroup && string.Compare(featureName, fi.Name, true) != 0)
                 {
                     ((FeatureGroup)fi).StartSubFeature(featureName);
                 }
