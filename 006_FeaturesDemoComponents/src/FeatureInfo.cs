@@ -291,17 +291,18 @@ namespace FeaturesDemoComponents
                 featureStartThread = new Thread(new ThreadStart(this.StartOnNewThread));
                 featureStartThread.IsBackground = true;
                 featureStartThread.Name = Name;
-                featureStartThread.Start();
-                // Set on the calling thread after the worker starts. Only the worker's finally
+                // Set on the calling thread before the worker starts. Only the worker's finally
                 // block clears it again.
                 runningFeatures[FeatureType] = true;
+                featureStartThread.Start();
                 OnRunningFeaturesChanged();
             }
             catch (Exception ex)
             {
                 DebugLog.Write(DebugLog.LOGLEVEL.LOGLEVEL_ERROR, ex.ToString());
-                // Thread creation failed, so the flag was not set. The user gets the generic error
+                // Thread creation failed, so the flag is cleared again. The user gets the generic error
                 // text.
+                runningFeatures[FeatureType] = false;
                 if (ErrorHandler != null)
                     ErrorHandler(ResourceHelper.GetResourceString("MainForm_MessageBox_ErrorFeature"));
             }
