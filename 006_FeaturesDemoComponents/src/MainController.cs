@@ -805,10 +805,11 @@ namespace FeaturesDemoComponents
             {
                 DebugLog.Write(DebugLog.LOGLEVEL.TRACE, "Starting " + feature.Name);
                 int timeStamp = Environment.TickCount;
+                timeout = false;
                 StartFeature(feature, new EventArgs());
                 // Polls the feature for up to 10 seconds in 500 ms steps. timeout becomes true on
-                // the first poll and never resets, so every later feature is logged as passing
-                // once any feature was seen running.
+                // the first poll and is reset for each feature, so a feature is logged as passing
+                // only if it was seen running.
                 while (FeatureInfo.AnyFeatureIsRunning && Environment.TickCount - timeStamp < 10000)
                 {
                     timeout = true;
