@@ -159,19 +159,36 @@ namespace FeaturesDemoComponents
             // This allows for a cleanup before the reboot is executed.
             add
             {
-                // The key is the same for every subscriber, so only the first handler is kept and
-                // any remove deletes it.
+                // The key is the same for every subscriber, so handlers are combined under it.
                 string key = new Reboot().GetType().AssemblyQualifiedName;
-                if (!((Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject)).ContainsKey(key))
+                Dictionary<string, EventHandler> handlers = (Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject);
+                if (!handlers.ContainsKey(key))
                 {
-                    ((Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject)).Add(key,
+                    handlers.Add(key,
                         value);
+                }
+                else
+                {
+                    handlers[key] = (EventHandler)Delegate.Combine(handlers[key], value);
                 }
             }
 
             remove
             {
-                ((Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject)).Remove(new Reboot().GetType().AssemblyQualifiedName);
+                string key = new Reboot().GetType().AssemblyQualifiedName;
+                Dictionary<string, EventHandler> handlers = (Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject);
+                if (handlers.ContainsKey(key))
+                {
+                    EventHandler rest = (EventHandler)Delegate.Remove(handlers[key], value);
+                    if (rest == null)
+                    {
+                        handlers.Remove(key);
+                    }
+                    else
+                    {
+                        handlers[key] = rest;
+                    }
+                }
             }
         }
 
@@ -187,14 +204,17 @@ namespace FeaturesDemoComponents
 
                 while ( enumerator.MoveNext() )
                 {
-                    try
+                    foreach (Delegate handler in enumerator.Current.Value.GetInvocationList())
                     {
-                        // Each handler's exceptions are swallowed so that one failing subscriber
-                        // does not block the rest or the reboot.
-                        enumerator.Current.Value(null, nullArgs);
-                    }
-                    catch
-                    {
+                        try
+                        {
+                            // Each handler's exceptions are swallowed so that one failing subscriber
+                            // does not block the rest or the reboot.
+                            ((EventHandler)handler)(null, nullArgs);
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
 
