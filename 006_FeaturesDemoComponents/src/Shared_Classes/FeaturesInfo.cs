@@ -250,7 +250,15 @@ namespace FeaturesDemoComponents.Shared_Classes
             if (features == null)
             {
                 // first use XML file if it exists and is valid
-                features = new FeatureTypeInfo(XMLFilePath);
+                try
+                {
+                    features = new FeatureTypeInfo(XMLFilePath);
+                }
+                catch (Exception ex)
+                {
+                    DebugLog.Write(DebugLog.LOGLEVEL.CRITICAL, ex.ToString());
+                    features = new FeatureTypeInfo();
+                }
             }
             // An empty cache, whether from a missing, empty or zero-entry XML file, triggers a
             // scan of every exe next to this assembly.
@@ -312,7 +320,7 @@ namespace FeaturesDemoComponents.Shared_Classes
 
                 // Persists the scan so later runs load the list from XML instead of using
                 // reflection.
-                features.Save();
+                features.Save(XMLFilePath);
             }
             else
             {
