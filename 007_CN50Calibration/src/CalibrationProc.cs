@@ -69,6 +69,8 @@ namespace CN50Calibration
                     // a) read the calibration values
                     // b) read the compass values
                     // c) fire relevent events
+                    try
+                    {
                     if (owner.CalibrationMode)
                     {
                         // All six flags must be cleared first, because ReadCalibrationStatus only
@@ -79,8 +81,8 @@ namespace CN50Calibration
                         {
                             CalibrationArgs tmpArgs = new CalibrationArgs(XCal, YCal, ZCal,
                                 xBetter, yBetter, zBetter);
-                            // Invoke blocks until the UI thread handles the event, so a busy or
-                            // closed form stalls this loop.
+                            // Invoke blocks until the UI thread handles the event, so a busy form
+                            // stalls this loop; a closed form ends it.
                             owner.OwnerCtrl.Invoke(owner.MyCalibrationDelegateFire,
                                 new object[] { owner, tmpArgs });
                         }
@@ -93,6 +95,9 @@ namespace CN50Calibration
                         owner.OwnerCtrl.Invoke(owner.MyCompassDelegateFire,
                             new object[] { owner, compData });
                     }
+                    }
+                    catch (ObjectDisposedException) { handleError(); }
+                    catch (InvalidOperationException) { handleError(); }
 
                     // Waits 20 ms per loop, which gives at most about 50 polls per second.
                     Thread.Sleep(20);
