@@ -62,10 +62,9 @@ namespace GPSComponent
             {
                 View = new GpsForm();
             }
-            // Device handlers are attached only while locationChangedHandler is null. Since it is
-            // never cleared, later calls to Start reuse the stored handler and skip
-            // re-subscribing.
-            if (locationChangedHandler == null)
+            // Device handlers are attached only while this controller is not already handling
+            // device events, so each call to Start subscribes again after the last one unsubscribed.
+            if (!handlingEvents)
             {
                 locationChangedHandler = new LocationChangedEventHandler(GpsDevice_LocationChanged);
                 if (GPSSystem.Settings.GpsDevice != null)
