@@ -259,7 +259,15 @@ namespace GPSComponent
             if (!IsDisposed && IsHandleCreated)
             {
                 // This blocks the timer thread until the UI update is done.
-                this.Invoke(new System.Action(UpdateForm));
+                try
+                {
+                    this.Invoke(new System.Action(UpdateForm));
+                }
+                catch (InvalidOperationException)
+                {
+                    // The form was disposed, or its window destroyed, after the check above;
+                    // nothing left to update.
+                }
             }
         }
 
