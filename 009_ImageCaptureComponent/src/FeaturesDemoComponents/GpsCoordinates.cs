@@ -171,14 +171,14 @@ namespace FeaturesDemoComponents
 
                 case GpsStringFormat.SignedDegreesMinutes:
                     {
-                        // The cast truncates toward zero, so the degrees keep the sign and the
-                        // minutes come from the magnitude. For example, -97.5 gives -97° 30.0000'.
+                        // The cast truncates toward zero, so the sign is printed from the coordinate and
+                        // the minutes come from the magnitude. For example, -97.5 gives -97° 30.0000'.
                         int latDegrees = (int)latitude;
                         int lonDegrees = (int)longitude;
                         double latMinutes = (Math.Abs(latitude) - Math.Abs(latDegrees)) * 60;
                         double lonMinutes = (Math.Abs(longitude) - Math.Abs(lonDegrees)) * 60;
 
-                        coordString = string.Format("{0}° {1:F4}'   {2}° {3:F4}'", latDegrees, latMinutes, lonDegrees, lonMinutes);
+                        coordString = string.Format("{0}° {1:F4}'   {2}° {3:F4}'", (latitude < 0 ? "-" : "") + Math.Abs(latDegrees), latMinutes, (longitude < 0 ? "-" : "") + Math.Abs(lonDegrees), lonMinutes);
                     }
                     break;
 
@@ -194,7 +194,7 @@ namespace FeaturesDemoComponents
                         double latSeconds = (latMinutes - (int)latMinutes) * 60;
                         double lonSeconds = (lonMinutes - (int)lonMinutes) * 60;
 
-                        coordString = string.Format("{0}° {1}' {2}\"   {3}° {4}' {5}\"", latDegrees, (int)latMinutes, (int)(latSeconds + 0.5), lonDegrees, (int)lonMinutes, (int)(lonSeconds + 0.5));
+                        coordString = string.Format("{0}° {1}' {2}\"   {3}° {4}' {5}\"", (latitude < 0 ? "-" : "") + Math.Abs(latDegrees), (int)latMinutes, (int)(latSeconds + 0.5), (longitude < 0 ? "-" : "") + Math.Abs(lonDegrees), (int)lonMinutes, (int)(lonSeconds + 0.5));
                     }
                     break;
 
