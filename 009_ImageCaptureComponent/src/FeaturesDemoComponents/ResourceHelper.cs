@@ -88,20 +88,20 @@ namespace FeaturesDemoComponents
         #region dynamic resource helper methods
         public static string GetResourceString(string mappingName)
         {
-            return ObjectStore.GetString(componentName, mappingName);
+            return ObjectStore.GetString(ComponentName, mappingName);
         }
 
         public static Image GetResourceImage(string mappingName)
         {
             if (HighResScreen)
-                return Scale((Image)ObjectStore.GetObject(componentName, mappingName), scale);
+                return Scale((Image)ObjectStore.GetObject(ComponentName, mappingName), scale);
             else
-                return (Image)ObjectStore.GetObject(componentName, mappingName);
+                return (Image)ObjectStore.GetObject(ComponentName, mappingName);
         }
 
         public static object GetResourceObject(string mappingName)
         {
-            return ObjectStore.GetObject(componentName, mappingName);
+            return ObjectStore.GetObject(ComponentName, mappingName);
         }
 
         /// <summary>
