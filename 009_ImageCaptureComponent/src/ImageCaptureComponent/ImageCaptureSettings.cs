@@ -154,7 +154,7 @@ namespace ImageCaptureComponent
             }
         }
         
-        static private string        imageLocation = "\\My Documents\\ImageCapture";
+        static private string        imageLocation = "\\My Documents\\ImageCapture\\";
 
         static public string ImageLocation
         {
@@ -359,12 +359,20 @@ namespace ImageCaptureComponent
         /// </summary>
         static private void GetConditioningSettings(XmlTextReader reader)
         {
-            while(reader.Read())
+            bool advanced = false;
+            while(advanced || reader.Read())
             {
+                advanced = false;
+                bool consumed = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
+                    consumed = true;
                     switch (reader.Name)
                     {
+                        default:
+                            consumed = false;
+                            break;
+
                         case "edgeEnhancement":
                             // The attribute must be read before GetStringValue. Reading the
                             // element text moves the reader off this element, and its attributes
@@ -497,6 +505,10 @@ namespace ImageCaptureComponent
                     }
                 }
                 
+                // A consumed element leaves the reader on the following node, which may itself be
+                // the next setting element; it is then handled on the next pass without a read.
+                advanced = consumed && reader.NodeType == XmlNodeType.Element;
+
                 // This check also runs after ReadElementString has already moved the reader. If a
                 // read lands on the closing Conditioning tag, the loop exits there.
                 if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "Conditioning")
@@ -511,12 +523,20 @@ namespace ImageCaptureComponent
         /// </summary>
         static private void GetStorageSettings(XmlTextReader reader)
         {
-            while(reader.Read())
+            bool advanced = false;
+            while(advanced || reader.Read())
             {
+                advanced = false;
+                bool consumed = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
+                    consumed = true;
                     switch (reader.Name)
                     {
+                        default:
+                            consumed = false;
+                            break;
+
                         case "imageLocation":
                             // Unlike the other settings, location and file name are locked when
                             // the attribute is absent (default false), although they start out
@@ -556,6 +576,8 @@ namespace ImageCaptureComponent
                     }
                 }
                 
+                advanced = consumed && reader.NodeType == XmlNodeType.Element;
+
                 if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "Storage")
                 {
                     return;
