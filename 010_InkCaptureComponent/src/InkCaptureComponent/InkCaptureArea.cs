@@ -68,7 +68,7 @@ namespace InkCaptureComponent
        /// </summary>
        public bool Touched
        {
-           get { return lines.Count > 0; }
+           get { return lines.Exists(delegate(LineData l) { return l.Points.Count > 0; }); }
        }
 
        /// <summary>
