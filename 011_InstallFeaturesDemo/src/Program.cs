@@ -407,7 +407,7 @@ namespace InstallFeaturesDemo
                     GetSystemInfo30(out rSysInfo);
 
                     // Snag the data
-                    if (rSysInfo.wProcessorArch == (short)ProcessorArchitecture.PROCESSOR_ARCHITECTURE_ARM)
+                    if ((short)(rSysInfo.dwOemId & 0xFFFF) == (short)ProcessorArchitecture.PROCESSOR_ARCHITECTURE_ARM)
                     {
                         procType = ProcessorType.ARMV4I;
                     }
