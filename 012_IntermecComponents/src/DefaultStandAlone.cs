@@ -73,7 +73,8 @@ namespace Intermec.Components
                 }
 
                 // The Exited event is raised only when Process.EnableRaisingEvents is set, which
-                // this code does not do here.
+                // this code does here.
+                p.EnableRaisingEvents = true;
                 p.Exited += new EventHandler(p_Exited);
                 p.Start();
 
@@ -112,7 +113,30 @@ namespace Intermec.Components
 
         private static string EscapeArgument(string arg)
         {
-            return arg == null ? arg : arg.Replace("\"", "\\\"");
+            if (arg == null)
+            {
+                return arg;
+            }
+
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            int backslashes = 0;
+            foreach (char c in arg)
+            {
+                if (c == '\\')
+                {
+                    backslashes++;
+                    continue;
+                }
+
+                // Backslashes before a quote are doubled, and the quote gets one more.
+                sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes);
+                backslashes = 0;
+                sb.Append(c);
+            }
+
+            // Trailing backslashes are doubled so the closing quote is not escaped.
+            sb.Append('\\', backslashes * 2);
+            return sb.ToString();
         }
 
         void p_Exited(object sender, EventArgs e)
