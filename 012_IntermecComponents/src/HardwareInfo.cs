@@ -385,7 +385,9 @@ namespace Intermec.Components
                                         if (devName.IndexOf("CK3R") != -1 || devName.IndexOf("CK3X") != -1) //CK3X is just another name for the CK3R hardware
                                             deviceType = HandheldDeviceType.IntermecCK3NG;
                                         else
-                                            if (devName.IndexOf("CK3") != -1)
+                                            if (devName.IndexOf("CK30") != -1)
+                                                deviceType = HandheldDeviceType.IntermecCK30;
+                                            else if (devName.IndexOf("CK3") != -1)
                                                 deviceType = HandheldDeviceType.IntermecCK3;
                                             else
                                                 if (devName.IndexOf("CK60") != -1 || devName.IndexOf("CK61") != -1)// CK61 is just another name for the CK60 hardware
