@@ -198,7 +198,7 @@ namespace Intermec.Components
         public Dictionary<string, object> CheckAndEmptyMail()
         {
             // Reading and clearing use separate key handles and are not atomic. A message written
-            // between them may also be deleted without being returned.
+            // between them under a name already read may be deleted without its new value being returned.
             Dictionary<string, object> list = CheckMail();
             RegistryKey key = this.GetKey();
             if (key != null)
@@ -206,10 +206,9 @@ namespace Intermec.Components
                 // If any new items came in 
                 // after we iterated through this list above, they will not be removed
                 // from the registry.  They will be picked up by the next iteration.
-                string[] valueNames = key.GetValueNames();
-                for (int i = 0; i < valueNames.Length; i++)
+                foreach (string valueName in list.Keys)
                 {
-                    key.DeleteValue(valueNames[i]);
+                    key.DeleteValue(valueName, false);
                 }
 
                 key.Close();
