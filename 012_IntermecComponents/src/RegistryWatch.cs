@@ -187,15 +187,20 @@ namespace Intermec.Components
 
                     if (retVal == waitFor.IndexOf(watchHandle))
                     {
-                        // Fire off event
-                        if (RegistryKeyChanged != null)
+                        try
                         {
-                            // Handlers run on the watch thread, not on the thread that subscribed.
-                            RegistryKeyChanged();
+                            // Fire off event
+                            if (RegistryKeyChanged != null)
+                            {
+                                // Handlers run on the watch thread, not on the thread that subscribed.
+                                RegistryKeyChanged();
+                            }
                         }
-
-                        // Setup for the next change
-                        CeFindNextRegChange(watchHandle);
+                        finally
+                        {
+                            // Setup for the next change
+                            CeFindNextRegChange(watchHandle);
+                        }
                     }
                 }
                 catch (ThreadAbortException)
