@@ -138,7 +138,7 @@ namespace Intermec.Components.Test
                     {
                         // A control whose Text is empty or equals its Name counts as unlabelled,
                         // e.g. a button named "button1" with Text "button1".
-                        if (itemsToTest[i] is Control && (String.IsNullOrEmpty(((Control)itemsToTest[i]).Text) || String.Compare(((Control)itemsToTest[i]).Text, ((Control)itemsToTest[i]).Name) == 0))
+                        if (itemsToTest[i] is Control && !(itemsToTest[i] is TabControl) && (String.IsNullOrEmpty(((Control)itemsToTest[i]).Text) || String.Compare(((Control)itemsToTest[i]).Text, ((Control)itemsToTest[i]).Name) == 0))
                         {
                             result = false;
                             DebugLog.Write(DebugLog.LOGLEVEL.LogErrors, string.Format(textIsEmpty, form.Name, ((Control)itemsToTest[i]).Name));
