@@ -233,7 +233,7 @@ namespace Intermec.Components.Test
 
 		private string CreateNewLogPath()
 		{
-			string fileDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string fileDirectory = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 			string dateTime = DateTime.Now.ToString(timestampFormat) + fileExtension;
 			int inc = 0;
 			while (File.Exists(Path.Combine(fileDirectory, dateTime)))
