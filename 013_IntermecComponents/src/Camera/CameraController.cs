@@ -1377,7 +1377,7 @@ namespace Intermec.Components.Camera
                 Thread.Sleep(50);
                 file.Refresh();
 
-                while (lastWrite != file.LastWriteTime) { Thread.Sleep(50); file.Refresh(); }
+                while (lastWrite != file.LastWriteTime) { lastWrite = file.LastWriteTime; Thread.Sleep(50); file.Refresh(); }
 
                 if (file.Length == 0)
                 {
