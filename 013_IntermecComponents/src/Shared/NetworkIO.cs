@@ -173,7 +173,10 @@ namespace Intermec.Components.Shared
 				System.IO.FileInfo fileInfo = new FileInfo(file);
 
 				if (fileInfo.Length > defaultTransferSize)
+				{
 					this.MillisecondTimeout = (int)(defaultTimeout * (1 + (fileInfo.Length / defaultTransferSize)));
+					this.useDefaultTimeOut = true;
+				}
 			}
 
 			return this.Start(new object[] { file });
@@ -193,7 +196,10 @@ namespace Intermec.Components.Shared
 				// Same scaling as Send(string): with 409600 bytes, 409600 / 204800 = 2, giving
 				// three times the default timeout.
 				if (fileInfo.Length > defaultTransferSize)
+				{
 					this.MillisecondTimeout = (int)(defaultTimeout * (1 + (fileInfo.Length / defaultTransferSize)));
+					this.useDefaultTimeOut = true;
+				}
 			}
 
 			this.StartAsync(new object[] { file });
