@@ -358,6 +358,7 @@ namespace Intermec.Components.Gallery
             {
                 //Set the new current index
                 this.currentIndex = e.Index;
+                this.zoomableImageLoaded = false;
 
                 //Show the new image and picture box containing the image name.
                 this.ShowThumbnails = false;
