@@ -142,8 +142,8 @@ namespace Intermec.Components.Printing
         private Socket networkSocket;
         private IPEndPoint printerEndPoint;
         private EndPoint genericEndPoint;  // used for BT 4.0 devices
-        private int receiveCount = -1;
-        private bool abort;
+        private volatile int receiveCount = -1;
+        private volatile bool abort;
         private int increments = 5;
         private bool usingBT_Sockets;
         private int readTimeout = 2500;
@@ -329,10 +329,8 @@ namespace Intermec.Components.Printing
                     {
                         err.ToString();
                         error = err;
-                        // The serial port object is dropped after a failed open, so the next
-                        // attempt on the serial path has no port to retry and only the socket
-                        // check below can succeed.
-                        printerPort = null;
+                        // The serial port object is kept after a failed open, so the next
+                        // attempt on the serial path retries the same port.
                     }
                     if (this.printerPort != null && this.printerPort.IsOpen)
                     {
@@ -810,8 +808,9 @@ namespace Intermec.Components.Printing
                     // -1 means "no result yet". The callback overwrites it with the EndReceive
                     // count, which the polling loop below waits for.
                     this.receiveCount = -1;
+                    this.abort = false;
                     this.networkSocket.BeginReceive(buffer, offset, length, SocketFlags.None, 
-                        new AsyncCallback(BeginReceiveCallback), this);
+                        new AsyncCallback(BeginReceiveCallback), this.networkSocket);
                     int waitTime = 0;
                     // Polls in readTimeout/increments steps. With the default 2500 ms and 5
                     // increments that is 500 ms sleeps, so at most about 2500 ms passes before
@@ -822,11 +821,12 @@ namespace Intermec.Components.Printing
                         waitTime += readTimeout / increments;
                     }
                     // On timeout the pending BeginReceive is still outstanding. abort tells its
-                    // callback to drop the late result, and the callback clears abort again when
-                    // it fires.
+                    // callback to drop the late result, and the connection is closed so the
+                    // pending receive cannot take the reply to a later query.
                     if (this.receiveCount == -1)
                     {
                         this.abort = true;
+                        this.Close();
                         this.receiveCount = 0;
                     }
                     bytesReceived = this.receiveCount;
@@ -836,22 +836,22 @@ namespace Intermec.Components.Printing
         }
         /// <summary>
         /// Runs on a thread-pool thread. It only publishes the byte count when the wait was not
-        /// abandoned and the connection is still open; all exceptions are swallowed.
+        /// abandoned and its socket is still the current connection; all exceptions are swallowed.
         /// </summary>
         private void BeginReceiveCallback(IAsyncResult ar)
         {
             try
             {
-                if (ar.AsyncState is Printer)
+                Socket socket = ar.AsyncState as Socket;
+                if (socket != null)
                 {
-                    Printer thisPrinter = (Printer)ar.AsyncState;
-                    if (!thisPrinter.abort && thisPrinter.IsOpen)
+                    int count = socket.EndReceive(ar);
+                    if (!this.abort && socket == this.networkSocket)
                     {
                         // Setting receiveCount here ends the polling loop in Receive. A value of 0
                         // means the peer closed the connection.
-                        thisPrinter.receiveCount = thisPrinter.networkSocket.EndReceive(ar);
+                        this.receiveCount = count;
                     }
-                    else if (thisPrinter.abort) thisPrinter.abort = false;
                 }
             }
             catch (Exception err) { err.ToString(); }
@@ -1175,6 +1175,7 @@ namespace Intermec.Components.Printing
 
                     // A list of strings is used so new lines could be added for encoding during fixed width printing.
                     List<string> printContent = new List<string>();
+                    contentReader.Peek();  // The StreamReader detects the encoding on its first read
                     encodingType = contentReader.CurrentEncoding;  // Might not be UniCode, but StreamReader detects it
                     // Non-UTF-16 files are read as raw bytes. If any byte is above 127, the
                     // content is decoded as code page 1252 and that encoding is also used to send,
@@ -1183,9 +1184,9 @@ namespace Intermec.Components.Printing
                     {
                         // Reading a stream of bytes will not throw away characters like StreamReader will
                         BinaryReader reader = new BinaryReader(contentReader.BaseStream);
-                        // The BinaryReader is positioned wherever the StreamReader left the stream
-                        // after detecting the encoding, so this relies on no data having been
-                        // consumed yet.
+                        // The StreamReader has read ahead to detect the encoding, so the stream is
+                        // moved back to its start before reading the bytes.
+                        reader.BaseStream.Position = 0;
                         byte[] fileContent = reader.ReadBytes((int)reader.BaseStream.Length);
                         // Check to see if the file is small enough we don't need to send in chunks
                         bool wasSent = false;
