@@ -19,7 +19,9 @@ namespace Intermec.Components.UI
         {
             // Calls the base handler directly, because calling the overridden OnPaint here would
             // come back into Draw.
+            graphics.TranslateTransform(offset.X, offset.Y);
             base.OnPaint(new PaintEventArgs(graphics, this.ClientRectangle));
+            graphics.TranslateTransform(-offset.X, -offset.Y);
         }
 
         /// <summary>
@@ -33,7 +35,9 @@ namespace Intermec.Components.UI
                 if (this.Controls[i] is IAlphaControl && ((IAlphaControl)this.Controls[i]).Visible)
                 {
                     ((IAlphaControl)this.Controls[i]).Draw(graphics, this.Controls[i].Location);
+                    graphics.TranslateTransform(this.Controls[i].Location.X, this.Controls[i].Location.Y);
                     ((IAlphaControl)this.Controls[i]).DrawAlphaChildern(graphics);
+                    graphics.TranslateTransform(-this.Controls[i].Location.X, -this.Controls[i].Location.Y);
                 }
             }
         }
@@ -182,9 +186,10 @@ namespace Intermec.Components.UI
             }
             // Every press state is cleared after the release is handled, whether or not a child
             // took it.
-            foreach (AlphaControl control in this.Controls)
+            foreach (Control control in this.Controls)
             {
-                control.PressedDown = false;
+                if (control is AlphaControl)
+                    ((AlphaControl)control).PressedDown = false;
             }
         }
 
@@ -201,14 +206,14 @@ namespace Intermec.Components.UI
             // pointer leave. The new control is skipped when it is that same control.
             if (this.lastMouseMoveControl != null)
             {
-                this.lastMouseMoveControl.OnMouseMove(e);
+                this.lastMouseMoveControl.OnMouseMove(new MouseEventArgs(e.Button, e.Clicks, e.X - this.lastMouseMoveControl.Location.X, e.Y - this.lastMouseMoveControl.Location.Y, e.Delta));
             }
             AlphaControl c = GetAlphaControlAtPoint(new Point(e.X, e.Y));
             if (c != null)
             {
                 if (c != this.lastMouseMoveControl)// To prevent messages being sent to the same control twice
                 {
-                    c.OnMouseMove(e);
+                    c.OnMouseMove(new MouseEventArgs(e.Button, e.Clicks, e.X - c.Location.X, e.Y - c.Location.Y, e.Delta));
                 }
             }
             this.lastMouseMoveControl = c;
