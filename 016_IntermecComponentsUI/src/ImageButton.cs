@@ -263,9 +263,9 @@ namespace Intermec.Components.UI
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            // Under an alpha parent the test uses Bounds, which is in parent coordinates. Leaving
+            // Under an alpha parent the test uses the client area, like the release test. Leaving
             // the button ends the press through OnMouseUp, so the button redraws as released.
-            if (this.ParentIsAlphaControl && !base.Bounds.Contains(e.X, e.Y))
+            if (this.ParentIsAlphaControl && !base.ClientRectangle.Contains(e.X, e.Y))
             {
                 this.OnMouseUp(new MouseEventArgs(e.Button, 0, e.X, e.Y, 0));
             }
@@ -410,6 +410,7 @@ namespace Intermec.Components.UI
                     textYIconYOffset = ((this.Height - thisAlphaIconImage.Height) - textHeight) / 3;
                     thisPoint = new Point(((this.Width - thisAlphaIconImage.Width) / 2), textYIconYOffset);
                     thisAlphaIconImage.Draw(g, new Point((thisPoint.X + offset.X), (thisPoint.Y + offset.Y)));
+                    iconRect = new Rectangle(thisPoint.X + offset.X, thisPoint.Y + offset.Y, thisAlphaIconImage.Width, thisAlphaIconImage.Height);
                 }
                 else
                 {
@@ -489,7 +490,7 @@ namespace Intermec.Components.UI
             if (lines.Length == 1)
             {
                 // one line, draw at text start (which is centered).
-                if (IconImage != null)
+                if (IconImage != null || iconRect.Height > 0)
                 {
                     // Example: Height 80, icon 32 and text 14 give an offset of (80-32-14)/3 = 11.
                     // The text starts at 22+32 = 54, leaving 12 below.
@@ -511,7 +512,7 @@ namespace Intermec.Components.UI
                     xTextStart = (base.Width - g.MeasureString(lines[tIndex], this.Font).Width) / 2f;
 
                     // no icon -> render at vertical middle
-                    if (IconImage == null)
+                    if (IconImage == null && iconRect.Height == 0)
                     {
                         //vertically center
                         textYIconYOffset = (int)((base.Height - textsize.Height) / 2);
@@ -520,7 +521,7 @@ namespace Intermec.Components.UI
                     else // we have an icon image -> render the text below the image.
                     {
                         //with the image above
-                        textYStart = base.Height - (textYIconYOffset + iconRect.Height);
+                        textYStart = (textYIconYOffset * 2) + iconRect.Height;
                     }
 
                     // Line spacing is the height measured for the unwrapped text.
@@ -563,6 +564,7 @@ namespace Intermec.Components.UI
             string tempText = "";
 
             Graphics tempGraphics;
+            Bitmap tempBitmap = null;
             // Measure text.
             if (_button_up != null)
             {
@@ -572,7 +574,7 @@ namespace Intermec.Components.UI
             }
             else
             {
-                Bitmap tempBitmap = new Bitmap(1, 1);
+                tempBitmap = new Bitmap(1, 1);
                 tempGraphics = Graphics.FromImage(tempBitmap);
             }
 
@@ -595,9 +597,15 @@ namespace Intermec.Components.UI
                         {
                             lines.Add(tempText.TrimEnd(' '));
                         }
-                        tempText = strWordToWrap;
+                        tempText = strWordToWrap + " ";
                     }
                 }
+            }
+
+            tempGraphics.Dispose();
+            if (tempBitmap != null)
+            {
+                tempBitmap.Dispose();
             }
 
             // Add the rest of the text.
