@@ -119,6 +119,7 @@ namespace Intermec.Components.UI
                 else
                 {
                     this.maxZoom = value;
+                    this.CalculateMinSource();
 
                     if (Math.Round(this.ZoomLevel, ZOOM_PRECISION) > Math.Round(this.maxZoom, ZOOM_PRECISION))
                     {
