@@ -275,19 +275,30 @@ namespace Intermec.Components.UI
 
             IntPtr color_brush = StatusBar.CreateSolidBrush(GetColorRef(color));
 
+            IntPtr oldPen = IntPtr.Zero;
+            IntPtr oldBrush = IntPtr.Zero;
+
             try
             {
                 StatusBar.SetBrushOrgEx(hdc, rectangle.Left, rectangle.Top, ref lplpPoint);
-                StatusBar.SelectObject(hdc, pen);
-                StatusBar.SelectObject(hdc, color_brush);
+                oldPen = StatusBar.SelectObject(hdc, pen);
+                oldBrush = StatusBar.SelectObject(hdc, color_brush);
 
                 StatusBar.RoundRect(hdc, rectangle.Left, rectangle.Top, rectangle.Right, rectangle.Bottom, ellipseSize.Width, ellipseSize.Height);
             }
             finally
             {
-                // The finally block restores the brush origin, deletes both GDI objects and
-                // releases the HDC, even if RoundRect throws.
+                // The finally block restores the brush origin and the previously selected objects,
+                // deletes both GDI objects and releases the HDC, even if RoundRect throws.
                 StatusBar.SetBrushOrgEx(hdc, lplpPoint.X, lplpPoint.Y, ref lplpPoint);
+                if (oldPen != IntPtr.Zero)
+                {
+                    StatusBar.SelectObject(hdc, oldPen);
+                }
+                if (oldBrush != IntPtr.Zero)
+                {
+                    StatusBar.SelectObject(hdc, oldBrush);
+                }
                 StatusBar.DeleteObject(pen);
                 StatusBar.DeleteObject(color_brush);
 
