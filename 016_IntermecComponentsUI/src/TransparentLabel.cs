@@ -251,7 +251,7 @@ namespace Intermec.Components.UI
         private Font FindBestFitFont(string text, Font startFont, Graphics g)
         {
             SizeF bounds = g.MeasureString(text, startFont);
-            while (startFont.Size > 0 && (bounds.Width > Width || bounds.Height > Height))
+            while (startFont.Size > 1 && (bounds.Width > Width || bounds.Height > Height))
             {
                 startFont = new Font(startFont.Name, startFont.Size - 1, startFont.Style);
                 bounds = g.MeasureString(text, startFont);
