@@ -203,9 +203,11 @@ namespace Intermec.Components.UI
 
             if (getResult && shfi.hIcon != IntPtr.Zero)
             {
-                // The native handle is destroyed right after wrapping it, so the returned Icon
-                // relies on what Icon.FromHandle kept from it.
-                Icon i = Icon.FromHandle(shfi.hIcon);
+                // The returned Icon is a copy that owns its own handle, so the native handle can be
+                // destroyed once the copy is made.
+                Icon wrapper = Icon.FromHandle(shfi.hIcon);
+                Icon i = (Icon)wrapper.Clone();
+                wrapper.Dispose();
 
                 if (Info.DesignTime)
                 {
