@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace Intermec.Device {
     internal class EventProcessor {
@@ -35,7 +36,16 @@ namespace Intermec.Device {
             this.isRunning = false;
             if (myThread != null) {
                 GSLwrapper.NotifyDataReceived();
-                myThread.Join();
+                if (owner.OwnerCtrl != null && owner.OwnerCtrl.IsHandleCreated && !owner.OwnerCtrl.InvokeRequired) {
+                    // On the UI thread, keep processing messages so a pending Invoke can complete.
+                    // Inside a handler it cannot; the thread then leaves its loop once that
+                    // Invoke returns, so the wait is bounded.
+                    for (int i = 0; i < 100 && !myThread.Join(10); i++) {
+                        Application.DoEvents();
+                    }
+                } else {
+                    myThread.Join();
+                }
             }
         }
 
@@ -68,8 +78,8 @@ namespace Intermec.Device {
                                         Sensor.CompassArgs ca = new Sensor.CompassArgs(s.NET_TickCount, s.NET_Heading, s.NET_MagneticFieldStrength);
                                         if (owner.OwnerCtrl != null) {
                                             // Invoke is synchronous, so this thread waits until
-                                            // the UI thread has run the handlers; a UI thread
-                                            // blocked in stop could therefore deadlock.
+                                            // the UI thread has run the handlers; stop therefore
+                                            // processes messages while waiting on the UI thread.
                                             owner.OwnerCtrl.Invoke(owner.MyCompassDelegateFire, new Object[] { owner, ca });
                                         } else {
                                             owner.fireAsyncCompassEvent(owner, ca);
