@@ -123,6 +123,9 @@ namespace Intermec.Device {
         /// Disposes the Sensor instance.
         /// </summary>
         public void Dispose() {
+            if (!this.IsDisposed && MyEvents != null) {
+                MyEvents.stop();
+            }
             Dispose(true);
             GC.SuppressFinalize(this);
         }
