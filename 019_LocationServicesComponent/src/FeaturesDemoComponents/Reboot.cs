@@ -130,16 +130,25 @@ namespace FeaturesDemoComponents
 		{
 			add
 			{
-				// Every subscriber shares one key (this type's name), so only the first handler is
-				// kept, and remove drops whichever one is stored.
+				// Every subscriber shares one key (this type's name), so handlers are combined under
+				// it, and remove takes out only the given handler.
 				string eventKey = new Reboot().GetType().AssemblyQualifiedName;
 				if(!((Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject)).ContainsKey(eventKey))
 					((Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject)).Add(eventKey, value);
+				else
+					((Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject))[eventKey] += value;
 			}
 
 			remove
 			{
-				((Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject)).Remove(new Reboot().GetType().AssemblyQualifiedName);
+				string eventKey = new Reboot().GetType().AssemblyQualifiedName;
+				Dictionary<string, EventHandler> handlers = (Dictionary<string, EventHandler>)ObjectStore.Get(RebootObject);
+				if(handlers.ContainsKey(eventKey))
+				{
+					handlers[eventKey] -= value;
+					if(handlers[eventKey] == null)
+						handlers.Remove(eventKey);
+				}
 			}
 		}
 
