@@ -349,7 +349,7 @@ namespace LocationServicesComponent
 		/// </summary>
 		private void worldMap1_MouseUp(object sender, MouseEventArgs e)
 		{
-			if(string.Compare(emptyMAC, lblMAC.Text) != 0 && cbReview.Checked == false)
+			if(string.Compare(emptyMAC, lblMAC.Text) != 0 && cbReview.Checked == false && cmbMaps.SelectedIndex >= 0)
 			{
 				PositionStrength ps = new PositionStrength();
 				ps.Latitude = (float)worldMap1.Latitude;
