@@ -74,7 +74,7 @@ namespace MagStripeComponent
                     // Needs 'B' right after the marker. The number is taken between the first 'B'
                     // and the first '^' in the string. For example,
                     // "/1/B4111111111111111^DOE/J^2712" gives "4111111111111111".
-                    if (response[response.IndexOf("/1/") + "/1/".Length] == 'B' && response.IndexOf('^') > response.IndexOf('B'))
+                    if (response.Length > response.IndexOf("/1/") + "/1/".Length && response[response.IndexOf("/1/") + "/1/".Length] == 'B' && response.IndexOf('^') > response.IndexOf('B'))
                     {
                         temp = response.Substring(response.IndexOf('B') + 1, response.IndexOf('^') - response.IndexOf('B') - 1);
                     }
@@ -157,10 +157,12 @@ namespace MagStripeComponent
                 }
             }
 
-            if (!string.IsNullOrEmpty(temp) && !string.IsNullOrEmpty(temp2))
+            int year;
+            int month;
+            if (!string.IsNullOrEmpty(temp) && !string.IsNullOrEmpty(temp2) && int.TryParse("20" + temp, out year) && int.TryParse(temp2, out month) && month >= 1 && month <= 12)
             {
                 // "2712" gives 1 Dec 2027. The century is always 20 and the day is always 1.
-                return new DateTime(int.Parse("20" + temp), int.Parse(temp2), 1);
+                return new DateTime(year, month, 1);
             }
             else
             {
