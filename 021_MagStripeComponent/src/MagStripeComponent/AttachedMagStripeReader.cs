@@ -35,6 +35,7 @@ namespace MagStripeComponent
         private void ReadThreadMethod()
         {
             string rawData = String.Empty;
+            MagneticStripe mag = null;
             try
             {
                 UInt32 track1Length = 0;
@@ -48,7 +49,7 @@ namespace MagStripeComponent
                 byte[] track2Buffer = new byte[MAX_ARRAY_LENTGH];
                 byte[] track3Buffer = new byte[MAX_ARRAY_LENTGH];
 
-                MagneticStripe mag = new MagneticStripe();
+                mag = new MagneticStripe();
                 mag.Initialize(false);
                 mag.Clear();
                 mag.Read(track1Buffer, bufferLength, ref track1Length, track2Buffer, buffer2Length, ref track2Length, track3Buffer, buffer3Length, ref track3Length);
@@ -92,6 +93,11 @@ namespace MagStripeComponent
             {
                 DebugLog.Write(DebugLog.LOGLEVEL.ERROR, e.ToString());
                 OnMagStripeRead(String.Empty);
+            }
+            finally
+            {
+                if (mag != null)
+                    mag.Dispose();
             }
         }
 
