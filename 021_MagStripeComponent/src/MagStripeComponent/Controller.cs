@@ -109,6 +109,7 @@ namespace MagStripeComponent
 
             // Only the first connect after Start waits the extra 500 ms in ConnectThreadMethod.
             startingUp = true;
+            lastCardData = null;
             StartConnectThread();
             View.ShowDialog();
 
