@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace MagStripeComponent
@@ -155,9 +156,14 @@ namespace MagStripeComponent
                     }
                 }
 
-                if (!string.IsNullOrEmpty(yearString) && !string.IsNullOrEmpty(monthString))
+                int year;
+                int month;
+                if (!string.IsNullOrEmpty(yearString) && !string.IsNullOrEmpty(monthString)
+                    && int.TryParse("20" + yearString, NumberStyles.None, CultureInfo.InvariantCulture, out year)
+                    && int.TryParse(monthString, NumberStyles.None, CultureInfo.InvariantCulture, out month)
+                    && month >= 1 && month <= 12)
                 {
-                    return new DateTime(int.Parse("20" + yearString), int.Parse(monthString), 1);
+                    return new DateTime(year, month, 1);
                 }
             }
 
