@@ -209,7 +209,8 @@ namespace MagStripeComponent
                     @class = ParseField(data, ref startIndex, 2);
                     restrictions = ParseField(data, ref startIndex, 10);
                     endorsements = ParseField(data, ref startIndex, 4);
-                    gender = ParseField(data, ref startIndex, 1)[0];
+                    string genderField = ParseField(data, ref startIndex, 1);
+                    gender = genderField.Length > 0 ? genderField[0] : (char?)null;
 					try
 					{
 						// An empty or non-numeric height makes int.Parse throw, and the catch
