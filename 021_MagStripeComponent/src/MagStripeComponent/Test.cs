@@ -24,7 +24,7 @@ namespace MagStripeComponent
             {
                 returnedData = p.QueryPrinter("\x1BM606" + '\r');
                 AppSounds.Default.Play();
-                if (returnedData.IndexOf('%') >= 0 && returnedData.IndexOf(';') >= 0 && returnedData.IndexOf('%') >= 0)
+                if (returnedData.IndexOf('%') >= 0 && returnedData.IndexOf(';') >= 0 && returnedData.IndexOf('+') >= 0)
                 {
                     format = DataFormat.DriversLicense;
                 }
