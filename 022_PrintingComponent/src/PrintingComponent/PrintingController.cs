@@ -260,7 +260,10 @@ namespace PrintingComponent
                                 // is only created if at least one of them is answered.
                                 if (FeaturesDemoComponents.NetworkTools.Ping(possibleEP.Address, 3) > 0)
                                 {
+                                    Intermec.Components.Printing.Printer oldPrinter = printer;
                                     printer = new Intermec.Components.Printing.Printer(possibleEP.Address.ToString(), possibleEP.Port);
+                                    if (oldPrinter != null)
+                                        oldPrinter.Dispose();
                                     RecordIfPrinterNeedsExtraFeed();
                                     if (View != null && View is ISelectPrinterForm)
                                     {
