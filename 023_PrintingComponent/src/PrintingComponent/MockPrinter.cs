@@ -341,6 +341,7 @@ namespace PrintingComponent
 
         bool connectionMade = false;
         bool abortOldConnection = false;
+        int connectionId = 0;
 
         /// <summary>
         /// Hand off work here to a separate thread. Decoupling anyone?
@@ -355,13 +356,21 @@ namespace PrintingComponent
             // Tells any older connection loop to close its socket once it is idle, so only the
             // newest client stays open.
             abortOldConnection = true; //explicitly stop reading associated with older connection (HCD requirements)
+            int myId = Interlocked.Increment(ref connectionId);
 
             Socket Client = null;
             if (listener != null)
             {
                 // Runs on the accept callback thread and serves the client in a loop until it
                 // disconnects or shutdown begins.
-                Client = listener.EndAccept(asyn);
+                try
+                {
+                    Client = listener.EndAccept(asyn);
+                }
+                catch (Exception x)
+                {
+                    DebugLog.Write(x);
+                }
             }
 
             if (Client != null)
@@ -400,10 +409,9 @@ namespace PrintingComponent
                         else
                         {
                             System.Threading.Thread.Sleep(5);
-                            // This flag is cleared after a single close, and this new connection's
-                            // own callback set it too, so a new client can close its own socket
-                            // the first time it is idle.
-                            if (abortOldConnection)
+                            // Only a connection that is no longer the newest closes its socket
+                            // once it is idle.
+                            if (myId != connectionId)
                             {
                                 DebugLog.Write(DebugLog.LOGLEVEL.LOGLEVELINFORM, "Closing socket " + Client.Handle.ToString() + "\r\n\r\n");
                                 Client.Shutdown(SocketShutdown.Both);
