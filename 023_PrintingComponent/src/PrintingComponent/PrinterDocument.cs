@@ -39,13 +39,13 @@ namespace PrintingComponent
                 // file name is split on underscores.
                 if (temp.IndexOf (@"\") >= 0)
                 {
-                    _directory = new System.IO.FileInfo(temp).DirectoryName;
+                    _directory = temp.Substring(0, temp.LastIndexOf(@"\"));
 
                     if (_directory.Length > 0)
                     {
                         _directory += @"\";
 
-                        // Removing DirectoryName plus the added backslash leaves the bare file
+                        // Removing the directory prefix plus the added backslash leaves the bare file
                         // name, e.g. "\Templates\ZPL_4_Label.prn" becomes "ZPL_4_Label.prn".
                         temp = temp.Remove(0, _directory.Length);
                     }
