@@ -35,8 +35,7 @@ namespace FeaturesDemoComponents
         static readonly List<int> blueToothScannerInstances =
             new List<int> { 4, 5, 6, 7, 8, 9, 10 };
         /// <summary>
-        /// USB instances are listed, but getAllScannersXML requests no "USB Scanners" group, so the
-        /// USB flag can be set only if the response carries that group anyway.
+        /// USB instances within the "USB Scanners" group, which getAllScannersXML also requests.
         /// </summary>
         static readonly List<int> usbScannerInstances =
             new List<int> { 12, 13, 14, 15, 16, 17 };
@@ -50,6 +49,9 @@ namespace FeaturesDemoComponents
             "<Field Name=\"Enable scanner port\"></Field>" +
             "</Group>\r\n" +
             "<Group Name=\"Bluetooth Scanners\" Instance=\"*\">" +
+            "<Field Name=\"Enable scanner port\"></Field>" +
+            "</Group>\r\n" +
+            "<Group Name=\"USB Scanners\" Instance=\"*\">" +
             "<Field Name=\"Enable scanner port\"></Field>" +
             "</Group>\r\n" +
             "</Subsystem>";
