@@ -87,7 +87,7 @@ namespace ScanningComponent
             {
                 DebugLog.Write( DebugLog.LOGLEVEL.LOGLEVEL_VERBOSE, "BT scanner detected. Using BTScanners" );
                 scannerName = btScanner;
-                SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.Bluetooth_Scanner_Supports_2D_Barcodes;
+                if( SettingsView != null ) SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.Bluetooth_Scanner_Supports_2D_Barcodes;
             }
             else if( ( availableScanners & ScannerType.Tethered ) == ScannerType.Tethered )
             {
@@ -99,18 +99,18 @@ namespace ScanningComponent
                     // The COM1 scanner is opened under the default device name, and the COM2
                     // scanner under ExtScanner.
                     scannerName = defaultScanner;
-                    SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.COM1_Scanner_Supports_2D_Barcodes;
+                    if( SettingsView != null ) SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.COM1_Scanner_Supports_2D_Barcodes;
                 }
                 else if( FeaturesDemoComponents.SmartSystemsAPIWrapper.COM_2_ScannerEnabled )
                 {
                     DebugLog.Write( DebugLog.LOGLEVEL.LOGLEVEL_VERBOSE, "COM 2 Scanner enabled. Using ExtScanner" );
                     scannerName = tetheredScanner;
-                    SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.COM2_Scanner_Supports_2D_Barcodes;
+                    if( SettingsView != null ) SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.COM2_Scanner_Supports_2D_Barcodes;
                 }
             }
             else
             {
-                SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.Internal_Scanner_Supports_2D_Barcodes;
+                if( SettingsView != null ) SettingsView.Show2D_Symbologies = SmartSystemsAPIWrapper.Internal_Scanner_Supports_2D_Barcodes;
             }
 
             DebugLog.Write( DebugLog.LOGLEVEL.LOGLEVEL_VERBOSE, "Detected Scanner - " + availableScanners.ToString() );
@@ -151,7 +151,7 @@ namespace ScanningComponent
 
             // The separate settings form gets the reader and starts reading its settings only when
             // the view does not implement ISettingsView itself.
-            if (!(View is ISettingsView))
+            if (!(View is ISettingsView) && SettingsView != null)
             {
                 SettingsView.ScannerObject = View.ScannerObject;
                 SettingsView.StartReadingScannerSettings();
