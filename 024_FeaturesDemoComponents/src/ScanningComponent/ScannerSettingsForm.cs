@@ -781,6 +781,8 @@ namespace ScanningComponent
                     // Answering No leaves Cancel and the form closes without writing.
                     if (r == DialogResult.Yes)
                         this.DialogResult = DialogResult.OK;
+                    else
+                        DisplaySymbologyInfo();
 
                 }
                 if (this.DialogResult == DialogResult.OK)
@@ -852,6 +854,7 @@ namespace ScanningComponent
                 loadingThread.Abort();
                 loadingThread = null;
             }
+            base.Dispose();
         }
 
         #endregion
