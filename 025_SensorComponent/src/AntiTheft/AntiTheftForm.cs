@@ -347,13 +347,13 @@ namespace SensorComponent.AntiTheft
             else if (rbScheduled.Checked)
             {
                 // Scheduled mode compares times of day only, so the pickers' dates are ignored.
-                // Disarmed when now is at or before the arm time, or past the disarm time when arm
-                // is before disarm. When arm is after disarm the window spans midnight, and it
-                // stays disarmed before the disarm time. Example: arm 22:00, disarm 06:00, now
-                // 03:00 gives armed.
-                if ((DateTime.Now.TimeOfDay <= delayLockTime.TimeOfDay)
+                // Disarmed when arm is not after disarm and now is at or before the arm time, or
+                // past the disarm time when arm is before disarm. When arm is after disarm the window
+                // spans midnight, and it is disarmed only after the disarm time up to the arm time.
+                // Example: arm 22:00, disarm 06:00, now 03:00 gives armed.
+                if (((delayLockTime.TimeOfDay <= delayUnlockTime.TimeOfDay) && (DateTime.Now.TimeOfDay <= delayLockTime.TimeOfDay))
                     || ((delayLockTime.TimeOfDay < delayUnlockTime.TimeOfDay) && (DateTime.Now.TimeOfDay > delayUnlockTime.TimeOfDay))
-                    || ((delayLockTime.TimeOfDay > delayUnlockTime.TimeOfDay) && (DateTime.Now.TimeOfDay < delayUnlockTime.TimeOfDay)))
+                    || ((delayLockTime.TimeOfDay > delayUnlockTime.TimeOfDay) && (DateTime.Now.TimeOfDay > delayUnlockTime.TimeOfDay) && (DateTime.Now.TimeOfDay <= delayLockTime.TimeOfDay)))
                 {
                     IsLocked = false;
                 }
