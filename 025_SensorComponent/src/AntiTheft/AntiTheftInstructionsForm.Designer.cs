@@ -85,8 +85,7 @@ namespace SensorComponent.AntiTheft
             // 
             // pnlDivider2
             // 
-            this.pnlDivider2.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-            | System.Windows.Forms.AnchorStyles.Left) 
+            this.pnlDivider2.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.pnlDivider2.BackColor = System.Drawing.SystemColors.ControlDark;
             this.pnlDivider2.Location = new System.Drawing.Point(0, 383);
@@ -109,8 +108,7 @@ namespace SensorComponent.AntiTheft
             // 
             // pnlDivider
             // 
-            this.pnlDivider.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-            | System.Windows.Forms.AnchorStyles.Left) 
+            this.pnlDivider.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.pnlDivider.BackColor = System.Drawing.SystemColors.ControlDark;
             this.pnlDivider.Location = new System.Drawing.Point(0, 251);
