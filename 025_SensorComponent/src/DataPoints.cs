@@ -133,11 +133,14 @@ namespace SensorComponent
 
         /// <summary>
         /// Hides List.Add rather than overriding it, so calls made through a List&lt;PointD&gt;
-        /// reference bypass the limit. With QueueSize 0 a point is still added, and RemoveAt(0) on
-        /// the empty list throws.
+        /// reference bypass the limit. With QueueSize 0 the point is not added.
         /// </summary>
         public new void Add(PointD p)
         {
+            if (QueueSize == 0)
+            {
+                return;
+            }
             if (this.Count == QueueSize)
             {
                 RemoveAt(0);
