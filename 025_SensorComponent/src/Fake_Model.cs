@@ -60,8 +60,8 @@ namespace SensorComponent
 			lastMomentChange = Environment.TickCount;
 			while (!shuttingDown)
 			{
-				// Playback stops before the last entry, so that entry is never raised.
-				if (playback != null && playback.Count > 0 && momentIndex < (playback.Count - 1) && Enabled)
+				// Playback runs through every entry, the last one included.
+				if (playback != null && playback.Count > 0 && momentIndex < playback.Count && Enabled)
 				{
 					// TimeIndex is the delay in ms after the previous raise. A value of 0 raises
 					// the moment at once.
@@ -86,7 +86,7 @@ namespace SensorComponent
 						PInvoke.WaitForSingleObject(interuptHandle, playback[momentIndex].TimeIndex);
 					}
 				}
-				else if (momentIndex >= (playback.Count - 1) && Loop)
+				else if (playback.Count > 0 && momentIndex >= playback.Count && Loop)
 				{
 					// Loop mode rewinds to the first moment.
 					Restart();
