@@ -43,6 +43,12 @@ namespace FeaturesDemoComponents
 		private string soundPathAndFileName;
 
 		/// <summary>
+		/// Keeps the last played byte buffer pinned until the next byte sound replaces it.
+		/// </summary>
+		private static GCHandle playingHandle;
+		private static readonly object playLock = new object();
+
+		/// <summary>
 		/// Wave Playback volume settings.
 		/// </summary>
 		public enum Volumes:int
@@ -374,7 +380,16 @@ namespace FeaturesDemoComponents
 			if( soundPathAndFileName != null )
 				WCE_PlaySound( soundPathAndFileName, IntPtr.Zero, (int)Flags.SND_ASYNC | (int)Flags.SND_FILENAME );
 			else if( soundBytes != null )
-				WCE_PlaySoundBytes( soundBytes, IntPtr.Zero, (int)Flags.SND_ASYNC | (int)Flags.SND_MEMORY);
+			{
+				lock( playLock )
+				{
+					GCHandle handle = GCHandle.Alloc( soundBytes, GCHandleType.Pinned );
+					WCE_PlaySoundBytes( soundBytes, IntPtr.Zero, (int)Flags.SND_ASYNC | (int)Flags.SND_MEMORY);
+					if( playingHandle.IsAllocated )
+						playingHandle.Free();
+					playingHandle = handle;
+				}
+			}
 		}
 
 		/// <summary>
