@@ -79,7 +79,7 @@ namespace SensorComponent
             get 
             {
                 if (sensor != null)
-                    return sensor.Acceleration.GForceX;
+                    return - sensor.Acceleration.GForceX;
                     
                 return 0;
             }
