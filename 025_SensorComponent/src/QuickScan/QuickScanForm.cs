@@ -21,7 +21,7 @@ namespace SensorComponent.QuickScan
         /// </summary>
         private int lastChange; // TS for last scanner toggle.
         /// <summary>
-        /// Null until the first position report, or after a Motion-mode off was postponed;
+        /// Null until the first position report;
         /// UpdateScanner does nothing while null.
         /// </summary>
         private bool?   lastInDesired = null;
@@ -123,8 +123,8 @@ namespace SensorComponent.QuickScan
                     }
                     else
                     {
-                        // don't turn it off yet! set the state to "unknown" so that we do it next time we're disorientated.
-                        lastInDesired = null;
+                        // don't turn it off yet! keep the state so that a later read turns it off once the delay has passed.
+                        lastInDesired = false;
                     }
                 }
                 else
@@ -252,8 +252,7 @@ namespace SensorComponent.QuickScan
         {
             set
             {
-                // Stored before UpdateScanner, which reads it and may reset it to null in Motion
-                // mode.
+                // Stored before UpdateScanner, which reads it.
                 lastInDesired = value;
                 UpdateScanner();
             }
