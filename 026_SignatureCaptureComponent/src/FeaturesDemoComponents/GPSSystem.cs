@@ -123,9 +123,9 @@ namespace FeaturesDemoComponents
                             // The "M" field marks the preceding altitude as metres above sea
                             // level.
                             recordTLV = recordTLV + position.SatelliteCount.ToString() + "," +
-                                                    position.SeaLevelAltitude.ToString() + "," + "M," + 
+                                                    position.SeaLevelAltitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + "M," + 
                                                     position.SatellitesInViewCount.ToString() + "," +
-                                                    position.HorizontalDilutionOfPrecision.ToString();
+                                                    position.HorizontalDilutionOfPrecision.ToString(System.Globalization.CultureInfo.InvariantCulture);
                             writer.WriteLine(recordTLV);
                         }
                         return true;
