@@ -60,8 +60,7 @@ namespace Intermec.Components.Shared
 				// Files up to 200k keep the default timeout; larger ones get one extra default per
 				// whole 200k block, in integer division. Example: a 500k file with a 10000 ms
 				// default gives 10000 * (1 + 2) = 30000 ms.
-				if (fi.Length > defaultTransferSize)
-					MillisecondTimeout = (int)(defaultTimeout * (1 + fi.Length / defaultTransferSize));
+				SetScaledTimeout(fi.Length > defaultTransferSize ? (int)(defaultTimeout * (1 + fi.Length / defaultTransferSize)) : defaultTimeout);
 			}
 			StartAsync(new object[] { file });
 		}
@@ -72,8 +71,7 @@ namespace Intermec.Components.Shared
 			if (useDefaultTimeOut)
 			{
 				FileInfo fi = new FileInfo(file);
-				if (fi.Length > defaultTransferSize)
-					MillisecondTimeout = (int)(defaultTimeout * (1 + fi.Length / defaultTransferSize));
+				SetScaledTimeout(fi.Length > defaultTransferSize ? (int)(defaultTimeout * (1 + fi.Length / defaultTransferSize)) : defaultTimeout);
 			}
 			return Start(new object[] { file });
 		}
@@ -83,6 +81,12 @@ namespace Intermec.Components.Shared
 		{
 			// Images bypass timeout scaling because no file length is available.
 			return Start(new object[] { img });
+		}
+
+		private void SetScaledTimeout(int value)
+		{
+			if (networkIOComponent != null)
+				ReflectionHelper.SetProperty(networkIOComponent, timeoutPropertyName, value);
 		}
 
 		public object Start(object[] parameters)
