@@ -701,6 +701,12 @@ namespace SignatureCaptureComponent
             }
 
             // If the network was not available, networkIO may still be null here.
+            if (networkIO == null)
+            {
+                View.ShowWaitIndicator = false;
+                return;
+            }
+
             bool loopBack = IPAddress.IsLoopback(networkIO.IP_Address);
 
             if (loopBack)
