@@ -315,12 +315,12 @@ namespace ValidateComponents
                      // Get the first process.
                      int result = Process32First(hSnap, entry);
 
-                     // Names have trailing nulls stripped, so each entry holds the bare executable
+                     // Names are cut at the first null, so each entry holds the bare executable
                      // name matched in Main.
                      while (result == 1) // 1 == TRUE, 0 == FALSE
                      {
                          // Get the process name. The bytes actually represent a unicode string
-                         processes.Add(Encoding.Unicode.GetString(entry, PROCESSENTRY32_ExeNameOffset, MAX_PATH).Replace("\0", String.Empty));
+                         processes.Add(Encoding.Unicode.GetString(entry, PROCESSENTRY32_ExeNameOffset, MAX_PATH).Split('\0')[0]);
 
                          // Get the next process
                          result = Process32Next(hSnap, entry);
