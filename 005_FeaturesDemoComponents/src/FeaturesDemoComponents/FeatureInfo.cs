@@ -262,16 +262,17 @@ namespace FeaturesDemoComponents
 				featureStartThread = new Thread(StartOnNewThread);
                 featureStartThread.IsBackground = true;
                 featureStartThread.Name = Name;
-				featureStartThread.Start();
-                
-                // Marked running right after the thread starts; the worker clears the flag in its
+                // Marked running before the thread starts; the worker clears the flag in its
                 // finally block.
                 runningFeatures[FeatureType] = true;
+				featureStartThread.Start();
+                
                 OnRunningFeaturesChanged();
             }
             catch (Exception e)
             {
                 DebugLog.Write(DebugLog.LOGLEVEL.LOGERRORS, e.ToString());
+                runningFeatures[FeatureType] = false;
                 if (ErrorHandler != null)
                 {
                     ErrorHandler(ResourceHelper.GetResourceString("MainForm_MessageBox_ErrorFeature"));
