@@ -120,7 +120,7 @@ namespace FeaturesDemoComponents
 
             if(found)
             {
-                if (feature  is FeatureGroup )
+                if (feature  is FeatureGroup && string.Compare( featureName, feature.Name, true ) != 0)
                 {
                     ((FeatureGroup)feature).StartSubFeature(featureName);
                 }
