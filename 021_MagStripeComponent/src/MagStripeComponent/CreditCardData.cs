@@ -83,7 +83,7 @@ namespace MagStripeComponent
             {
                 if (response.IndexOf(TranslationConstants.track1Identifier) >= 0)
                 {
-                    if (response[response.IndexOf(TranslationConstants.track1Identifier) + TranslationConstants.track1Identifier.Length] == TranslationConstants.formatBIdentifer)
+                    if (response.Length > response.IndexOf(TranslationConstants.track1Identifier) + TranslationConstants.track1Identifier.Length && response[response.IndexOf(TranslationConstants.track1Identifier) + TranslationConstants.track1Identifier.Length] == TranslationConstants.formatBIdentifer)
                     {
                         if (response.IndexOf(TranslationConstants.fieldSeparator) > response.IndexOf(TranslationConstants.formatBIdentifer))
                         {
