@@ -50,6 +50,12 @@ namespace Intermec.Components.UI
 
         private byte[] soundBytes;
         private string soundPathAndFileName;
+
+        /// <summary>
+        /// Keeps the last played byte buffer pinned until the next byte sound replaces it.
+        /// </summary>
+        private static GCHandle playingHandle;
+        private static readonly object playLock = new object();
         #endregion
 
         #region Public Variables
@@ -241,8 +247,15 @@ namespace Intermec.Components.UI
             else if (soundBytes != null)
             {
                 // With SND_MEMORY the byte array must hold a complete wave image, header included.
-                WCE_PlaySoundBytes(soundBytes, IntPtr.Zero,
-                    (int)(Flags.SND_ASYNC | Flags.SND_MEMORY));
+                lock (playLock)
+                {
+                    GCHandle handle = GCHandle.Alloc(soundBytes, GCHandleType.Pinned);
+                    WCE_PlaySoundBytes(soundBytes, IntPtr.Zero,
+                        (int)(Flags.SND_ASYNC | Flags.SND_MEMORY));
+                    if (playingHandle.IsAllocated)
+                        playingHandle.Free();
+                    playingHandle = handle;
+                }
             }
         }
 
