@@ -174,8 +174,8 @@ namespace FeaturesDemoComponents
 
                             info += temp.ToString(Microsoft.WindowsMobile.Samples.Location.GpsStringFormat.DecimalMinutes) + ",";
                             // The altitude is followed by the literal unit M.
-                            info += position.SatelliteCount.ToString() + "," + position.SeaLevelAltitude.ToString() + ",M," +
-                                position.SatellitesInViewCount.ToString() + "," + position.HorizontalDilutionOfPrecision.ToString();
+                            info += position.SatelliteCount.ToString() + "," + position.SeaLevelAltitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",M," +
+                                position.SatellitesInViewCount.ToString() + "," + position.HorizontalDilutionOfPrecision.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                             output.WriteLine(info);
                         }

@@ -132,9 +132,9 @@ namespace FeaturesDemoComponents
                             rmc += loc.ToString(Microsoft.WindowsMobile.Samples.Location.GpsStringFormat.NMEA) + ",";
 
                             rmc += position.SatelliteCount.ToString() + "," +
-                                position.SeaLevelAltitude.ToString() + ",M," +
+                                position.SeaLevelAltitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",M," +
                                 position.SatellitesInViewCount.ToString() + "," +
-                                position.HorizontalDilutionOfPrecision.ToString();
+                                position.HorizontalDilutionOfPrecision.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                             gpsWriter.WriteLine(rmc);
                         }

@@ -454,9 +454,9 @@ namespace ImageCaptureComponent
                             rmc += loc.ToString("n") + ",";
 
                             rmc += gpsPosition.SatelliteCount.ToString() + "," +
-                                gpsPosition.SeaLevelAltitude.ToString() + ",M," +
+                                gpsPosition.SeaLevelAltitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",M," +
                                 gpsPosition.SatellitesInViewCount.ToString() + "," +
-                                gpsPosition.HorizontalDilutionOfPrecision.ToString();
+                                gpsPosition.HorizontalDilutionOfPrecision.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                             gpsWriter.WriteLine(rmc);
                         }

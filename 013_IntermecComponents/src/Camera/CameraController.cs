@@ -684,9 +684,9 @@ namespace Intermec.Components.Camera
 
                                             // $Satellites, altitude, satellites in view, HDOP
                                             data += gpsPosition.SatelliteCount.ToString() + "," +
-                                                    gpsPosition.SeaLevelAltitude.ToString() +  ",M," +
+                                                    gpsPosition.SeaLevelAltitude.ToString(System.Globalization.CultureInfo.InvariantCulture) +  ",M," +
                                                     gpsPosition.SatellitesInViewCount.ToString() + "," +
-                                                    gpsPosition.HorizontalDilutionOfPrecision.ToString();
+                                                    gpsPosition.HorizontalDilutionOfPrecision.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                             strmwr.WriteLine(data);
                                         }
                                     }

@@ -132,8 +132,8 @@ namespace FeaturesDemoComponents
                             line = line + validatePosition.ToString(GpsStringFormat.NmeaDegrees) + ",";
                             // Fields in order: satellites used, sea-level altitude with unit M,
                             // satellites in view, and HDOP.
-                            line += position.SatelliteCount.ToString() + "," + position.SeaLevelAltitude.ToString() + ",M," +
-                                position.SatellitesInViewCount.ToString() + "," + position.HorizontalDilutionOfPrecision.ToString();
+                            line += position.SatelliteCount.ToString() + "," + position.SeaLevelAltitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",M," +
+                                position.SatellitesInViewCount.ToString() + "," + position.HorizontalDilutionOfPrecision.ToString(System.Globalization.CultureInfo.InvariantCulture);
                             gpsSWriter.WriteLine(line);
                         }
                         return true;

@@ -630,9 +630,9 @@ namespace SignatureCaptureComponent
                             str += position.ToString(GpsStringFormat.Datum) + ",";
 
                             str += gpsPosition.SatelliteCount.ToString() + ",";
-                            str += gpsPosition.SeaLevelAltitude.ToString() + ",M,";
+                            str += gpsPosition.SeaLevelAltitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",M,";
                             str += gpsPosition.SatellitesInViewCount.ToString() + ",";
-                            str += gpsPosition.HorizontalDilutionOfPrecision.ToString();
+                            str += gpsPosition.HorizontalDilutionOfPrecision.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                             sw.WriteLine(str);
                         }
