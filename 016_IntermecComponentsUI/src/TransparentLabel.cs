@@ -287,7 +287,7 @@ namespace Intermec.Components.UI
                     lines = GetWrappedText(text, maxLength, startFont, g);
                     textSize = MeasureStrings(lines, startFont, g);
                 }
-                if (textSize.Height > Height)
+                if (textSize.Height > Height && startFont.Size > 1)
                 {
                     startFont = new Font(startFont.Name, startFont.Size - 1, startFont.Style);
                     lines = GetWrappedText(text, maxLength, startFont, g);
