@@ -103,7 +103,9 @@ namespace Intermec.Components.UI
                 if (Controls[x] is IAlphaControl && ((IAlphaControl)Controls[x]).Visible)
                 {
                     ((IAlphaControl)Controls[x]).Draw(graphics, Controls[x].Location);
+                    graphics.TranslateTransform(Controls[x].Location.X, Controls[x].Location.Y);
                     ((IAlphaControl)Controls[x]).DrawAlphaChildern(graphics);
+                    graphics.TranslateTransform(-Controls[x].Location.X, -Controls[x].Location.Y);
                 }
             }
         }
