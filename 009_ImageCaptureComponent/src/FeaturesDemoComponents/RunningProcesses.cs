@@ -102,8 +102,8 @@ namespace FeaturesDemoComponents
                     while (last == 1)
                     {
                         // Reads 260 bytes from offset 36, which is 130 UTF-16 characters.
-                        // Stripping NULs removes the padding after the terminator.
-                        processList.Add(Encoding.Unicode.GetString(pe, PROCESSENTRY32_ExeNameOffset, MAX_PATH).Replace("\0", string.Empty));
+                        // Cutting at the first NUL drops what follows the terminator.
+                        processList.Add(Encoding.Unicode.GetString(pe, PROCESSENTRY32_ExeNameOffset, MAX_PATH).Split('\0')[0]);
                         last = Process32Next(handle, pe);
                     }
                 }
