@@ -501,6 +501,8 @@ namespace FeaturesDemo.Tests.Sensor
                 rejected = Find<ListBox>(form, "lbRejected").Items.Cast<string>().ToArray();
                 return ms < 7000;
             });
+            // Later tests' scanners read no barcodes of this one
+            Environment.SetEnvironmentVariable("SCANNER_BARCODES_FILE", null);
             Assert.False(scannerOnAtStart);
             Assert.True(scannerOn);
             Assert.Equal(new[] { "FIRST" }, accepted);
