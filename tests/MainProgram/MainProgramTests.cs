@@ -278,6 +278,12 @@ namespace FeaturesDemo.Tests.MainProgram
             File.WriteAllText(Path.Combine(dir, "FeaturesInfo.xml"), saved);
             Run(null, view => Assert.Equal(new List<string> { "Ink Capture" }, Names(view)));
             Assert.Equal(saved, File.ReadAllText(Path.Combine(dir, "FeaturesInfo.xml")));
+
+            // A list that a save broke off halfway is scanned again and saved whole
+            string broken = Folder("InkCaptureComponent.exe");
+            File.WriteAllText(Path.Combine(broken, "FeaturesInfo.xml"), saved.Substring(0, saved.Length / 2));
+            Run(null, view => Assert.Equal(new List<string> { "Ink Capture" }, Names(view)));
+            Assert.Contains("<string>Ink Capture</string>", File.ReadAllText(Path.Combine(broken, "FeaturesInfo.xml")));
         }
 
         [Fact]
