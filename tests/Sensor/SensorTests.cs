@@ -305,7 +305,7 @@ namespace FeaturesDemo.Tests.Sensor
         public void ScheduledTheAlarmIsArmedBetweenTheArmAndDisarmTimes()
         {
             Readings(0, Level);
-            bool inside = false, outside = true;
+            bool inside = false, outside = true, overnight = false;
             Run<AntiTheftForm>("Anti-Theft", delegate(AntiTheftForm form, long ms)
             {
                 RadioButton scheduled = Find<RadioButton>(form, "rbScheduled");
@@ -326,15 +326,23 @@ namespace FeaturesDemo.Tests.Sensor
                     arm.Value = DateTime.Now.AddHours(1);
                     disarm.Value = DateTime.Now.AddHours(2);
                 }
-                else if (ms > 3500)
+                else if (ms > 3500 && ms < 5000 && arm.Value < disarm.Value)
                 {
                     outside = (bool)Field(form, "locked");
-                    return false;
+                    // Armed from later today until earlier tomorrow, so now too
+                    arm.Value = DateTime.Now.AddHours(2);
+                    disarm.Value = DateTime.Now.AddHours(1);
+                }
+                else if (ms > 5000)
+                {
+                    overnight = (bool)Field(form, "locked");
+                    return !overnight && ms < 15000;
                 }
                 return true;
             });
             Assert.True(inside);
             Assert.False(outside);
+            Assert.True(overnight);
         }
 
         [Fact]
