@@ -330,6 +330,8 @@ namespace FeaturesDemo.Tests.MagstripeReader
         [InlineData("%/1/B5555555555554444^SMITH/A^3001?", "5555555555554444", "MasterCard", "SMITH/A", "2030-01")]
         [InlineData("%/1/B1234567890^SMITH/A^3001?", "1234567890", "", "SMITH/A", "2030-01")]
         [InlineData("%/1/B4111111111111111^SMITH/A^?", "4111111111111111", "Visa", "SMITH/A", null)]
+        // An expiry that is no month (a misread 13) is none
+        [InlineData("%/1/B4111111111111111^SMITH/A^2513101?", "4111111111111111", "Visa", "SMITH/A", null)]
         // Not format B, or no track at all: no account, so not valid
         [InlineData("%/1/A4111111111111111^SMITH/A^3001?;/2/4111111111111111=3001?", "", "", "SMITH/A", "2030-01")]
         [InlineData("4111111111111111=3001", "", "", "", null)]
@@ -376,6 +378,12 @@ namespace FeaturesDemo.Tests.MagstripeReader
             // No track 1: no name, so not valid
             Assert.False(license.Valid);
             Assert.False(new DriversLicenseData("%/1/CASACRAMENTO^DOE$JOHN$^123 MAIN ST$^?").Valid);
+
+            // A blank gender is none
+            license = new DriversLicenseData("%/1/CASACRAMENTO^DOE$JOHN$^123 MAIN ST$^?;/2/6360141234567=25071980010199?+/3/20" + "95814      " + "C " + new string(' ', 15) + "072" + "?");
+            Assert.Null(license.Gender);
+            Assert.Equal(72, license.HeighInInches);
+            Assert.True(license.Valid);
         }
     }
 }
