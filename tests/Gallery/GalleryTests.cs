@@ -249,6 +249,14 @@ namespace FeaturesDemo.Tests.Gallery
                 Assert.Equal(names[1], Shown(form));
                 Key(form, Keys.Down);
                 Assert.False(On(form, () => Viewer(form).CanZoomOut));
+
+                // Another picture picked from the thumbnails is loaded whole when zoomed in too
+                Click(form, On(form, () => form.Menu.MenuItems[1]));
+                Assert.True(WaitFor(() => InFront(form, "selectThumbnail")));
+                Tap(form, 0, 0);
+                Assert.Equal(names[0], Shown(form));
+                Press(form, 3);
+                Assert.Equal(new Size(480, 360), On(form, () => Viewer(form).ViewImage.Size));
             });
         }
 
