@@ -360,6 +360,31 @@ namespace FeaturesDemo.Tests.DocumentImaging
         }
 
         [Fact]
+        public void AFixedLengthFieldAndAFieldWrittenEmptyAreReadAsTheyStand()
+        {
+            string file = Path.Combine(root, "fields.xml");
+            File.WriteAllText(file, "<DocumentCapture><FileIndexInformation allowIndexInformationChanges=\"Required\" includeTextFile=\"True\">" +
+                "<field1 entryRequired=\"True\" minLength=\"5\" maxLength=\"5\" fieldType=\"NUM\"><displayName>Zip</displayName></field1>" +
+                "<field2 />" +
+                "<field3 entryRequired=\"False\" minLength=\"0\" maxLength=\"10\" fieldType=\"AN\"><displayName>Invoice</displayName></field3>" +
+                "</FileIndexInformation></DocumentCapture>");
+            IndexSettings before = ApplicationConfiguration.FileIndexInformation;
+            ApplicationConfiguration.FileIndexInformation = new IndexSettings("Document Imaging");
+            try
+            {
+                ApplicationConfiguration.ReadConfiguration(file);
+                IndexSettings read = ApplicationConfiguration.FileIndexInformation;
+                Assert.False(read.field1.Empty);
+                Assert.True(read.field2.Empty);
+                Assert.Equal("Invoice", read.field3.DisplayName);
+            }
+            finally
+            {
+                ApplicationConfiguration.FileIndexInformation = before;
+            }
+        }
+
+        [Fact]
         public void FieldValuesFillTheTemplate()
         {
             Run(new DORDAVANController { XmlSettingsFilePath = Config("Required", "$(field1)_$(num)") },
