@@ -31,7 +31,7 @@ namespace AlleTix
         /// Holds the trigger state saved when capture is disabled, so re-enabling restores it
         /// instead of forcing the trigger on.
         /// </summary>
-        private bool disableScan = true;
+        private bool savedTriggerEnable = true;
         private short adjustedFocusIncrement = 1;
         /// <summary>
         /// Time in milliseconds that the focus track bar stays visible after the last adjustment.
@@ -279,14 +279,14 @@ namespace AlleTix
                     waitingForSnapshot = false;
                     if (DocumentImagingObject != null)
                     {
-                        DocumentImagingObject.SetTriggerEnable(disableScan);
+                        DocumentImagingObject.SetTriggerEnable(savedTriggerEnable);
                     }
                 }
                 else if (disableCapture == false && value == false && DocumentImagingObject != null)
                 {
                     // Saves the current trigger state before forcing it off, so the later enable
                     // puts back exactly what was there.
-                    disableScan = DocumentImagingObject.GetTriggerEnable();
+                    savedTriggerEnable = DocumentImagingObject.GetTriggerEnable();
                     DocumentImagingObject.SetTriggerEnable(false);
                     if (DocumentCaptureSettings.CameraSupported)
                     {
