@@ -916,14 +916,14 @@ namespace SensorComponent
 			{
 				if (ISL_Model.Available)
 				{
-					DemoInfo perductor = new DemoInfo
+					DemoInfo pedometer = new DemoInfo
 					{
 						Name = "Pedometer",
 						MainScreenType = typeof(PedometerForm),
 						InstructionsScreenType = typeof(PedometerInstructionsForm),
 						NeedHighSpeedModel = true
 					};
-					demos.Add(perductor.Name, perductor);
+					demos.Add(pedometer.Name, pedometer);
 
 					DemoInfo inactivity = new DemoInfo
 					{
