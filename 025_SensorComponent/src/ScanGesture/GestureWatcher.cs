@@ -82,9 +82,9 @@ namespace SensorComponent.ScanGesture
             total += end - start;
             count++;
             // Integer division of total by count, so the average loses its fraction.
-            double bleh = total / count;
+            double averageMs = total / count;
 
-            Console.Write(bleh);
+            Console.Write(averageMs);
         }
 
         public void Dispose()
