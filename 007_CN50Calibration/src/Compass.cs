@@ -123,11 +123,11 @@ namespace CN50Calibration
             Int32 status;
             // All 8 bytes are compared as one Int64, so a change in either the first word or the
             // status word counts as new.
-            long tmp1 = BitConverter.ToInt64(buffer1, 0);
-            if (LastCalState == tmp1)
+            long calibrationState = BitConverter.ToInt64(buffer1, 0);
+            if (LastCalState == calibrationState)
                 return false;
 
-            LastCalState = tmp1;
+            LastCalState = calibrationState;
             // The first four bytes are read into dist but never used; only the second word is
             // decoded.
             Int32 dist = BitConverter.ToInt32(buffer1, 0);
