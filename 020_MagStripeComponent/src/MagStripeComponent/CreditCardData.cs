@@ -123,8 +123,8 @@ namespace MagStripeComponent
         /// <param name="response">Formatted swipe data.</param>
         private static DateTime? ParseExpirationDate(string response)
         {
-            string temp = string.Empty;
-            string temp2 = string.Empty;
+            string yearString = string.Empty;
+            string monthString = string.Empty;
 
             //ISO Format track1 will have expiration date after second carrot
             if (!string.IsNullOrEmpty(response))
@@ -137,8 +137,8 @@ namespace MagStripeComponent
                         // for the month.
                         if (response.Length >= response.IndexOf('^', response.IndexOf('^') + 1) + 5)
                         {
-                            temp = response.Substring(response.IndexOf('^', response.IndexOf('^') + 1) + 1, 2);
-                            temp2 = response.Substring(response.IndexOf('^', response.IndexOf('^') + 1) + 3, 2);
+                            yearString = response.Substring(response.IndexOf('^', response.IndexOf('^') + 1) + 1, 2);
+                            monthString = response.Substring(response.IndexOf('^', response.IndexOf('^') + 1) + 3, 2);
                         }
                     }
                 }
@@ -150,8 +150,8 @@ namespace MagStripeComponent
                         // Track 2 has the same YYMM layout, right after the first '='.
                         if (response.Length >= response.IndexOf('=') + 5)
                         {
-                            temp = response.Substring(response.IndexOf('=') + 1, 2);
-                            temp2 = response.Substring(response.IndexOf('=') + 3, 2);
+                            yearString = response.Substring(response.IndexOf('=') + 1, 2);
+                            monthString = response.Substring(response.IndexOf('=') + 3, 2);
                         }
                     }
                 }
@@ -159,7 +159,7 @@ namespace MagStripeComponent
 
             int year;
             int month;
-            if (!string.IsNullOrEmpty(temp) && !string.IsNullOrEmpty(temp2) && int.TryParse("20" + temp, out year) && int.TryParse(temp2, out month) && month >= 1 && month <= 12)
+            if (!string.IsNullOrEmpty(yearString) && !string.IsNullOrEmpty(monthString) && int.TryParse("20" + yearString, out year) && int.TryParse(monthString, out month) && month >= 1 && month <= 12)
             {
                 // "2712" gives 1 Dec 2027. The century is always 20 and the day is always 1.
                 return new DateTime(year, month, 1);
