@@ -197,16 +197,16 @@ namespace AlleTix
 
             if (documentCapture != null)
             {
-                string tmpFNT = storage.FileNameTemplate;
-                string tmpSFNT = storage.SnapshotFileNameTemplate;
+                string fileNameTemplate = storage.FileNameTemplate;
+                string snapshotFileNameTemplate = storage.SnapshotFileNameTemplate;
 
                 if (indexSettings != null)
                 {
                     // Macros are expanded into local copies only, so the stored templates keep
                     // their $(fieldN) placeholders and can be re-expanded with new index values on
                     // the next apply.
-                    tmpFNT = GetFileNameTemplate(tmpFNT, indexSettings);
-                    tmpSFNT = GetFileNameTemplate(tmpSFNT, indexSettings);
+                    fileNameTemplate = GetFileNameTemplate(fileNameTemplate, indexSettings);
+                    snapshotFileNameTemplate = GetFileNameTemplate(snapshotFileNameTemplate, indexSettings);
                 }
                 
                 try
@@ -267,9 +267,9 @@ namespace AlleTix
                     }
 
                     documentCapture.CapturedDocumentLocation    = Storage.CapturedDocumentLocation;
-                    documentCapture.FileNameTemplate            = tmpFNT;
+                    documentCapture.FileNameTemplate            = fileNameTemplate;
                     documentCapture.FolderMemoryLimit           = Storage.FolderMemoryLimit;
-                    documentCapture.SetSnapshotFileNameTemplate (tmpSFNT);
+                    documentCapture.SetSnapshotFileNameTemplate (snapshotFileNameTemplate);
                     
                     documentCapture.ColorModeBrightnessThreshold    = Advanced.ColorModeBrightnessThreshold;
                     documentCapture.Brightness                      = Advanced.Brightness;
