@@ -110,24 +110,24 @@ namespace Intermec.Components.UI
 
                         // The search starts at 8 points whatever the current size is, so a control
                         // too small even for 8 ends up at 7.
-                        float size1 = 8f;
+                        float fontSize = 8f;
 
-                        size = g.MeasureString(longest, new Font(ctl.Font.Name, size1, ctl.Font.Style));
+                        size = g.MeasureString(longest, new Font(ctl.Font.Name, fontSize, ctl.Font.Style));
 
                         // For example, with 3 lines each measuring 20 high, the loop continues
                         // while 20*3*1.1 = 66 < Height. It stops at the first size that fails
                         // either test.
                         while (size.Width < ctl.Width * 0.9 && size.Height * lines.Count * 1.1 < ctl.Height)
                         {
-                            size1++;
+                            fontSize++;
 
-                            size = g.MeasureString(longest, new Font(ctl.Font.Name, size1, ctl.Font.Style));
+                            size = g.MeasureString(longest, new Font(ctl.Font.Name, fontSize, ctl.Font.Style));
                         }
 
                         // Back off to the last size that passed both tests.
-                        size1--;
+                        fontSize--;
 
-                        ctl.Font = new Font(ctl.Font.Name, size1, ctl.Font.Style);
+                        ctl.Font = new Font(ctl.Font.Name, fontSize, ctl.Font.Style);
 
                         g.Dispose();
                         g = null;
