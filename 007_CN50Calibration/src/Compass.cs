@@ -81,7 +81,7 @@ namespace CN50Calibration
         /// </summary>
         public Compass(Control CallingForm)
         {
-            OwnerCtrl = (Control)CallingForm;
+            OwnerCtrl = CallingForm;
             MyCalibrationDelegateFire = new fireCalibrationEvent(this.fireAsyncCalibrationEvent);
             MyCompassDelegateFire = new fireCompassEvent(this.fireAsyncCompassEvent);
 

@@ -1339,7 +1339,7 @@ namespace SensorComponent
 				// 1.2 - 0.1 * 0.6 = 1.14.
 				double stepLevel = oMax - 0.1f * (oMax - Math.Abs(oMin));
 
-				((IPedometerView)currentView).StepLevel = (double)stepLevel;
+				((IPedometerView)currentView).StepLevel = stepLevel;
 			}
 		}
 
