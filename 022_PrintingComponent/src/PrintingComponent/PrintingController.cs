@@ -394,7 +394,7 @@ namespace PrintingComponent
                 }
                 else
                     selectPrinter = new SelectPrinter_FF_Form();
-                ((IWaitIndicator)selectPrinter).ShowWaitIndicator = true;
+                selectPrinter.ShowWaitIndicator = true;
                 new Thread(new ThreadStart(delegate
                 {
                     List<Intermec.Components.Printing.Printer> possiblePrinters = new List<Intermec.Components.Printing.Printer>();
@@ -411,15 +411,15 @@ namespace PrintingComponent
 
                         selectPrinter.AvailablePrinters = possiblePrinters.ToArray();
                     }));
-                    ((IWaitIndicator)selectPrinter).ShowWaitIndicator = false;
+                    selectPrinter.ShowWaitIndicator = false;
                 })) { IsBackground = true }.Start();
 
                 // A separate selection dialog is only shown when the main view cannot list
                 // printers itself. Otherwise the view's own list is filled and printer is left
                 // unchanged here.
-                if (showNewView && ((IModal)selectPrinter).ShowDialog() == DialogResult.OK)
+                if (showNewView && selectPrinter.ShowDialog() == DialogResult.OK)
                 {
-                    printer = ((ISelectPrinterForm)selectPrinter).SelectedPrinter;
+                    printer = selectPrinter.SelectedPrinter;
                 }
             }
             else if (possibleComPorts.Count == 1)
