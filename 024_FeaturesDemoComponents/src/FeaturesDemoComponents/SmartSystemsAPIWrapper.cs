@@ -414,8 +414,7 @@ namespace FeaturesDemoComponents
             {                
                 // Unlike the other getters there is no empty or "N" check, so a missing setting
                 // makes int.Parse throw.
-                GoodReadAction value = (GoodReadAction)int.Parse(Get(XML_GoodRead, string.Empty));                
-                return value;
+                return (GoodReadAction)int.Parse(Get(XML_GoodRead, string.Empty));
             }
             set
             {
