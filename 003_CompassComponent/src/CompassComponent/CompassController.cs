@@ -21,16 +21,16 @@ namespace CompassComponent
 
         public CompassController()
         {
-            ResourceHelper.ComponentName = "Compass";
+            ResourceHelper.ComponentName = componentName;
             // Only device type 0x11 gets the calibration tool path. On any other device the
             // bundled tool is deleted, so the view's path stays empty there.
             if (HardwareInfo.DeviceType == 0x11)
             {
-                this.ExternalCalibrationAppPath = Path.Combine(ReflectionHelper.GetCurrentDirectory(false), @"Tools\CN50Calibration.exe");
+                this.ExternalCalibrationAppPath = Path.Combine(ReflectionHelper.GetCurrentDirectory(false), CN50CalibrationAppName);
             }
             else
             {
-                string path = Path.Combine(ReflectionHelper.GetCurrentDirectory(false), @"Tools\CN50Calibration.exe");
+                string path = Path.Combine(ReflectionHelper.GetCurrentDirectory(false), CN50CalibrationAppName);
                 if (File.Exists(path))
                 {
                     FileInfo info = new FileInfo(path);
@@ -149,7 +149,7 @@ namespace CompassComponent
         {
             get
             {
-                return "Compass";
+                return componentName;
             }
         }
 

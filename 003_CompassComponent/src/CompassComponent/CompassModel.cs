@@ -59,7 +59,7 @@ namespace CompassComponent
             }
         }
 
-        [DllImport("ITCSensor.dll")]
+        [DllImport(GSL_DLL)]
         private static extern void DeinitSensorFunctions();
         /// <summary>
         /// The native layer is shut down even when only the polling path was used and no Sensor
@@ -75,11 +75,11 @@ namespace CompassComponent
             DeinitSensorFunctions();
         }
 
-        [DllImport("ITCSensor.dll")]
+        [DllImport(GSL_DLL)]
         private static extern int ITCGetCompass(ref float Heading, ref int MagneticFieldStrength);
-        [DllImport("ITCSensor.dll")]
+        [DllImport(GSL_DLL)]
         private static extern int ITCGetOrientation(ref float Pitch, ref float Roll, ref float Yaw);
-        [DllImport("ITCSensor.dll")]
+        [DllImport(GSL_DLL)]
         private static extern int ITCInitSensors(uint SensorTypes, bool Async);
         /// <summary>
         /// Calling this again does nothing once a managed sensor exists. The polling path never
