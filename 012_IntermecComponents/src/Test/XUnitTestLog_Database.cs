@@ -318,7 +318,7 @@ namespace Intermec.Components.Test
 			for (int iCase = 0; iCase < caseRows.Length; iCase++)
 			{
 				writer.WriteStartElement(testcaseElement);
-				writer.WriteAttributeString(nameAttribute, (string)caseRows[iCase]["NAME"]);
+				writer.WriteAttributeString(nameAttribute, (string)caseRows[iCase][colName_Name]);
 
 				switch ((CaseResult)caseRows[iCase][colName_Result])
 				{

@@ -25,7 +25,7 @@ namespace Intermec.Components.Camera
         private ICameraForm cameraView;
         private ICameraSettingsForm settingsView;
         private ManualResetEvent viewDisplayed = new ManualResetEvent(false);
-        private CameraMailBox mailBox = new CameraMailBox("Camera");
+        private CameraMailBox mailBox = new CameraMailBox(componentName);
 
         private GpsPosition gpsPosition;
         private Gps GPSSystem;
