@@ -71,30 +71,30 @@ namespace CN50Calibration
                     // c) fire relevent events
                     try
                     {
-                    if (owner.CalibrationMode)
-                    {
-                        // All six flags must be cleared first, because ReadCalibrationStatus only
-                        // sets the axis flags to true.
-                        xBetter = yBetter = zBetter = XCal = YCal = ZCal = false;
-                        if (owner.ReadCalibrationStatus(ref XCal, ref YCal, ref ZCal,
-                            ref xBetter, ref yBetter, ref zBetter))
+                        if (owner.CalibrationMode)
                         {
-                            CalibrationArgs tmpArgs = new CalibrationArgs(XCal, YCal, ZCal,
-                                xBetter, yBetter, zBetter);
-                            // Invoke blocks until the UI thread handles the event, so a busy form
-                            // stalls this loop; a closed form ends it.
-                            owner.OwnerCtrl.Invoke(owner.MyCalibrationDelegateFire,
-                                new object[] { owner, tmpArgs });
+                            // All six flags must be cleared first, because ReadCalibrationStatus only
+                            // sets the axis flags to true.
+                            xBetter = yBetter = zBetter = XCal = YCal = ZCal = false;
+                            if (owner.ReadCalibrationStatus(ref XCal, ref YCal, ref ZCal,
+                                ref xBetter, ref yBetter, ref zBetter))
+                            {
+                                CalibrationArgs tmpArgs = new CalibrationArgs(XCal, YCal, ZCal,
+                                    xBetter, yBetter, zBetter);
+                                // Invoke blocks until the UI thread handles the event, so a busy form
+                                // stalls this loop; a closed form ends it.
+                                owner.OwnerCtrl.Invoke(owner.MyCalibrationDelegateFire,
+                                    new object[] { owner, tmpArgs });
+                            }
                         }
-                    }
 
-                    // regardless of whether or not we are doing calibration monitoring the compass still needs reading
-                    if (owner.ReadCompass(ref aPolledData))
-                    {
-                        CompassArgs compData = new CompassArgs(aPolledData);
-                        owner.OwnerCtrl.Invoke(owner.MyCompassDelegateFire,
-                            new object[] { owner, compData });
-                    }
+                        // regardless of whether or not we are doing calibration monitoring the compass still needs reading
+                        if (owner.ReadCompass(ref aPolledData))
+                        {
+                            CompassArgs compData = new CompassArgs(aPolledData);
+                            owner.OwnerCtrl.Invoke(owner.MyCompassDelegateFire,
+                                new object[] { owner, compData });
+                        }
                     }
                     catch (ObjectDisposedException) { handleError(); }
                     catch (InvalidOperationException) { handleError(); }
