@@ -340,7 +340,6 @@ namespace PrintingComponent
         Socket listener;
 
         bool connectionMade = false;
-        bool abortOldConnection = false;
         int connectionId = 0;
 
         /// <summary>
@@ -355,8 +354,7 @@ namespace PrintingComponent
             connectionMade = true; //bye bye listener
             // Tells any older connection loop to close its socket once it is idle, so only the
             // newest client stays open.
-            abortOldConnection = true; //explicitly stop reading associated with older connection (HCD requirements)
-            int myId = Interlocked.Increment(ref connectionId);
+            int myId = Interlocked.Increment(ref connectionId); //explicitly stop reading associated with older connection (HCD requirements)
 
             Socket Client = null;
             if (listener != null)
@@ -416,7 +414,6 @@ namespace PrintingComponent
                                 DebugLog.Write(DebugLog.LOGLEVEL.LOGLEVELINFORM, "Closing socket " + Client.Handle.ToString() + "\r\n\r\n");
                                 Client.Shutdown(SocketShutdown.Both);
                                 Client.Close();
-                                abortOldConnection = false;
                             }
                         }
                     }//done if socket is closed.
