@@ -123,8 +123,7 @@ namespace SensorComponent.QuickScan
                     }
                     else
                     {
-                        // don't turn it off yet! keep the state so that a later read turns it off once the delay has passed.
-                        lastInDesired = false;
+                        // don't turn it off yet! the state stays, so that a later read turns it off once the delay has passed.
                     }
                 }
                 else
