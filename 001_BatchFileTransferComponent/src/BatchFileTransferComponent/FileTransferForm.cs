@@ -450,7 +450,6 @@ namespace BatchFileTransferComponent
             buttonSelectAll.DisposeOfImages();
             buttonSelectNone.DisposeOfImages();
             buttonSend.DisposeOfImages();
-            clock.Enabled = false;
             clock.Dispose();
             // Clean away the non image resources for the form as well
             base.Dispose();
