@@ -96,8 +96,7 @@ namespace CN50Calibration
                                 new object[] { owner, compData });
                         }
                     }
-                    catch (ObjectDisposedException) { handleError(); }
-                    catch (InvalidOperationException) { handleError(); }
+                    catch (InvalidOperationException) { handleError(); } // a closed form; ObjectDisposedException is one too
 
                     // Waits 20 ms per loop, which gives at most about 50 polls per second.
                     Thread.Sleep(20);
