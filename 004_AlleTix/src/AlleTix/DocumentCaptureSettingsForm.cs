@@ -1840,15 +1840,13 @@ namespace AlleTix
 		/// </summary>
 		private short GetFocusLevel(DocumentCapture.FocusMethodType type, int index, short defaultValue)
 		{
-			if (type == DocumentCapture.FocusMethodType.Manual)
+			if (type == DocumentCapture.FocusMethodType.Manual && index > -1)
 			{
-				if (index >= 0 && index == cmbFocusMode.Items.IndexOf(businessCard))
-					return this.businessCardLevel;
-				if (index >= 0 && index == cmbFocusMode.Items.IndexOf(halfPage))
-					return this.halfPageLevel;
-				if (index >= 0 && index == cmbFocusMode.Items.IndexOf(fullPage))
-					return this.fullPageLevel;
-				return defaultValue;
+				string mode = cmbFocusMode.Items[index].ToString();
+
+				if( mode == businessCard ) { return this.businessCardLevel; }
+				else if( mode == halfPage ) { return this.halfPageLevel; }
+				else if( mode == fullPage ) { return this.fullPageLevel; }
 			}
 			return defaultValue;
 		}
