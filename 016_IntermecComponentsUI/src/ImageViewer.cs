@@ -278,6 +278,11 @@ namespace Intermec.Components.UI
 
             if (img != null)
             {
+                // The image this replaces is released; the new one is the viewer's until replaced.
+                if (this.image != null)
+                {
+                    this.image.Dispose();
+                }
                 this.ViewImage = img;
                 result = true;
             }
@@ -580,6 +585,7 @@ namespace Intermec.Components.UI
                 {
                     // Setting ViewImage to null runs the reset path and raises CanZoomChanged
                     // before the handlers are cleared below.
+                    this.ViewImage.Dispose();
                     this.ViewImage = null;
                 }
 

@@ -136,6 +136,7 @@ namespace Intermec.Components.UI
         public new void Dispose()
         {
             SIP.EnabledChanged -= new System.EventHandler(this.SIP_EnabledChanged);
+            base.Dispose();
         }
 
         #region GUI Thread Safe Methods

@@ -582,6 +582,23 @@ namespace Intermec.Components.UI
                                 else
                                     g.FillRectangle(brush, toPaint);
 
+                            }
+                            catch (ThreadAbortException e)
+                            {
+                                throw e;
+                            }
+                            catch { }
+                            finally
+                            {
+                                // Each loaded thumbnail is freed right after it is drawn, so at
+                                // most one decoded file is held at a time.
+                                if (img != null)
+                                {
+                                    img.Dispose();
+                                    img = null;
+                                }
+                                // The next cell is taken even when this file failed to load, so
+                                // each thumbnail stays in the cell its index hit-tests to.
                                 if (i < imageFiles.Count - 1)
                                 {
                                     toPaint.Location = new Point(toPaint.X + itemSize.Width, toPaint.Y);
@@ -601,21 +618,6 @@ namespace Intermec.Components.UI
                                         if ((i + 1) % (this.Rows * this.Columns) == 0)
                                             toPaint.Location = new Point(horizontalMovement + margin, margin);
                                     }
-                                }
-                            }
-                            catch (ThreadAbortException e)
-                            {
-                                throw e;
-                            }
-                            catch { }
-                            finally
-                            {
-                                // Each loaded thumbnail is freed right after it is drawn, so at
-                                // most one decoded file is held at a time.
-                                if (img != null)
-                                {
-                                    img.Dispose();
-                                    img = null;
                                 }
                             }
                     }
@@ -1004,9 +1006,13 @@ namespace Intermec.Components.UI
                 base.ResumeLayout();
                 return;
             }
-            // Only the overload taking a bool draws a pending layout; here layoutPending stays
-            // set.
             layoutSuspended = false;
+            // Work skipped by CreateImage while suspended is done now, as ResumeLayout(bool) does.
+            if (layoutPending)
+            {
+                layoutPending = false;
+                CreateImage();
+            }
             base.ResumeLayout();
 			CheckIfCenterImageChanged();
         }

@@ -385,6 +385,38 @@ namespace FeaturesDemo.Tests.DocumentImaging
         }
 
         [Fact]
+        public void ExportedSettingsAreReadBackAsTheyStand()
+        {
+            string file = Path.Combine(root, "exported.xml");
+            DocumentCaptureSettings before = ApplicationConfiguration.DocumentCaptureSettings;
+            DocumentCaptureSettings settings = new DocumentCaptureSettings();
+            settings.General.ColorMode = DocumentImaging::AlleTix.Settings.ColorModeEx.Grayscale;
+            settings.General.TriggerMode = DocumentCapture.TriggerPredefinedModeValue.Trigger_On;
+            settings.Conditioning.ContrastEnhancement = Intermec.DataCollection.ImageConditioning.ContrastEnhancementValue.contrastEnhancement;
+            settings.Conditioning.PerspectiveCorrection = DocumentCapture.PerspectiveCorrectionValue.Disable;
+            settings.Conditioning.ImageLightingCorrection = Intermec.DataCollection.ImageConditioning.ImageLightingCorrectionValue.Disable;
+            settings.Conditioning.ImageRotation = Intermec.DataCollection.ImageConditioning.ImageRotationValue.Rotate180;
+            ApplicationConfiguration.DocumentCaptureSettings = settings;
+            try
+            {
+                ApplicationConfiguration.Export(file);
+                ApplicationConfiguration.DocumentCaptureSettings = new DocumentCaptureSettings();
+                ApplicationConfiguration.ReadConfiguration(file);
+                DocumentCaptureSettings read = ApplicationConfiguration.DocumentCaptureSettings;
+                Assert.Equal(DocumentImaging::AlleTix.Settings.ColorModeEx.Grayscale, read.General.ColorMode);
+                Assert.Equal(DocumentCapture.TriggerPredefinedModeValue.Trigger_On, read.General.TriggerMode);
+                Assert.Equal(Intermec.DataCollection.ImageConditioning.ContrastEnhancementValue.contrastEnhancement, read.Conditioning.ContrastEnhancement);
+                Assert.Equal(DocumentCapture.PerspectiveCorrectionValue.Disable, read.Conditioning.PerspectiveCorrection);
+                Assert.Equal(Intermec.DataCollection.ImageConditioning.ImageLightingCorrectionValue.Disable, read.Conditioning.ImageLightingCorrection);
+                Assert.Equal(Intermec.DataCollection.ImageConditioning.ImageRotationValue.Rotate180, read.Conditioning.ImageRotation);
+            }
+            finally
+            {
+                ApplicationConfiguration.DocumentCaptureSettings = before;
+            }
+        }
+
+        [Fact]
         public void FieldValuesFillTheTemplate()
         {
             Run(new DORDAVANController { XmlSettingsFilePath = Config("Required", "$(field1)_$(num)") },

@@ -428,8 +428,12 @@ namespace BluetoothComponent
                 if (BTView == null)
                 {
                     // Creates the discovery form here so it can be checked even if the user never
-                    // opened discovery. This is the same instance DiscoverDevice later shows.
-                    BTView = new BTDiscovery();
+                    // opened discovery. This is the same instance DiscoverDevice later shows, so it
+                    // is made on the printer form's thread, where DiscoverDevice runs.
+                    if (PrintView is Form)
+                        ((Form)PrintView).Invoke(new MethodInvoker(delegate { BTView = new BTDiscovery(); }));
+                    else
+                        BTView = new BTDiscovery();
                 }
 
                 if (BTView is Form)

@@ -1378,7 +1378,7 @@ namespace AlleTix
                     tmpString = tmpString.Substring(0, tmpString.Length - 1);
                 writer.Write("\"" + tmpString + "\",");
                 //--------------------
-                tmpString = field.Value;
+                tmpString = field.Value ?? string.Empty;
                 // An empty value falls back to the default only when exactly one default is
                 // defined.
                 if ((tmpString == null || tmpString.Length == 0) && field.DefaultValue.Count == 1)

@@ -391,12 +391,19 @@ namespace AlleTix
             WriteSetting(writer, "fileFormat", General.OutputCompression.ToString(), allowChanges.FileFormat);
             WriteSetting(writer, "compressionQuality", General.OutputCompressionQuality.ToString(), allowChanges.CompressionQuality);
 
-            // This enum value is written under a display name with spaces so that the reader's
-            // "Monochrome Enhanced TIFF" compare can map it back; other color modes use their enum
-            // names.
+            // These color modes are written under the names the reader compares ("None" is read back
+            // as Grayscale); other color modes use their enum names.
             if (General.ColorMode == Settings.ColorModeEx.Monochrome_Enhanced_TIFF_Quality)
             {
                 WriteSetting(writer, "colorConversion", "Monochrome Enhanced TIFF", allowChanges.ImageFormat);
+            }
+            else if (General.ColorMode == Settings.ColorModeEx.Monochrome_Normal)
+            {
+                WriteSetting(writer, "colorConversion", "Monochrome", allowChanges.ImageFormat);
+            }
+            else if (General.ColorMode == Settings.ColorModeEx.Grayscale)
+            {
+                WriteSetting(writer, "colorConversion", "None", allowChanges.ImageFormat);
             }
             else
             {
@@ -404,8 +411,6 @@ namespace AlleTix
             }
             WriteSetting(writer, "onCapture", General.GoodReadAction.ToString(), allowChanges.GoodReadAction);
             WriteSetting(writer, "recordLocation", General.EnableLocation.ToString(), allowChanges.EnableLocation);
-            // The triggerMode value is written but the General reader does not handle it, so it is
-            // not restored on load.
             WriteSetting(writer, "triggerMode", General.TriggerMode.ToString(), allowChanges.TriggerMode);
 
             writer.WriteEndElement();         //     </General>
@@ -415,15 +420,14 @@ namespace AlleTix
             writer.WriteAttributeString("allowChanges", allowChanges.Conditioning.ToString());
 
             // The contrast value is written as display text ("White Text on Black", "Black Text on
-            // White") that the reader's compares accept; the contrastEnhancement value is written
-            // as "contrastEnhancement", which the reader does not match, since it expects "Photo".
+            // White", "Photo") that the reader's compares accept.
             if (Conditioning.ContrastEnhancement == Intermec.DataCollection.ImageConditioning.ContrastEnhancementValue.WhiteTextOnBlack)
             {
                 nodeValue = "White Text on Black";
             }
             else if (Conditioning.ContrastEnhancement == Intermec.DataCollection.ImageConditioning.ContrastEnhancementValue.contrastEnhancement)
             {
-                nodeValue = "contrastEnhancement";
+                nodeValue = "Photo";
             }
             else if (Conditioning.ContrastEnhancement == Intermec.DataCollection.ImageConditioning.ContrastEnhancementValue.BlackTextOnWhite)
             {
@@ -435,10 +439,28 @@ namespace AlleTix
             }
             WriteSetting(writer, "contrastEnhancement", nodeValue, allowChanges.EnableContrastEnhancement);
             WriteSetting(writer, "textEnhancement", Conditioning.TextEnhancement.ToString(), allowChanges.EnableTextEnhancement);
-            WriteSetting(writer, "perspectiveCorrection", Conditioning.PerspectiveCorrection.ToString(), allowChanges.EnablePerspectiveCorrection);
-            WriteSetting(writer, "lightingCorrection", Conditioning.ImageLightingCorrection.ToString(), allowChanges.EnableAntivignetting);
+            // Both corrections are written as the bools the reader parses (Auto as True).
+            WriteSetting(writer, "perspectiveCorrection", (Conditioning.PerspectiveCorrection != Intermec.DataCollection.DocumentCapture.PerspectiveCorrectionValue.Disable).ToString(), allowChanges.EnablePerspectiveCorrection);
+            WriteSetting(writer, "lightingCorrection", (Conditioning.ImageLightingCorrection != Intermec.DataCollection.ImageConditioning.ImageLightingCorrectionValue.Disable).ToString(), allowChanges.EnableAntivignetting);
             WriteSetting(writer, "noiseReduction", Conditioning.NoiseReduction.ToString(), allowChanges.NoiseFilteringValue);
-            WriteSetting(writer, "imageRotation", Conditioning.ImageRotation.ToString(), allowChanges.Rotation);
+            // The rotation is written in degrees, the form the reader compares.
+            if (Conditioning.ImageRotation == Intermec.DataCollection.ImageConditioning.ImageRotationValue.Rotate90)
+            {
+                nodeValue = "90";
+            }
+            else if (Conditioning.ImageRotation == Intermec.DataCollection.ImageConditioning.ImageRotationValue.Rotate180)
+            {
+                nodeValue = "180";
+            }
+            else if (Conditioning.ImageRotation == Intermec.DataCollection.ImageConditioning.ImageRotationValue.Rotate270)
+            {
+                nodeValue = "270";
+            }
+            else // None
+            {
+                nodeValue = "0";
+            }
+            WriteSetting(writer, "imageRotation", nodeValue, allowChanges.Rotation);
 
             writer.WriteEndElement();                       //     </Conditioning>
 
@@ -711,6 +733,21 @@ namespace AlleTix
                             General.EnableLocation = (bool)setting.SettingValue;
                         }
                     }
+                    else if (xmlReader.Name == "triggerMode")
+                    {
+                        Setting setting = GetSetting(xmlReader, typeof(System.String));
+                        allowChanges.TriggerMode = setting.AllowChange;
+
+                        // The enum name that WriteXml writes; other text leaves the mode as it is.
+                        try
+                        {
+                            if (!setting.NoValue)
+                            {
+                                General.TriggerMode = (Intermec.DataCollection.DocumentCapture.TriggerPredefinedModeValue)Enum.Parse(typeof(Intermec.DataCollection.DocumentCapture.TriggerPredefinedModeValue), (string)setting.SettingValue, true);
+                            }
+                        }
+                        catch { }
+                    }
                 }
                 else if (xmlReader.NodeType == XmlNodeType.EndElement)
                 {
@@ -807,10 +844,7 @@ namespace AlleTix
                         // Set the setting based on the data.
                         if (!setting.NoValue)
                         {
-                            // The boxed bool from GetSetting is cast straight to the enum type;
-                            // the ToString text that WriteXml stores here is parsed as a bool, and
-                            // when that parse fails NoValue is set and this line is skipped.
-                            Conditioning.PerspectiveCorrection = (Intermec.DataCollection.DocumentCapture.PerspectiveCorrectionValue)setting.SettingValue;
+                            Conditioning.PerspectiveCorrection = (bool)setting.SettingValue ? Intermec.DataCollection.DocumentCapture.PerspectiveCorrectionValue.Enable : Intermec.DataCollection.DocumentCapture.PerspectiveCorrectionValue.Disable;
                         }
                     }
                     else if (xmlReader.Name == "lightingCorrection")
@@ -820,9 +854,7 @@ namespace AlleTix
 
                         if (!setting.NoValue)
                         {
-                            // The same applies to lighting correction: only text that
-                            // Boolean.Parse accepts ever reaches this cast.
-                            Conditioning.ImageLightingCorrection = (Intermec.DataCollection.ImageConditioning.ImageLightingCorrectionValue)setting.SettingValue;
+                            Conditioning.ImageLightingCorrection = (bool)setting.SettingValue ? Intermec.DataCollection.ImageConditioning.ImageLightingCorrectionValue.Enable : Intermec.DataCollection.ImageConditioning.ImageLightingCorrectionValue.Disable;
                         }
                     }
                     else if (xmlReader.Name == "noiseReduction")
@@ -847,8 +879,7 @@ namespace AlleTix
                         if (!setting.NoValue)
                         {
                             // "0", "90", "180" and "270" and their "%"-suffixed forms are compared
-                            // case-sensitively; any other text, including the enum names ToString
-                            // writes, leaves the rotation unchanged.
+                            // case-sensitively; any other text leaves the rotation unchanged.
                             if ((String.Compare(setting.SettingValue.ToString(), "0") == 0) || (String.Compare(setting.SettingValue.ToString(), "None", true) == 0) || (String.Compare(setting.SettingValue.ToString(), "0%") == 0))
                             {
                                 Conditioning.ImageRotation = Intermec.DataCollection.ImageConditioning.ImageRotationValue.RotateNone;

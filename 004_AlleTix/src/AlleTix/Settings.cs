@@ -303,9 +303,9 @@ namespace AlleTix
 
             // Same path rule as ReadConfiguration, so exporting and reading the same relative name
             // hit the same file.
-            if (path.StartsWith("\\") == false)
+            if (path.StartsWith("\\") == false && !Path.IsPathRooted(path))
             {
-                string executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string executablePath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 while (path.StartsWith(".") || path.StartsWith("\\"))
                 {
                     path = path.Substring(1);

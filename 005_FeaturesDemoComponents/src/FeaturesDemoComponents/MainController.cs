@@ -668,7 +668,11 @@ namespace FeaturesDemoComponents
                 {
                     TestComplete(this, true, String.Empty);
                 }
-                if (View != null)
+                // The list is disposed on its own thread, where Start shows it; that ends its
+                // ShowDialog.
+                if (View is Control && ((Control)View).IsHandleCreated)
+                    ((Control)View).BeginInvoke(new MethodInvoker(((IDisposable)View).Dispose));
+                else if (View != null)
                     ((IDisposable)View).Dispose();
                 testRunning = false;
 

@@ -232,10 +232,9 @@ namespace Intermec.Components.Gallery
                 }
             }
 
-            if (galleryForm.ShowThumbnails == false)
+            if (galleryForm.ShowThumbnails == false && images.Count > 0)
             {
-                // If the form has no selection yet, the first image is shown. The list must be
-                // non-empty here or images[index] throws.
+                // If the form has no selection yet, the first image is shown.
                 index = (galleryForm.CurrentIndex == -1) ? 0 : galleryForm.CurrentIndex;
                 galleryForm.CurrentImageInfo = images[index];
             }

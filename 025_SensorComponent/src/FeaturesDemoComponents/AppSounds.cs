@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 
 using Intermec.DataCollection;
-using AppSettings;
+using static FeaturesDemoComponents.AppSettings;
 
 namespace FeaturesDemoComponents
 {

@@ -25,10 +25,10 @@ namespace SensorComponent.ScreenBlanking
 
 		public bool ShowDisplay
 		{
-			get { return showing; }
+			get { return !showing; }
 			set
 			{
-				// False shows the black window. The getter returns true while the black window is
+				// False shows the black window. The getter returns false while the black window is
 				// shown.
 				if(value == false)
 				{
