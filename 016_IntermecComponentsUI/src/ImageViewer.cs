@@ -585,7 +585,6 @@ namespace Intermec.Components.UI
                 {
                     // Setting ViewImage to null runs the reset path and raises CanZoomChanged
                     // before the handlers are cleared below.
-                    this.ViewImage.Dispose();
                     this.ViewImage = null;
                 }
 
