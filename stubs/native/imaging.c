@@ -324,8 +324,15 @@ static HRESULT CreateBitmapFromImage(void *p, void *image, uint32_t width, uint3
     Image *src = OBJ(image, image);
     void *graphics;
     uint32_t w, h;
-    HRESULT hr = CreateNewBitmap(p, width, height, format, bitmap);
+    HRESULT hr;
     int status;
+    /* No image: the file it was to be read from could not be decoded. */
+    if (image == NULL)
+    {
+        *bitmap = NULL;
+        return E_INVALIDARG;
+    }
+    hr = CreateNewBitmap(p, width, height, format, bitmap);
     if (hr != S_OK)
         return hr;
     status = gdip.GetImageGraphicsContext(OBJ(*bitmap, bitmap)->gp, &graphics);

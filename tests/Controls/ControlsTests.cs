@@ -143,6 +143,30 @@ namespace FeaturesDemo.Tests.Controls
             Assert.Null(selected);
         }
 
+        [Fact]
+        public void AThumbnailFileThatFailsToLoadKeepsItsCellAndTheNextIsDrawnInItsOwn()
+        {
+            SelectThumbnail thumbnails = new SelectThumbnail();
+            thumbnails.Size = new Size(240, 320);   // 3 columns x 4 rows of 80 x 80
+            form.Controls.Add(thumbnails);
+            form.Show();
+            string broken = Path.Combine(folder, "broken.png");
+            File.WriteAllText(broken, "not a picture");
+            thumbnails.ImageFiles = new[] { broken, MakeImage("photo.png", 60, 60, ImageFormat.Png) };
+            thumbnails.Draw();
+
+            // The files are drawn on a thread of the control's, which reads the control through
+            // this thread's messages.
+            System.Reflection.FieldInfo drawing = typeof(SelectThumbnail).GetField("drawingThreads", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            DateTime deadline = DateTime.Now.AddSeconds(30);
+            while ((int)drawing.GetValue(thumbnails) > 0 && DateTime.Now < deadline)
+            {
+                Application.DoEvents();
+            }
+            Bitmap drawn = (Bitmap)typeof(SelectThumbnail).GetField("fullBitmap", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(thumbnails);
+            Assert.Equal(Color.Lime.ToArgb(), drawn.GetPixel(120, 40).ToArgb(), new ColorNear());   // the second cell's middle
+        }
+
         /// <summary>
         /// Colours compared per channel within a JPEG's error.
         /// </summary>
