@@ -339,7 +339,7 @@ namespace Intermec.Components.UI
         private void CreateImage()
         {
             // Drawing is skipped while layout is suspended, before the form is shown, or after
-            // disposal. layoutPending records that work is owed, and ResumeLayout(bool) redraws
+            // disposal. layoutPending records that work is owed, and ResumeLayout redraws
             // it.
             if (!layoutSuspended && this.TopLevelControl != null && this.TopLevelControl.Visible && !IsDisposed)
             {
